@@ -1,0 +1,10 @@
+namespace MessageData.ReqFreeStudyJsonTypes
+{
+    /// <summary>
+    /// Empty reply shape. Unknown members are skipped.
+    /// </summary>
+    public class Data
+    {
+
+    }
+}

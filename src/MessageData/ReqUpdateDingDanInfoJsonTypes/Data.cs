@@ -1,0 +1,10 @@
+namespace MessageData.ReqUpdateDingDanInfoJsonTypes
+{
+    /// <summary>
+    /// Result of an order update. isPaySucc is text.
+    /// </summary>
+    public class Data
+    {
+        public string isPaySucc;
+    }
+}

@@ -1,0 +1,7 @@
+namespace MessageData.ReqWeChatRegJsonTypes
+{
+    public class Data
+    {
+        public UserInfo userinfo;
+    }
+}

@@ -1,0 +1,7 @@
+using SolreLor;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ReadBook
+{
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+using SolreLor;
+using Client;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+namespace ReadBook
+{
+    public class ItemChoiseAddress : SolreLor.WObject
+    {
+        /// <summary>
+        /// Only one of these two owners is set, depending on which Init method was used. The click
+        /// handler that belongs to that owner is the only one attached.
+        /// </summary>
+        UIRegisterGuideWindow shopaddress;
+        UIMyInFoWindow shopaddressMyinfo;
+        Address address;
+        Text text_name;
+        Button button_address;
+
+        //初始化
+        public void InitItem(UIRegisterGuideWindow can,Address adr)
+        {
+             shopaddress = can;
+             address = adr;
+            text_name = transform.Find("textright").GetComponent<Text>();
+            text_name.text = adr.name;
+            button_address = transform.GetComponent<Button>();
+            button_address.onClick.AddListener(OnClickAddress);
+        } 
+        /// <summary>
+        /// Same setup as InitItem, but a click reports the address to the personal info window.
+        /// </summary>
+        public void InitItemMyinfo(UIMyInFoWindow can, Address adr)
+        {
+            shopaddressMyinfo = can;
+            address = adr;
+            text_name = transform.Find("textright").GetComponent<Text>();
+            text_name.text = adr.name;
+            button_address = transform.GetComponent<Button>();
+            button_address.onClick.AddListener(OnClickAddressMyinfo);
+        }
+        private void OnClickAddress()
+        {
+            shopaddress.OnClickAddress(address);
+        }
+        private void OnClickAddressMyinfo()
+        {
+            shopaddressMyinfo.OnClickAddress(address);
+        }
+    }
+}
