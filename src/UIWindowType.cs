@@ -851,7 +851,7 @@ public static class UIWindowType
     public static string KEY_PLAY_VIDEO = "key_Play_video";         // 播放视频
     public static string KEY_REST_VIDEO = "key_Rest_video";        // 重置视频
     public static string KEY_STOP_VIDEO = "key_Stop_video";        // 停止视频
-    public static string KEY_REST_QUESTION = "key_Rest_question";         // 重置问题
+    public const string KEY_REST_QUESTION = "key_Rest_question";         // 重置问题
     public static string WX_LOGIN_RESULT = "wx_login_result";//微信登录的Event，
     public static string KEY_UPDATE_MYCOURSES = "key_update_mycourse";//刷新我的课程
     public static string KEY_UPDATE_BOOKS = "key_update_books";//刷新我的书

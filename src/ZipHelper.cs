@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 using SolreLor;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using ReadBook;
 using UnityEngine;
@@ -37,7 +37,7 @@ public class ZipHelper:TSingleton<ZipHelper>
     {
         // Entry names are written with the ASCII code page, so non-ASCII file names will not
         // survive.
-        ZipConstants.DefaultCodePage = System.Text.Encoding.ASCII.CodePage;
+        ZipStrings.CodePage = System.Text.Encoding.ASCII.CodePage;
         ZipOutputStream zipStream = new ZipOutputStream(File.Create(destinationZipFilePath));
         // Level 6 on SharpZipLib's 0 to 9 scale trades speed against size.
         zipStream.SetLevel(6);

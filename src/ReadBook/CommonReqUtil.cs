@@ -32,7 +32,7 @@ namespace ReadBook
         /// </summary>
         /// <param name="action"></param>
         /// <param name="isRest"></param>
-        public static void GetMainBannerData(Action action, bool isRest = false)
+        public static void GetMainBannerData(Action action = null, bool isRest = false)
         {
             // Passing isRest as true drops the cached flag, which forces a fresh banner request
             // even after an earlier success.

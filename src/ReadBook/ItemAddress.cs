@@ -5,7 +5,7 @@ using Client;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using MessageData;
-using static MessageData.ReqShoppingAddressJsonTypes;
+using MessageData.ReqShoppingAddressJsonTypes;
 
 namespace ReadBook
 {

@@ -4,7 +4,6 @@ using Spine.Unity;
 using SuperScrollView;
 using System;
 using System.Collections.Generic;
-using Tobji.PickerWheel;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

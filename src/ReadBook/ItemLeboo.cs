@@ -3,7 +3,6 @@ using MessageData;
 using Spine.Unity;
 using SuperScrollView;
 using System;
-using Tobji.PickerWheel;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ using SolreLor;
 using UnityEngine;
 using UnityEngine.UI;
 using MessageData;
-using static MessageData.ReqShoppingMallJsonTypes;
+using MessageData.ReqShoppingMallJsonTypes;
 
 namespace ReadBook
 {

@@ -3,7 +3,6 @@ using SolreLor;
 using LitJson;
 using UnityEngine;
 using UnityEngine.Networking;
-using Interface.Log;
 
 namespace ReadBook
 {

@@ -1,4 +1,3 @@
-using GLFramework;
 using SolreLor;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SolreLor;
-using GLFramework;
 using Client;
 
 namespace ReadBook

@@ -5,12 +5,10 @@ using System.Linq;
 using SolreLor;
 using UnityEngine;
 using UnityEngine.UI;
-using GLWwiseKit;
 using MessageData;
-using DG.Tweening;
-using static MessageData.ReqTaskdetailsJsonTypes;
+using MessageData.ReqTaskdetailsJsonTypes;
 using SuperScrollView;
-using static MessageData.ReqBookRankingJsonTypes;
+using MessageData.ReqBookRankingJsonTypes;
 using UI = UnityEngine.UI;
 
 namespace ReadBook

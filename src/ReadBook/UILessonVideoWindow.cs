@@ -9,7 +9,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using static MessageData;
+using MessageData;
 
 namespace ReadBook
 {

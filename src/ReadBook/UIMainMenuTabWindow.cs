@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using SolreLor;
-using DG.Tweening;
 using MessageData;
 using Newtonsoft.Json;
 using Client;
@@ -488,7 +487,7 @@ namespace ReadBook
                 {
                     try
                     {
-                        NativePlugins.device.QuitApp();
+                        Client.NativePlugins.device.QuitApp();
                     }
                     catch (System.Exception e)
                     {

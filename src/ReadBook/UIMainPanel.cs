@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ActivityData;
 using SolreLor;
-using LuaInterface;
 using MessageData;
 using Newtonsoft.Json;
 using SuperScrollView;

@@ -1,6 +1,5 @@
 using SolreLor;
 using UnityEngine.UI;
-using Extends;
 using UnityEngine;
 using SuperScrollView;
 namespace ReadBook

@@ -46,7 +46,7 @@ namespace ReadBook
             
             // IsMyOther false means showing the student's own thoughts. AfterShow loads the own
             // list only while it stays false.
-            Utils.IsMyOther = false;
+            Client.Utils.IsMyOther = false;
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace ReadBook
             base.AfterShow();
             // When the flag is true, the list is expected to be filled by OnClickOthreStudent
             // instead.
-            if (!Utils.IsMyOther)
+            if (!Client.Utils.IsMyOther)
             {
                 RequestMyThinks(null);
             }
@@ -65,7 +65,7 @@ namespace ReadBook
 
         void OnClickBack()
         {
-            Utils.IsMyOther = false;
+            Client.Utils.IsMyOther = false;
             ToBack();
         }
 

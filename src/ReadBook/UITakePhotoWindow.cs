@@ -221,7 +221,7 @@ namespace ReadBook
                      // Unlike camera capture, this path updates the open windows with the picture
                      // before the upload is sent, so a failed upload still leaves the new picture
                      // on screen.
-                     filename = Utils.ConfigSaveDir + "/head.jpg";
+                     filename = Client.Utils.ConfigSaveDir + "/head.jpg";
                      // The waiting overlay is cleared before the null check, so a failed load does
                      // not leave it showing.
                      Canvas_Waiting.Show(false);
@@ -257,7 +257,7 @@ namespace ReadBook
                      {
                          registwin.SetHeadImg(spnew);
                      }
-                     Utils.UploadFiles(data, "head.jpg", filename, (str) =>
+                     Client.Utils.UploadFiles(data, "head.jpg", filename, (str) =>
                       {
                           Canvas_Waiting.Show(false);
                           Newtonsoft.Json.Linq.JObject data1 = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(str);
@@ -364,7 +364,7 @@ namespace ReadBook
         void OnClickTake()
         {
             // Both capture and gallery upload use the same static path.
-            filename = Utils.ConfigSaveDir + "/head.jpg";
+            filename = Client.Utils.ConfigSaveDir + "/head.jpg";
             // A capture runs only while the preview is playing. Otherwise there would be no live
             // frame to read.
             if (requestedWebCam != null && requestedWebCam.isPlaying == true)
@@ -413,7 +413,7 @@ namespace ReadBook
             this.gameObject.SetActive(false);
             // Open windows get the new picture only after the upload callback fires, while ToBack
             // below runs right away.
-            Utils.UploadFiles(data1, "head.jpg", filename, (str) =>
+            Client.Utils.UploadFiles(data1, "head.jpg", filename, (str) =>
             {
                 UIMyInFoWindow infowind = TSingleton<UIManager>.Singleton.GetWindow<UIMyInFoWindow>(UIWindowType.UI_MYINFO_WINDOW);
                 if (infowind != null)

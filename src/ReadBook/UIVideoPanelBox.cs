@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using static MessageData;
+using MessageData;
 
 namespace ReadBook
 {

@@ -1,12 +1,10 @@
 namespace ReadBook
 {
-    using Callback;
     using SolreLor;
     using UnityEngine;
     using UnityEngine.UI;
     using System;
     using LitJson;
-    using GLGamePlatform;
     using MessageData;
     using Newtonsoft.Json;
     using UnityEngine.Networking;

@@ -1,6 +1,5 @@
 using SolreLor;
 using LitJson;
-using DG.Tweening;
 using UnityEngine;
 using System;
 namespace SolreLor

@@ -460,7 +460,7 @@ namespace SolreLor
             }
         }
 
-        public void Pause(string clipName, bool bPause)
+        public void Pause(string clipName, bool bPause = true)
         {
             try
             {

@@ -2,7 +2,6 @@ using SolreLor;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UISystem;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

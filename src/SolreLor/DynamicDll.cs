@@ -144,10 +144,12 @@ namespace SolreLor
     {
         Heigh = 0,
         Normal = 1,
+        Immediately = 2,
     }
 
     public enum TEXT_TYPE
     {
+        NONE = -1,
         /// <summary>
         /// Unnumbered members take the previous value plus one, so CONFIRM is 1 and UPDATE_RETRY is
         /// 9. Keep the order if these numbers are stored or compared.
@@ -240,6 +242,8 @@ namespace ReadBook
         DISCUSSION,//晚自习
         MYTELLSTORY,
         SCHOOLLIVE,
+        MASTER,
+        COURSEKIT,
     }
 
     public enum HOMETYPE
@@ -347,7 +351,13 @@ namespace ReadBook
         WXPRROGARAM = 4,
         MYSYSTEM = 5,
         DISTRIBUTIONREADBOOK = 6,
-        DISTRIBUTIONSCHOOL = 7
+        DISTRIBUTIONSCHOOL = 7,
+        FIVEENGLISH = 8,
+        ONEENGLISH = 9,
+        PRIMARYENGLISH1 = 10,
+        PRIMARYENGLISH2 = 11,
+        CHINERSE = 12,
+        MATH = 13,
     }
 
     public enum KINDTYPE
@@ -457,7 +467,7 @@ namespace ReadBook
     #region video
     public enum VideoResolution
     {
-        NONE, FD, SD, HD
+        NONE, Auto, FD, SD, HD
     }
     public enum VideoSubTitleType
     {
@@ -601,5 +611,9 @@ namespace ReadBook
         ErrorAction = 2,
         SystemException = 3,
         SystemError = 4,
+        NORMAL = 5,
+        TIP = 6,
+        CONNECTION = 7,
+        WARN = 8,
     }
 }

@@ -1,5 +1,4 @@
 using SolreLor;
-using UISystem;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,6 +14,13 @@ namespace SolreLor
         CONFIRM = 1,
         CANCEL = 2,
         CLOSE = 4,
+        OK_CANCEL = CONFIRM | CANCEL,
+        CONFIRM_CANCEL = CONFIRM | CANCEL,
+        CANCELANDCONFIRMLFROM = CONFIRM | CANCEL,
+        DOUBLE = CONFIRM | CANCEL,
+        YESORNOORCANCLE = CONFIRM | CANCEL | CLOSE,
+        CONFIRM_CANCEL_IMG = CONFIRM | CANCEL | 8,
+        CONFIRM_ORANGE = CONFIRM | 16,
     }
 
     public enum DIALOG_TYPE
@@ -45,5 +52,7 @@ namespace SolreLor
         QA1 = 4,
         PRE = 5,
         ONLINE = 6,
+        HostType_Unknown = UNKNOW,
+        HostType_Online = ONLINE,
     }
 }

@@ -30,6 +30,14 @@ namespace SolreLor
             }
         }
 
+        /// <summary>
+        /// The same instance as Singleton, for callers that read the current data object.
+        /// </summary>
+        public static T Current()
+        {
+            return Singleton;
+        }
+
         protected virtual void InitSingleton()
         {
         }

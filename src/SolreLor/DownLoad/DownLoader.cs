@@ -1,5 +1,4 @@
 using SolreLor;
-using Proyecto26;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Belvaza;
-using Proyecto26;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
