@@ -31,7 +31,7 @@ namespace ReadBook
                     result[y * newWidth + x] = Color.Lerp(bottom, top, sourceY - y0);
                 }
             }
-            tex.Reinitialize(newWidth, newHeight);
+            tex.Resize(newWidth, newHeight);
             tex.SetPixels(result);
             tex.Apply();
         }

@@ -146,7 +146,7 @@ namespace ReadBook
         /// <summary>
         /// 刷新页面数据
         /// </summary>
-        public void OnRefresh(bool Buymode, string lastSelectedCourseID, string AdreviewStringID, string courseID, string TGId)
+        public void OnRefresh(bool Buymode, string lastSelectedCourseID, string AdreviewStringID = null, string courseID = null, string TGId = null)
         {
             // 微信下单
             if (Buymode)

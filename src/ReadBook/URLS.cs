@@ -4,56 +4,56 @@ namespace ReadBook
 {
     /// <summary>
     /// Addresses on the app's server, whose host comes from the native settings (api.xml). The
-    /// URL_ constants are paths of the older calls; ResManager.SendURLData joins them to the host.
-    /// The properties are addresses that callers use whole (uploads, pages, pictures), so they
-    /// are joined here.
+    /// URL_ constants are paths of the older calls, /api/ and the name with '_' as '/';
+    /// ResManager.SendURLData joins them to the host. The properties are addresses that callers
+    /// use whole (uploads, pages, pictures), so they are joined here.
     /// </summary>
     public static class URLS
     {
-        public const string URL_GetAllData = "/api/DengLu/GetAllData";
+        public const string URL_GetAllData = "/api/GetAllData";
         public const string URL_DengLu_XiuGaiZiLiao = "/api/DengLu/XiuGaiZiLiao";
         public const string URL_DengLu_QianDao = "/api/DengLu/QianDao";
         public const string URL_DengLu_KaiTongHuiYuan = "/api/DengLu/KaiTongHuiYuan";
-        public const string URL_DailyTasks = "/api/DengLu/DailyTasks";
-        public const string URL_fenxiangShare = "/api/DengLu/FenXiangShare";
-        public const string URL_HanJiaCourse = "/api/HanJia/Course";
-        public const string URL_HanJiaBuyCourse = "/api/HanJia/BuyCourse";
-        public const string URL_YinPinHistory = "/api/YinPin/History";
-        public const string URL_GETResult = "/api/PingCe/GetResult";
-        public const string URL_ClickVideo = "/api/ShiPin/ClickVideo";
-        public const string URL_WatchVideo = "/api/ShiPin/WatchVideo";
-        public const string URL_SaveCourseBookSort = "/api/KeCheng/SaveCourseBookSort";
-        public const string URL_2H5Info_CourseBook1 = "/api/KeCheng/H5InfoCourseBook";
+        public const string URL_DailyTasks = "/api/DailyTasks";
+        public const string URL_fenxiangShare = "/api/fenxiangShare";
+        public const string URL_HanJiaCourse = "/api/HanJiaCourse";
+        public const string URL_HanJiaBuyCourse = "/api/HanJiaBuyCourse";
+        public const string URL_YinPinHistory = "/api/YinPinHistory";
+        public const string URL_GETResult = "/api/GETResult";
+        public const string URL_ClickVideo = "/api/ClickVideo";
+        public const string URL_WatchVideo = "/api/WatchVideo";
+        public const string URL_SaveCourseBookSort = "/api/SaveCourseBookSort";
+        public const string URL_2H5Info_CourseBook1 = "/api/2H5Info/CourseBook1";
         public const string URL_HomePage_Advertisement = "/api/HomePage/Advertisement";
-        public const string URL_MyOrderList = "/api/DingDan/MyOrderList";
-        public const string URL_OrderDetails = "/api/DingDan/OrderDetails";
-        public const string URL_WeChatPlaceOrder = "/api/Pay/WeChatPlaceOrder";
-        public const string URL_AdvertisingWeChatPlaceOrder = "/api/Pay/AdvertisingWeChatPlaceOrder";
-        public const string URL_WeChatPay2 = "/api/Pay/WeChatPay";
+        public const string URL_MyOrderList = "/api/MyOrderList";
+        public const string URL_OrderDetails = "/api/OrderDetails";
+        public const string URL_WeChatPlaceOrder = "/api/WeChatPlaceOrder";
+        public const string URL_AdvertisingWeChatPlaceOrder = "/api/AdvertisingWeChatPlaceOrder";
+        public const string URL_WeChatPay2 = "/api/WeChatPay2";
         public const string URL_Pay_WeChatPayQuery = "/api/Pay/WeChatPayQuery";
-        public const string URL_IntegralForGoods = "/api/Mall/IntegralForGoods";
-        public const string URL_PersonalEffects = "/api/Mall/PersonalEffects";
-        public const string URL_MallPayQuery = "/api/Mall/MallPayQuery";
-        public const string URL_AddJiJianDiZhi = "/api/DiZhi/AddJiJianDiZhi";
-        public const string URL_UpdateJiJianDiZhi = "/api/DiZhi/UpdateJiJianDiZhi";
-        public const string URL_GetShareBook = "/api/GongDu/GetShareBook";
-        public const string URL_PostShareBook = "/api/GongDu/PostShareBook";
-        public const string URL_GongDu_19MyMinds_MyXiangFa = "/api/GongDu/MyXiangFa";
-        public const string URL_GongDu_20DeleteMyThink_XiangFaDel = "/api/GongDu/XiangFaDel";
-        public const string URL_GongDu_26FaBuXiangFa = "/api/GongDu/FaBuXiangFa";
-        public const string URL_GongDu_27PingLunHuiFu = "/api/GongDu/PingLunHuiFu";
-        public const string URL_GongDu_28ViewMyThink_MyPingLun = "/api/GongDu/MyPingLun";
-        public const string URL_GongDu_30DianZan = "/api/GongDu/DianZan";
-        public const string URL_GongDu_31PingLunDel = "/api/GongDu/PingLunDel";
+        public const string URL_IntegralForGoods = "/api/IntegralForGoods";
+        public const string URL_PersonalEffects = "/api/PersonalEffects";
+        public const string URL_MallPayQuery = "/api/MallPayQuery";
+        public const string URL_AddJiJianDiZhi = "/api/AddJiJianDiZhi";
+        public const string URL_UpdateJiJianDiZhi = "/api/UpdateJiJianDiZhi";
+        public const string URL_GetShareBook = "/api/GetShareBook";
+        public const string URL_PostShareBook = "/api/PostShareBook";
+        public const string URL_GongDu_19MyMinds_MyXiangFa = "/api/GongDu/19MyMinds/MyXiangFa";
+        public const string URL_GongDu_20DeleteMyThink_XiangFaDel = "/api/GongDu/20DeleteMyThink/XiangFaDel";
+        public const string URL_GongDu_26FaBuXiangFa = "/api/GongDu/26FaBuXiangFa";
+        public const string URL_GongDu_27PingLunHuiFu = "/api/GongDu/27PingLunHuiFu";
+        public const string URL_GongDu_28ViewMyThink_MyPingLun = "/api/GongDu/28ViewMyThink/MyPingLun";
+        public const string URL_GongDu_30DianZan = "/api/GongDu/30DianZan";
+        public const string URL_GongDu_31PingLunDel = "/api/GongDu/31PingLunDel";
 
         /// <summary>
         /// Uploads (multipart field "files"). The first three answer "files" as one path on the
         /// host, URL_17UploadFile as an array of whole addresses.
         /// </summary>
-        public static string URL_UploadTouXiang { get { return OnHost("/api/Upload/TouXiang"); } }
-        public static string URL_UploadZuoYe { get { return OnHost("/api/Upload/ZuoYe"); } }
-        public static string URL_UploadYinYue { get { return OnHost("/api/Upload/YinYue"); } }
-        public static string URL_17UploadFile { get { return OnHost("/api/Upload/File"); } }
+        public static string URL_UploadTouXiang { get { return OnHost("/api/UploadTouXiang"); } }
+        public static string URL_UploadZuoYe { get { return OnHost("/api/UploadZuoYe"); } }
+        public static string URL_UploadYinYue { get { return OnHost("/api/UploadYinYue"); } }
+        public static string URL_17UploadFile { get { return OnHost("/api/17UploadFile"); } }
 
         /// <summary>
         /// Sites that relative picture paths (starting with '/') are appended to.
@@ -75,7 +75,7 @@ namespace ReadBook
         public static string ORDERPATH { get { return OnHost("/h5/order.html?stuid="); } }
         public static string PATHURL { get { return OnHost("/h5/address.html?stuid="); } }
         public static string INVITESHARECUTOM { get { return OnHost("/h5/invite.html"); } }
-        public static string TIYANKE { get { return OnHost("/h5/tiyanke.html"); } }
+        public static string TIYANKE { get { return OnHost("/h5/tiyanke"); } }
         public static string EVALUATIONREPORT { get { return OnHost("/h5/report.html"); } }
         public static string BOOKSHARE { get { return OnHost("/h5/share/book.html?"); } }
         public static string ALTHOUGH { get { return OnHost("/h5/share/word.html?"); } }

@@ -366,7 +366,7 @@ namespace SolreLor
             Adapter.SetPhotoAllowEdting(allow);
         }
 
-        public void SeletePhoto(Action<string[]> finishAction, Action<int> failAction, bool multiselect)
+        public void SeletePhoto(Action<string[]> finishAction, Action<int> failAction, bool multiselect = true)
         {
             Adapter.SeletePhoto(finishAction, failAction, multiselect);
         }

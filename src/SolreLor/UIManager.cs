@@ -68,12 +68,17 @@ namespace SolreLor
                     LogUtils.LogError("ShowWindow: no prefab at " + prefabPath);
                     return null;
                 }
+                // Listed before InitUI runs, so a window that InitUI opens goes above this one.
                 mWindows[prefabPath] = window;
+                mShowWindows.Add(window);
                 window.Init(go, prefabPath);
             }
-            mShowWindows.Remove(window);
-            mShowWindows.Add(window);
-            window.transform.SetAsLastSibling();
+            else
+            {
+                mShowWindows.Remove(window);
+                mShowWindows.Add(window);
+                window.transform.SetAsLastSibling();
+            }
             window.Show(param);
             return (T)window;
         }

@@ -1,11 +1,23 @@
+using System;
+using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace SolreLor
 {
     /// <summary>
-    /// Pointer and drag listener component of the UI, an EventTrigger.
+    /// Component that hands the clicks its object receives to onClick. It takes clicks only, so
+    /// presses still reach the controls under it.
     /// </summary>
-    public class UnityEventListener : EventTrigger
+    public class UnityEventListener : MonoBehaviour, IPointerClickHandler
     {
+        public Action<BaseEventData> onClick;
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (onClick != null)
+            {
+                onClick(eventData);
+            }
+        }
     }
 }

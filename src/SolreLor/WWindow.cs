@@ -21,10 +21,27 @@ namespace SolreLor
 
         protected object mParam;
         protected DestroyCondition mDestroyCondition = DestroyCondition.Dont;
+        private bool mClickToBackFlag;
+        private UnityEventListener mClickListener;
+
         /// <summary>
-        /// A click on the window itself (not on one of its controls) runs ToBack.
+        /// Set true, a click on the window itself (not on one of its controls) runs ToBack; the
+        /// window listens for clicks from then on.
         /// </summary>
-        protected bool mClickToBack;
+        protected bool mClickToBack
+        {
+            get { return mClickToBackFlag; }
+            set
+            {
+                mClickToBackFlag = value;
+                if (value && mClickListener == null && gameObject != null)
+                {
+                    mClickListener = gameObject.AddComponent<UnityEventListener>();
+                    mClickListener.onClick = OnPointerClick;
+                }
+            }
+        }
+
         /// <summary>
         /// NeedBackRoot: the back key never closes this window (UIManager.OnEscPress).
         /// </summary>
@@ -49,9 +66,11 @@ namespace SolreLor
             get { return mDestroyCondition; }
         }
 
+        /// <summary>
+        /// No InitValue here: a window runs it on each show.
+        /// </summary>
         internal override void OnInited()
         {
-            gameObject.ListenerEvent(EventTriggerType.PointerClick, OnWindowClick);
         }
 
         internal override void OnGameObjectDestroyed()
@@ -142,14 +161,6 @@ namespace SolreLor
             if (onHideAction != null)
             {
                 onHideAction(PrefabPath);
-            }
-        }
-
-        private void OnWindowClick(BaseEventData eventData)
-        {
-            if (mClickToBack)
-            {
-                OnPointerClick(eventData);
             }
         }
     }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace RenderHeads.Media.AVProVideo
 {
-    public enum ErrorCode { None = 0, LoadFailed = 100, DecodeFailed = 200 }
+    public enum ErrorCode { None = 0, LoadFailed = 100 }
 
     public interface IMediaControl
     {
@@ -31,7 +31,7 @@ namespace RenderHeads.Media.AVProVideo
 
     public class MediaPlayer : MonoBehaviour
     {
-        public enum FileLocation { AbsolutePathOrURL, RelativeToProjectFolder, RelativeToStreamingAssetsFolder, RelativeToDataFolder, RelativeToPersistentDataFolder }
+        public enum FileLocation { AbsolutePathOrURL, RelativeToStreamingAssetsFolder }
 
         public class OptionsIOS
         {
@@ -42,7 +42,6 @@ namespace RenderHeads.Media.AVProVideo
         public string m_VideoPath;
         public bool m_AutoOpen = true;
         public bool m_AutoStart = true;
-        public bool m_Loop;
         public bool PauseMediaOnAppPause = true;
         public bool PlayMediaOnAppUnpause = true;
         public OptionsIOS PlatformOptionsIOS = new OptionsIOS();
@@ -68,8 +67,7 @@ namespace RenderHeads.Media.AVProVideo
             {
                 return false;
             }
-            string full = location == FileLocation.RelativeToStreamingAssetsFolder ? Path.Combine(Application.streamingAssetsPath, path)
-                : location == FileLocation.RelativeToPersistentDataFolder ? Path.Combine(Application.persistentDataPath, path) : path;
+            string full = location == FileLocation.RelativeToStreamingAssetsFolder ? Path.Combine(Application.streamingAssetsPath, path) : path;
             bool isUrl = full.Contains("://") && !full.StartsWith("file://", StringComparison.OrdinalIgnoreCase);
             if (!isUrl && !File.Exists(full.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(full).LocalPath : full))
             {
@@ -140,11 +138,6 @@ namespace RenderHeads.Media.AVProVideo
             mPlayback.timeMs += Time.deltaTime * 1000f;
             if (mPlayback.timeMs < mPlayback.durationMs)
             {
-                return;
-            }
-            if (m_Loop)
-            {
-                mPlayback.timeMs = 0f;
                 return;
             }
             mPlayback.timeMs = mPlayback.durationMs;

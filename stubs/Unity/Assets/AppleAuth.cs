@@ -7,10 +7,10 @@ using UnityEngine.StandIn;
 
 namespace AppleAuth.Enums
 {
-    public enum CredentialState { Revoked, Authorized, NotFound, Transferred }
+    public enum CredentialState { Revoked, Authorized, NotFound }
 
     [Flags]
-    public enum LoginOptions { None = 0, IncludeFullName = 1, IncludeEmail = 2 }
+    public enum LoginOptions { IncludeFullName = 1, IncludeEmail = 2 }
 
     public enum RealUserStatus { Unsupported, Unknown, LikelyReal }
 }
@@ -24,8 +24,6 @@ namespace AppleAuth.Interfaces
 
     public interface IPersonName
     {
-        string GivenName { get; }
-        string FamilyName { get; }
     }
 
     public interface IAppleIDCredential : ICredential
@@ -46,8 +44,6 @@ namespace AppleAuth.Interfaces
 
     public interface IAppleError
     {
-        int Code { get; }
-        string Domain { get; }
     }
 
     public interface IAppleAuthManager
@@ -64,7 +60,7 @@ namespace AppleAuth.Extensions
 {
     public static class PersonNameExtensions
     {
-        public static string ToLocalizedString(this IPersonName personName) { return (personName.GivenName + " " + personName.FamilyName).Trim(); }
+        public static string ToLocalizedString(this IPersonName personName) { return personName.ToString(); }
     }
 }
 
@@ -79,9 +75,7 @@ namespace AppleAuth
 {
     public class AppleAuthLoginArgs
     {
-        public readonly LoginOptions Options;
-
-        public AppleAuthLoginArgs(LoginOptions options) { Options = options; }
+        public AppleAuthLoginArgs(LoginOptions options) { }
     }
 
     public class AppleAuthQuickLoginArgs
@@ -152,12 +146,11 @@ namespace AppleAuth
 
         class AppleError : IAppleError
         {
-            public AppleError(int code) { Code = code; }
+            readonly int mCode;
 
-            public int Code { get; }
-            public string Domain { get { return "com.apple.AuthenticationServices.AuthorizationError"; } }
+            public AppleError(int code) { mCode = code; }
 
-            public override string ToString() { return "Error " + Code + " (" + Domain + "): the authorization was canceled"; }
+            public override string ToString() { return "Error " + mCode + " (com.apple.AuthenticationServices.AuthorizationError): the authorization was canceled"; }
         }
     }
 }

@@ -13,9 +13,7 @@ using UnityEngine.StandIn;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch, Options }
-
-    public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
+    public enum HTTPMethods { Get, Head, Post, Put, Delete }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
 
@@ -58,17 +56,17 @@ namespace BestHTTP
 
     public class HTTPResponse
     {
+        readonly byte[] mData;
+
         public int StatusCode { get; }
         public string Message { get; }
-        public byte[] Data { get; }
-        public bool IsSuccess { get { return (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304; } }
-        public string DataAsText { get { return Data == null ? null : Encoding.UTF8.GetString(Data); } }
+        public string DataAsText { get { return mData == null ? null : Encoding.UTF8.GetString(mData); } }
 
         internal HTTPResponse(int statusCode, string message, byte[] data)
         {
             StatusCode = statusCode;
             Message = message;
-            Data = data;
+            mData = data;
         }
     }
 
@@ -79,25 +77,18 @@ namespace BestHTTP
         HTTPMultiPartForm mForm;
         byte[] mEntityBody;
         string mEntityContentType;
-        CancellationTokenSource mCts;
-        volatile bool mAborted;
 
         public Uri Uri { get; }
         public HTTPMethods MethodType { get; set; }
-        public OnRequestFinishedDelegate Callback { get; set; }
         public OnUploadProgressDelegate OnUploadProgress { get; set; }
         public byte[] RawData { get; set; }
-        public HTTPFormUsage FormUsage { get; set; } = HTTPFormUsage.Automatic;
         public TimeSpan Timeout { get; set; } = HTTPManager.RequestTimeout;
-        public TimeSpan ConnectTimeout { get; set; } = HTTPManager.ConnectTimeout;
-        public HTTPProxy Proxy { get; set; } = HTTPManager.Proxy;
-        public HTTPRequestStates State { get; internal set; }
-        public Exception Exception { get; private set; }
+        internal TimeSpan ConnectTimeout { get; } = HTTPManager.ConnectTimeout;
+        internal HTTPProxy Proxy { get; } = HTTPManager.Proxy;
+        internal OnRequestFinishedDelegate Callback { get; }
         public HTTPResponse Response { get; internal set; }
 
         public HTTPRequest(Uri uri) : this(uri, HTTPMethods.Get, null) { }
-
-        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
 
         public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
         {
@@ -122,7 +113,7 @@ namespace BestHTTP
 
         /// <summary>
         /// The body as it will be sent: RawData, else the set form, else the added fields (multipart when
-        /// they hold binary data or the usage asks for it, url-encoded otherwise). Built once.
+        /// they hold binary data, url-encoded otherwise). Built once.
         /// </summary>
         public byte[] GetEntityBody()
         {
@@ -137,7 +128,7 @@ namespace BestHTTP
                 {
                     return null;
                 }
-                bool multipart = form == mForm || FormUsage == HTTPFormUsage.Multipart || (FormUsage == HTTPFormUsage.Automatic && form.HasBinary);
+                bool multipart = form == mForm || form.HasBinary;
                 mEntityBody = multipart ? form.EncodeMultipart(out mEntityContentType) : form.EncodeUrl(out mEntityContentType);
             }
             return mEntityBody;
@@ -145,7 +136,6 @@ namespace BestHTTP
 
         public HTTPRequest Send()
         {
-            State = HTTPRequestStates.Queued;
             var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
             byte[] body = MethodType == HTTPMethods.Get || MethodType == HTTPMethods.Head ? null : GetEntityBody();
             if (body != null)
@@ -171,53 +161,30 @@ namespace BestHTTP
                 message.Content.Headers.TryAddWithoutValidation("Content-Type", mEntityContentType);
             }
             HttpClient client = HTTPManager.Client(Proxy, ConnectTimeout);
-            mCts = new CancellationTokenSource(Timeout);
-            CancellationToken token = mCts.Token;
+            TimeSpan timeout = Timeout;
             Task.Run(async () =>
             {
                 HTTPResponse response = null;
-                HTTPRequestStates state;
-                Exception error = null;
                 try
                 {
-                    State = HTTPRequestStates.Processing;
-                    using (HttpResponseMessage reply = await client.SendAsync(message, token))
+                    using (var cts = new CancellationTokenSource(timeout))
+                    using (HttpResponseMessage reply = await client.SendAsync(message, cts.Token))
                     {
-                        byte[] data = await reply.Content.ReadAsByteArrayAsync(token);
+                        byte[] data = await reply.Content.ReadAsByteArrayAsync(cts.Token);
                         response = new HTTPResponse((int)reply.StatusCode, reply.ReasonPhrase, data);
                     }
-                    state = HTTPRequestStates.Finished;
-                }
-                catch (Exception e) when (mAborted)
-                {
-                    state = HTTPRequestStates.Aborted;
-                    error = e;
-                }
-                catch (OperationCanceledException e)
-                {
-                    state = e.InnerException is TimeoutException ? HTTPRequestStates.ConnectionTimedOut : HTTPRequestStates.TimedOut;
-                    error = e;
                 }
                 catch (Exception e)
                 {
-                    state = HTTPRequestStates.Error;
-                    error = e;
+                    UnityEngine.Debug.Log("HTTP request to " + Uri + " failed: " + e.Message);
                 }
                 MainThread.Post(() =>
                 {
-                    State = state;
-                    Exception = error;
                     Response = response;
                     Callback?.Invoke(this, response);
                 });
             });
             return this;
-        }
-
-        public void Abort()
-        {
-            mAborted = true;
-            mCts?.Cancel();
         }
 
         /// <summary>Writes the body in pieces and reports each piece to OnUploadProgress on the player loop.</summary>
@@ -258,8 +225,6 @@ namespace BestHTTP
 
 namespace BestHTTP.Forms
 {
-    public enum HTTPFormUsage { Automatic, UrlEncoded, Multipart }
-
     public class HTTPMultiPartForm
     {
         readonly List<(string name, string value, byte[] data, string fileName, string mimeType)> mFields = new List<(string, string, byte[], string, string)>();

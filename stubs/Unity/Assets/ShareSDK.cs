@@ -1,4 +1,4 @@
-// Stands in for ShareSDK for Unity (cn.sharesdk.unity3d): sign-in answers with the account in the settings WECHAT_ACCOUNT / QQ_ACCOUNT (an openid), else it is cancelled; shares are logged as the device was asked and answered as done.
+// Stands in for ShareSDK for Unity (cn.sharesdk.unity3d): sign-in answers with the account in the settings WECHAT_ACCOUNT / QQ_ACCOUNT (an openid), else it is cancelled; shares are logged as the device was asked.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,17 +9,14 @@ using UnityEngine.StandIn;
 
 namespace cn.sharesdk.unity3d
 {
-    public enum PlatformType { Unknown, SinaWeibo, QZone, WeChat, WeChatMoments, WeChatFavorites, QQ, Dingding }
+    public enum PlatformType { QZone, WeChat, WeChatMoments, QQ, Dingding }
 
-    public enum ResponseState { Begin, Success, Fail, Cancel }
+    public enum ResponseState { Success, Fail, Cancel }
 
     public static class ContentType
     {
-        public const int Auto = 0;
-        public const int Text = 1;
         public const int Image = 2;
         public const int Webpage = 4;
-        public const int MiniProgram = 10;
     }
 
     public class ShareContent
@@ -33,9 +30,6 @@ namespace cn.sharesdk.unity3d
         public void SetImageUrl(string imageUrl) { mContent["imageUrl"] = imageUrl; }
         public void SetImagePath(string imagePath) { mContent["imagePath"] = imagePath; }
         public void SetShareType(int shareType) { mContent["shareType"] = shareType; }
-        public void SetMiniProgramUserName(string userName) { mContent["wxUserName"] = userName; }
-        public void SetMiniProgramPath(string path) { mContent["wxPath"] = path; }
-        public void SetMiniProgramType(int type) { mContent["wxMiniProgramType"] = type; }
 
         public override string ToString() { return MiniJSON.jsonEncode(mContent); }
     }
@@ -71,7 +65,6 @@ namespace cn.sharesdk.unity3d
         public delegate void EventHandler(int reqID, ResponseState state, PlatformType type, Hashtable data);
 
         public EventHandler authHandler;
-        public EventHandler shareHandler;
         public EventHandler showUserHandler;
 
         /// <summary>Authorisations outlive the component, as the native SDK keeps them.</summary>
@@ -81,7 +74,7 @@ namespace cn.sharesdk.unity3d
         static string Account(PlatformType platform)
         {
             string key = platform == PlatformType.QQ || platform == PlatformType.QZone ? "QQ_ACCOUNT"
-                : platform == PlatformType.WeChat || platform == PlatformType.WeChatMoments || platform == PlatformType.WeChatFavorites ? "WECHAT_ACCOUNT" : null;
+                : platform == PlatformType.WeChat || platform == PlatformType.WeChatMoments ? "WECHAT_ACCOUNT" : null;
             string account = key == null ? null : Settings.Get(key, "");
             return string.IsNullOrEmpty(account) ? null : account;
         }
@@ -145,10 +138,8 @@ namespace cn.sharesdk.unity3d
 
         public int ShareContent(PlatformType platform, ShareContent content)
         {
-            int id = ++s_ReqId;
             DeviceLog.Write("share to " + platform + ": " + content);
-            MainThread.Post(() => shareHandler?.Invoke(id, ResponseState.Success, platform, null));
-            return id;
+            return ++s_ReqId;
         }
 
         public void openMiniProgram(string userName, string path, int miniProgramType)

@@ -7,9 +7,9 @@ namespace Spine
 {
     public class TrackEntry
     {
-        public int TrackIndex { get; internal set; }
-        public string AnimationName { get; internal set; }
-        public bool Loop { get; internal set; }
+        internal int TrackIndex;
+        internal string AnimationName;
+        internal bool Loop;
         internal int mSetFrame;
     }
 

@@ -30,7 +30,9 @@ public class WeChatPayManeger : MonoBehaviour
             }
             if (s_Singleton == null)
             {
-                s_Singleton = new GameObject(nameof(WeChatPayManeger)).AddComponent<WeChatPayManeger>();
+                GameObject go = new GameObject(nameof(WeChatPayManeger));
+                DontDestroyOnLoad(go);
+                s_Singleton = go.AddComponent<WeChatPayManeger>();
             }
             return s_Singleton;
         }
