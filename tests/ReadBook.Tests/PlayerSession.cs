@@ -28,7 +28,7 @@ public sealed class PlayerSession : IDisposable
     {
         Port = FreePort();
         Folder = Directory.CreateTempSubdirectory("readbook-").FullName;
-        server = Start(Path.Combine(Root, "stubs/Server/bin", Config, "net10.0/Server.dll"), Port.ToString(), null, null);
+        server = Start(Path.Combine(Root, "stubs/Server/bin", Config, "net10.0/ReadBookServer.dll"), Port.ToString(), null, null);
         WaitForServer();
 
         string assets = Path.Combine(Folder, "StreamingAssets");
