@@ -40,7 +40,6 @@ public sealed class PlayerSession : IDisposable
         {
             ["READBOOK_STREAMING_ASSETS"] = assets,
             ["READBOOK_DATA"] = Path.Combine(Folder, "data"),
-            ["READBOOK_FAST_CLOCK"] = "1",
         };
         foreach (var pair in settings ?? new())
         {

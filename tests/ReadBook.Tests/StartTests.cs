@@ -1,11 +1,15 @@
 global using Xunit;
+
 namespace ReadBook.Tests;
 
 public class StartTests
 {
     [Fact]
-    public void AppAssemblyLoads()
+    public void PlayerStartsToTheLoginWindow()
     {
-        Assert.NotNull(typeof(StartTests).Assembly);
+        using var session = new PlayerSession();
+        string screen = session.WaitFor("UILoginInterfaceWindow");
+        Assert.Contains("Phone [InputField]", screen);
+        Assert.Contains("BtnLogin [Button]", screen);
     }
 }
