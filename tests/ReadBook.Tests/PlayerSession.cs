@@ -31,8 +31,8 @@ public sealed class PlayerSession : IDisposable
         server = Start(Path.Combine(Root, "stubs/Server/bin", Config, "net10.0/ReadBookServer.dll"), Port.ToString(), null, null);
         WaitForServer();
 
-        string assets = Path.Combine(Folder, "StreamingAssets");
-        CopyFolder(Path.Combine(Root, "Assets/StreamingAssets"), assets);
+        CopyFolder(Path.Combine(Root, "Assets"), Path.Combine(Folder, "Assets"));
+        string assets = Path.Combine(Folder, "Assets/StreamingAssets");
         File.WriteAllText(Path.Combine(assets, "ReadBook/Config/api.xml"),
             File.ReadAllText(Path.Combine(Root, "Assets/StreamingAssets/ReadBook/Config/api.xml"))
                 .Replace("127.0.0.1:5080", "127.0.0.1:" + Port));

@@ -28,15 +28,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class AbstractEventData
-    {
-        public bool used { get; private set; }
-
-        public virtual void Use()
-        {
-            used = true;
-        }
-    }
+    public abstract class AbstractEventData { }
 
     public class BaseEventData : AbstractEventData
     {
@@ -52,10 +44,7 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public GameObject pointerPress { get; set; }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
         public int clickCount { get; set; }
         public InputButton button { get; set; }
         public Camera pressEventCamera { get { return null; } }

@@ -103,14 +103,12 @@ namespace UnityEngine.Networking
     /// <summary>Receives the whole body when the request ends.</summary>
     public class DownloadHandler : IDisposable
     {
-        public bool isDone { get; private set; }
         public virtual byte[] data { get; private set; }
         public string text { get { return data == null ? null : Encoding.UTF8.GetString(data); } }
 
         internal virtual void Receive(byte[] body, bool success)
         {
             data = body;
-            isDone = true;
         }
 
         public void Dispose() { }
@@ -244,15 +242,11 @@ namespace UnityEngine.Networking
 
         private static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         private readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        private Dictionary<string, string> m_ResponseHeaders;
         private CancellationTokenSource m_Cancel;
         private UnityWebRequestAsyncOperation m_Operation;
         private volatile float m_Progress;
         private volatile bool m_Aborted;
-        private long m_Received;
 
-        public UnityWebRequest() : this(null, kHttpVerbGET) { }
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
         public UnityWebRequest(string url, string method) : this(url, method, null, null) { }
 
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
@@ -275,7 +269,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public float downloadProgress { get { return isDone ? 1 : m_Progress; } }
-        public ulong downloadedBytes { get { return (ulong)Interlocked.Read(ref m_Received); } }
 
         public static UnityWebRequest Get(string uri)
         {
@@ -357,21 +350,6 @@ namespace UnityEngine.Networking
             m_Headers[name] = value;
         }
 
-        public string GetRequestHeader(string name)
-        {
-            return m_Headers.TryGetValue(name, out string v) ? v : null;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out string v) ? v : null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return m_ResponseHeaders;
-        }
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_Operation != null)
@@ -390,14 +368,12 @@ namespace UnityEngine.Networking
             long code = 0;
             byte[] body = null;
             string err = null;
-            Dictionary<string, string> headers = null;
             try
             {
                 Uri uri = new Uri(url);
                 if (uri.IsFile)
                 {
                     body = await File.ReadAllBytesAsync(uri.LocalPath, token);
-                    Interlocked.Exchange(ref m_Received, body.Length);
                 }
                 else
                 {
@@ -427,15 +403,6 @@ namespace UnityEngine.Networking
                     }
                     using HttpResponseMessage resp = await s_Client.SendAsync(msg, HttpCompletionOption.ResponseHeadersRead, token);
                     code = (long)resp.StatusCode;
-                    headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var h in resp.Headers)
-                    {
-                        headers[h.Key] = string.Join(", ", h.Value);
-                    }
-                    foreach (var h in resp.Content.Headers)
-                    {
-                        headers[h.Key] = string.Join(", ", h.Value);
-                    }
                     long? length = resp.Content.Headers.ContentLength;
                     MemoryStream ms = new MemoryStream();
                     using (Stream s = await resp.Content.ReadAsStreamAsync(token))
@@ -445,7 +412,6 @@ namespace UnityEngine.Networking
                         while ((n = await s.ReadAsync(buf, 0, buf.Length, token)) > 0)
                         {
                             ms.Write(buf, 0, n);
-                            Interlocked.Exchange(ref m_Received, ms.Length);
                             m_Progress = length > 0 ? Math.Min(1f, (float)ms.Length / length.Value) : 0.5f;
                             m_Operation.m_Progress = m_Progress;
                         }
@@ -469,17 +435,16 @@ namespace UnityEngine.Networking
             {
                 err = e.Message;
             }
-            MainThread.Post(() => Finish(code, body, err, headers));
+            MainThread.Post(() => Finish(code, body, err));
         }
 
-        private void Finish(long code, byte[] body, string err, Dictionary<string, string> headers)
+        private void Finish(long code, byte[] body, string err)
         {
             if (isDone)
             {
                 return;
             }
             responseCode = code;
-            m_ResponseHeaders = headers;
             error = err;
             result = err == null ? Result.Success : code >= 400 ? Result.ProtocolError : Result.ConnectionError;
             downloadHandler?.Receive(err == null || code >= 400 ? body : null, err == null);
@@ -496,7 +461,7 @@ namespace UnityEngine.Networking
             }
             m_Aborted = true;
             m_Cancel.Cancel();
-            Finish(0, null, "Request aborted", null);
+            Finish(0, null, "Request aborted");
         }
 
         public void Dispose()

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
         private Material m_Material;
 
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public virtual Texture mainTexture { get { return Texture2D.whiteTexture; } }
 
@@ -35,10 +34,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable { get; set; } = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     /// <summary>Keeps its text; the preferred size is measured with a plain glyph width (full width for CJK).</summary>
     public class Text : MaskableGraphic
@@ -60,12 +56,11 @@ namespace UnityEngine.UI
         }
 
         public int fontSize { get; set; } = 14;
-        public bool supportRichText { get; set; } = true;
         public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
 
         private string[] Lines
         {
-            get { return (supportRichText ? Regex.Replace(m_Text, "<[^>]*>", "") : m_Text).Split('\n'); }
+            get { return Regex.Replace(m_Text, "<[^>]*>", "").Split('\n'); }
         }
 
         private float Width(string line)
@@ -320,11 +315,6 @@ namespace UnityEngine.UI
             return Members.Exists(t => t.isOn);
         }
 
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return Members.FindAll(t => t.isOn);
-        }
-
         public void SetAllTogglesOff(bool sendCallback = true)
         {
             bool old = allowSwitchOff;
@@ -392,12 +382,6 @@ namespace UnityEngine.UI
             set { Set(value); }
         }
 
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-        }
-
         private void Set(float input)
         {
             float v = Mathf.Clamp(input, minValue, maxValue);
@@ -454,8 +438,6 @@ namespace UnityEngine.UI
         private Vector2 m_Position = new Vector2(0, 1);
 
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
         public Vector2 velocity { get; set; }
 
         public RectTransform content
@@ -502,22 +484,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return m_Position.x; }
-            set { normalizedPosition = new Vector2(value, m_Position.y); }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return m_Position.y; }
-            set { normalizedPosition = new Vector2(m_Position.x, value); }
-        }
-
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
-        }
     }
 
     public class Dropdown : Selectable
