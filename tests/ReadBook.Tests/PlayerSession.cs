@@ -76,6 +76,17 @@ public sealed class PlayerSession : IDisposable
 
     public string Screen() => Send("screen");
 
+    /// <summary>Logs in with phone and password through the login window and waits for the main menu.</summary>
+    public string LogIn(string phone = "13800000001", string password = "reader01")
+    {
+        WaitFor("UILoginInterfaceWindow");
+        Send("type Parent/Phone " + phone);
+        Send("type Parent/Password " + password);
+        Send("tap Agreement/Toggle");
+        Send("tap BtnLogin");
+        return WaitFor("UIMainMenuTabWindow/dikuang/item_0");
+    }
+
     /// <summary>Waits (game time) until the screen shows the text, as the app gets its replies.</summary>
     public string WaitFor(string text, int seconds = 20)
     {

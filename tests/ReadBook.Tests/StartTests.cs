@@ -13,3 +13,19 @@ public class StartTests
         Assert.Contains("BtnLogin [Button]", screen);
     }
 }
+
+public class MainMenuTests
+{
+    [Fact]
+    public void TabsSwitchBetweenHomeCoursesAndMine()
+    {
+        using var session = new PlayerSession();
+        Assert.Contains("UIMainPanel", session.LogIn());
+        session.Send("tap dikuang/item_1");
+        Assert.Contains("UILessonDiscussPanel/Parent/MyPanel", session.WaitFor("UILessonDiscussPanel"));
+        session.Send("tap dikuang/item_3");
+        string mine = session.WaitFor("UIMinePanel");
+        Assert.Contains("text_name [Text] \"小明\"", mine);
+        Assert.DoesNotContain("UILessonDiscussPanel", mine);
+    }
+}
