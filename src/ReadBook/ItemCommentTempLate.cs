@@ -324,6 +324,7 @@ namespace ReadBook
                 {
                     btn.enabled = true;
                     option.mQuestionList.seleceID += "," + option.mOption.Id;
+                    tAnswerItemSelect.AnswerList = option.mQuestionList.seleceID.Substring(1);
                     if (option.mOption.IsRight != "1")
                     {
                         // isMultiple counts selected wrong options; it must be zero for a full
@@ -351,6 +352,7 @@ namespace ReadBook
             {
                 // Removes this id with its leading comma from the selection list.
                 option.mQuestionList.seleceID = option.mQuestionList.seleceID.Replace("," + option.mOption.Id, string.Empty);
+                tAnswerItemSelect.AnswerList = string.IsNullOrEmpty(option.mQuestionList.seleceID) ? string.Empty : option.mQuestionList.seleceID.Substring(1);
                 if (option.mOption.IsRight == "1")
                 {
                     // The selected-correct count is kept from going below zero.

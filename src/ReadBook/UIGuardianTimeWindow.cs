@@ -180,13 +180,13 @@ namespace ReadBook
         }
         /// <summary>
         /// Acts only after all four digits are entered; the code is compared as a four-character
-        /// string with the stored GuardianPWD preference.
+        /// string with the PIN stored under the student ID.
         /// </summary>
         private void OnOKClick()
         {
             if (PwdIndex == 5)
             {
-                if ((Pwd1.text + Pwd2.text + Pwd3.text + Pwd4.text) != PlayerPrefs.GetString("GuardianPWD"))
+                if ((Pwd1.text + Pwd2.text + Pwd3.text + Pwd4.text) != PlayerPrefs.GetString(GameDataManager.Instance.GetDefsData().StudentID))
                 {
                     PwdDoesNotMatch.GetComponent<Text>().text = "输入错误，请重新输入";
                     Pwd1.text = "";

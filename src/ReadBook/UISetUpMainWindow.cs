@@ -228,7 +228,8 @@ namespace ReadBook
 
         /// <summary>
         /// isOn false means eye protection is being turned on: "False" is saved and the
-        /// eye-protection window opens. isOn true saves "True" and hides that window.
+        /// eye-protection window opens. isOn true saves "True" and hides that window. Either way
+        /// EyeshieldMgr is switched too, which keeps the 30-minute reminder.
         /// </summary>
         private void OnToggleEyeProtectionClick(Toggle toggle, bool isOn)
         {
@@ -236,6 +237,7 @@ namespace ReadBook
             {
                 PlayerPrefs.SetString("toggle_EyeProtection", "False");
                 UIManager.Singleton.ShowWindow<UIEyeprotectionWindow>(UIWindowType.UI_EYE_PROTECTION_WINDOW);
+                TSingleton<EyeshieldMgr>.Singleton.Save(true);
                 toggle.transform.parent.Find("text_main").GetComponent<Text>().text = "已开启";
                 toggle.transform.parent.Find("text_main").GetComponent<Text>().color = new Color(95f / 255f, 195f / 255f, 58f / 255f);
             }
@@ -245,6 +247,7 @@ namespace ReadBook
                 toggle.transform.parent.Find("text_main").GetComponent<Text>().color = new Color(166f / 255f, 166f / 255f, 166f / 255f);
                 PlayerPrefs.SetString("toggle_EyeProtection", "True");
                 UIManager.Singleton.HideWindows<UIEyeprotectionWindow>(true);
+                TSingleton<EyeshieldMgr>.Singleton.Save(false);
             }
         }
 

@@ -4,7 +4,7 @@ namespace SolreLor
 {
     /// <summary>
     /// A plain object that wraps one GameObject of the UI (a prefab instance or an object already
-    /// in the scene). Made through Create, it runs InitUI, AddEvent and InitValue once, joins the
+    /// in the scene). Made through Create, it runs InitUI, InitValue and AddEvent once, joins the
     /// ObjectManager (which calls Update/LateUpdate/AppPause of those that ask for it) and leaves
     /// it when the GameObject is destroyed, calling OnDestroy.
     /// </summary>
@@ -99,23 +99,15 @@ namespace SolreLor
             go.AddComponent<WObjectHolder>().Owner = this;
             TSingleton<ObjectManager>.Singleton.Add(this);
             InitUI();
+            // InitValue makes the parts that AddEvent hooks up (VideoPlayerWindow's player and skins).
+            InitValue();
             AddEvent();
-            OnInited();
         }
 
         internal void Init(GameObject go, string prefabPath)
         {
             PrefabPath = prefabPath;
             Init(go);
-        }
-
-        /// <summary>
-        /// Last step of Init. A plain object sets its values here once; a window does it on each
-        /// show instead.
-        /// </summary>
-        internal virtual void OnInited()
-        {
-            InitValue();
         }
 
         /// <summary>

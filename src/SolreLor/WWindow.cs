@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 namespace SolreLor
 {
     /// <summary>
-    /// A window: InitUI and AddEvent run once when it is made, then each show runs InitValue,
+    /// A window: InitUI, InitValue and AddEvent run once when it is made, then each show runs
     /// OnShow, activates it and runs AfterShow; each hide deactivates it, runs OnHide and raises
     /// onHideAction with its prefab path. Windows opened through UIManager.ShowWindow are kept by
     /// path; a hidden one is kept for the next show unless mDestroyCondition is Immediate.
@@ -66,13 +66,6 @@ namespace SolreLor
             get { return mDestroyCondition; }
         }
 
-        /// <summary>
-        /// No InitValue here: a window runs it on each show.
-        /// </summary>
-        internal override void OnInited()
-        {
-        }
-
         internal override void OnGameObjectDestroyed()
         {
             TSingleton<UIManager>.Singleton.RemoveWindow(this);
@@ -90,7 +83,6 @@ namespace SolreLor
         /// </summary>
         public override void Show()
         {
-            InitValue();
             OnShow();
             base.Show();
             AfterShow();

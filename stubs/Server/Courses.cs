@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -251,6 +252,25 @@ namespace ReadBookServer
             }
             o.Books.AddRange(ids);
             return Env("99999", "选购成功", null);
+        }
+
+        /// <summary>
+        /// The order page (URLS.BOOKPAYHTML): the courses, the total and the student's addresses. Choosing an address tells the
+        /// app it is set (hybird://method/addressexit), as the page's script does.
+        /// </summary>
+        private string OrderPage(string stuId, string courseIds, string ggid)
+        {
+            Ad ad = S.AdById(ggid);
+            var ids = Ids(courseIds);
+            var courses = ids.Count > 0 ? ids.Select(S.CourseById).Where(c => c != null).ToList() : AdCourses(ad);
+            decimal amount = ad != null && ids.Count == 0 && F(ad, "SalesWay") == "1" ? Money(F(ad, "NowPrice")) : courses.Sum(c => Money(c.TruePrice));
+            var html = new StringBuilder("<html><body><h1>订单确认</h1>");
+            courses.ForEach(c => html.Append("<p>" + WebUtility.HtmlEncode(c.Name) + " ￥" + c.TruePrice + "</p>"));
+            html.Append("<p>合计 ￥" + MoneyText(amount) + "</p>");
+            var addresses = S.Addresses.Where(x => x.StuId.ToString() == stuId).ToList();
+            addresses.ForEach(x => html.Append("<a href=\"hybird://method/addressexit?id=" + x.Id + "\">" + WebUtility.HtmlEncode("寄到 " + x.Name + " " + x.Mobile + " "
+                + x.Province + x.City + x.District + x.Detail) + "</a>"));
+            return html.Append(addresses.Count == 0 ? "<p>请添加收货地址</p></body></html>" : "</body></html>").ToString();
         }
 
         /// <summary>An unpaid order for the given courses, or the promotion's courses; a course already held answers 40005.</summary>

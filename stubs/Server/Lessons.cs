@@ -121,7 +121,7 @@ namespace ReadBookServer
                 Book b = S.BookById(q["BookId"]) ?? throw new Fail("0", "图书不存在");
                 return Ok(D("url", QrFor("http://" + q.Http.Request.Host.Value + "/h5/siwei?courseid=" + q["CourseId"] + "&bookid=" + b.Id + "&stuid=" + Me(q).Id)));
             });
-            Old("GetShareBook", q => Rows(D("NowPage", Me(q).ReadPages.TryGetValue(q["FreeBookId"], out int page) ? page.ToString() : "")));
+            Old("GetShareBook", q => Rows(D("NowPage", Me(q).ReadPages.GetValueOrDefault(q["FreeBookId"]).ToString())));
             Old("PostShareBook", q =>
             {
                 Account a = Me(q);

@@ -337,7 +337,7 @@ namespace ReadBookServer
             throw new Fail("0", "no such test route");
         }
 
-        /// <summary>GET of media named in the seed data, of uploads (and their "s/" thumbnails), of QR images and of the H5/help pages.</summary>
+        /// <summary>GET of media named in the seed data and of uploads (both with their "s/" thumbnails), of QR images and of the H5/help pages.</summary>
         private async Task<bool> ServeFile(HttpContext ctx, string path)
         {
             while (path.StartsWith("/api/", StringComparison.OrdinalIgnoreCase))
@@ -359,7 +359,7 @@ namespace ReadBookServer
                     data = Png(text, 8);
                     type = "image/png";
                 }
-                else if (S.Media.Contains(path))
+                else if (S.Media.Contains(path) || S.Media.Contains(path.Replace("/s/", "/")))
                 {
                     if (ext == ".png" || ext == ".jpg" || ext == ".jpeg")
                     {
@@ -376,6 +376,11 @@ namespace ReadBookServer
                         data = Encoding.UTF8.GetBytes(path);
                         type = ext == ".srt" ? "text/plain" : "video/mp4";
                     }
+                }
+                else if (path.Equals("/h5/bookpay.html", StringComparison.OrdinalIgnoreCase))
+                {
+                    data = Encoding.UTF8.GetBytes(OrderPage(ctx.Request.Query["stuid"], ctx.Request.Query["courseid"], ctx.Request.Query["ggid"]));
+                    type = "text/html; charset=utf-8";
                 }
                 else if (path.StartsWith("/help/") || path.StartsWith("/h5/"))
                 {

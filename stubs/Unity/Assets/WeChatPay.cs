@@ -1,4 +1,6 @@
-// Stands in for the WeChat pay SDK bridge (WeChatPayManeger, WeChatPayment on "WeChatComponent"): no wallet is attached, so a payment is answered as cancelled unless a test sets WeChatPayStandIn.PayAnswer.
+// Stands in for the WeChat pay SDK bridge (WeChatPayManeger, WeChatPayment on "WeChatComponent"): no wallet is attached, so a payment is answered as cancelled
+// unless the setting WECHAT_PAY_ANSWER (or a test, through WeChatPayStandIn.PayAnswer) names another answer. No money moves: with answer 0 the app asks
+// its server, which says unpaid until a test marks the order paid.
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -8,7 +10,7 @@ namespace UnityEngine.StandIn
     /// <summary>Test hook: the code the wallet answers a payment with (0 paid, -1 failed, -2 cancelled). Unpaid unless a test changes it.</summary>
     public static class WeChatPayStandIn
     {
-        public static int PayAnswer = -2;
+        public static int PayAnswer = int.TryParse(Settings.Get("WECHAT_PAY_ANSWER", "-2"), out int answer) ? answer : -2;
     }
 }
 

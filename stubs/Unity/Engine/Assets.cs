@@ -63,7 +63,7 @@ namespace UnityEngine
             string name = Path.GetFileNameWithoutExtension(path ?? "");
             if (type == null || type == typeof(Object) || type == typeof(GameObject))
             {
-                return GameObject.MakeAsset(name);
+                return Rows(GameObject.MakeAsset(name));
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -97,6 +97,26 @@ namespace UnityEngine
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = name;
             return o;
+        }
+
+        // What a prefab lays out that the code counts (childCount) instead of finding by name, and the asset
+        // components it puts on its objects: Assets/Prefabs/NAME.txt, one "PATH" or "PATH : Type" a line.
+        static GameObject Rows(GameObject go)
+        {
+            var file = Path.Combine(Application.dataPath, "Prefabs", go.name + ".txt");
+            foreach (var line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+            {
+                var parts = line.Split(" : ");
+                if (line.Trim().Length > 0 && !line.StartsWith("#"))
+                {
+                    var t = go.transform.Find(parts[0].Trim());
+                    if (parts.Length > 1)
+                    {
+                        t.gameObject.AddComponent(typeof(Object).Assembly.GetType(parts[1].Trim(), true));
+                    }
+                }
+            }
+            return go;
         }
     }
 

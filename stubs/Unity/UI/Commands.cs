@@ -1,5 +1,6 @@
 // Stands in for the device's screen, finger and keys: the commands the Player reads from stdin between frames.
-//   tap PATH          press, release and click as a finger does (Button, Toggle, EventTrigger, pointer handlers)
+//   tap PATH          press, release and click as a finger does (Button, Toggle, EventTrigger, pointer handlers);
+//                     an object scaled to 0 (or under one) has no size on the screen, so a finger cannot reach it
 //   type PATH TEXT    set an InputField's text (onValueChanged) and end the edit (onEndEdit); PATH may be "quoted",
 //                     TEXT is the rest of the line ("quoted" to keep outer spaces or give "")
 //   key NAME          one frame of Input.GetKeyDown(KeyCode.NAME)
@@ -247,6 +248,14 @@ namespace UnityEngine.StandIn
             if (go == null || InputOff(output))
             {
                 return;
+            }
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (t.localScale.x == 0 || t.localScale.y == 0)
+                {
+                    output.WriteLine("! not shown (scaled to 0): " + path);
+                    return;
+                }
             }
             PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1 };
             GameObject pressed = Handler<IPointerDownHandler>(go);
