@@ -383,10 +383,11 @@ namespace ReadBook
         }
         private void OnCCOkClick()
         {
-            // Only top-level files in PicRes are deleted; subfolders and their files stay. The
-            // label is set to "0M" without measuring the folder again, and the toast is shown even
-            // when the folder does not exist.
-            var speechPath = Application.persistentDataPath + "/PicRes";
+            // Only top-level files of the cache folder (the one the label measures, where
+            // downloads are kept) are deleted; subfolders and their files stay. The label is set
+            // to "0M" without measuring the folder again, and the toast is shown even when the
+            // folder does not exist.
+            var speechPath = PathUtils.TempPath;
             if (System.IO.Directory.Exists(speechPath))
             {
                 System.IO.DirectoryInfo destdir = new System.IO.DirectoryInfo(speechPath);

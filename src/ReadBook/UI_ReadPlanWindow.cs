@@ -118,7 +118,7 @@ namespace ReadBook
 
             if (textTime.text.Length > 66)
             {
-                string str2 = mTextTimeLope.text.Substring(11, 49);
+                string str2 = textTime.text.Substring(11, 49);
                 str2 = str2 + "…";
                 textTime.text = str2;
             }

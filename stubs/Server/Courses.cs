@@ -207,12 +207,13 @@ namespace ReadBookServer
             Book b = S.BooksOf(c, a).Find(x => x.Id == q["bookid"]) ?? throw new Fail("0", "课程中没有这本书");
             var books = S.BooksOf(c, a);
             int done = b.Plans.Count(p => S.Ended(a, p));
+            // A live lesson's room (StudyUrl) reads "0" until the lesson begins.
             var plans = b.Plans.Select((p, i) =>
             {
                 Lesson l = a.Lessons.GetValueOrDefault(p.Id);
                 bool ended = S.Ended(a, p);
                 return D("Id", p.Id, "BookPlanName", p.Name, "StudyZhouQi", b.StudyZhouQi, "PlanIntroduce", p.Intro, "DayIndex", (i + 1).ToString(), "ShowType", p.ShowType,
-                    "StudyTime", p.StudyBeginDate, "IsStudy", l?.Watched == true ? "1" : "0", "StudyUrl", p.StudyUrl, "Gradle", b.Grade, "VideoImg", p.VideoImg, "IsLock", "0",
+                    "StudyTime", p.StudyBeginDate, "IsStudy", l?.Watched == true ? "1" : "0", "StudyUrl", (p.ShowType == "2" || p.ShowType == "11") && !ended ? "0" : p.StudyUrl, "Gradle", b.Grade, "VideoImg", p.VideoImg, "IsLock", "0",
                     "VideoId", p.VideoId, "Duration", p.Paper?.Duration ?? p.Duration, "IsEnd", ended ? "1" : "0", "IsCePing", p.Paper == null || ended ? "1" : "0",
                     "BeginTime", p.BeginTime, "IsWatchVideo", l?.Watched == true ? "1" : "0", "BeginThenAdd", p.StudyBeginDate, "StudyBeginDate", p.StudyBeginDate,
                     "PlanNum", b.Plans.Count.ToString(), "StudyNum", Learners(b).ToString(), "BookGrade", b.Grade, "BookType", b.Type, "BookDetail", b.Detail,

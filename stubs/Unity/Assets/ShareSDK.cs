@@ -1,9 +1,11 @@
-// Stands in for ShareSDK for Unity (cn.sharesdk.unity3d): sign-in answers with the account in the settings WECHAT_ACCOUNT / QQ_ACCOUNT (an openid), else it is cancelled; shares are logged as the device was asked.
+// Stands in for ShareSDK for Unity (cn.sharesdk.unity3d): sign-in answers with the account in the settings WECHAT_ACCOUNT / QQ_ACCOUNT (an openid), else it is cancelled; shares are logged as the device was asked, and the chat app then has the screen for SHARE_SECONDS (real seconds, default 0) while the app is paused.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Encodings.Web;
 using System.Text.Json;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -139,7 +141,16 @@ namespace cn.sharesdk.unity3d
         public int ShareContent(PlatformType platform, ShareContent content)
         {
             DeviceLog.Write("share to " + platform + ": " + content);
+            AppPause(true);
+            double.TryParse(Settings.Get("SHARE_SECONDS", "0"), NumberStyles.Float, CultureInfo.InvariantCulture, out double away);
+            Task.Delay(TimeSpan.FromSeconds(Math.Max(0, away))).ContinueWith(_ => AppPause(false));
             return ++s_ReqId;
+        }
+
+        /// <summary>The phone tells the app it goes to the background or comes back, as its native side does.</summary>
+        static void AppPause(bool pause)
+        {
+            NativeMessage.Send("ClientApp", "ClientCallBack", "{\"funName\":\"OnApplicationPause\",\"params\":{\"bPause\":\"" + (pause ? "1" : "0") + "\"}}");
         }
 
         public void openMiniProgram(string userName, string path, int miniProgramType)

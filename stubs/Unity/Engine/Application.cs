@@ -52,7 +52,10 @@ namespace UnityEngine
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static NetworkReachability internetReachability
+        {
+            get { return Enum.TryParse(Settings.Get("NETWORK", "ReachableViaLocalAreaNetwork"), true, out NetworkReachability n) ? n : NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static string version { get { return Settings.Get("VERSION", "1.0.0"); } }

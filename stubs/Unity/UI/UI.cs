@@ -196,7 +196,10 @@ namespace UnityEngine.UI
         {
             get
             {
-                if (!m_GroupSet && transform.parent != null && transform.parent.TryGetComponent(out ToggleGroup parentGroup))
+                // Unset, it is the ToggleGroup on its parent, or on the parent's parent (a group over a row panel of toggles).
+                Transform parent = transform.parent;
+                if (!m_GroupSet && parent != null && (parent.TryGetComponent(out ToggleGroup parentGroup)
+                    || (parent.parent != null && parent.parent.TryGetComponent(out parentGroup))))
                 {
                     return parentGroup;
                 }
@@ -272,9 +275,17 @@ namespace UnityEngine.UI
                 List<Toggle> list = new List<Toggle>(m_Toggles);
                 foreach (Transform child in transform)
                 {
-                    if (child.TryGetComponent(out Toggle t) && t.group == this && !list.Contains(t))
+                    var near = new List<Transform> { child };
+                    foreach (Transform grandchild in child)
                     {
-                        list.Add(t);
+                        near.Add(grandchild);
+                    }
+                    foreach (Transform n in near)
+                    {
+                        if (n.TryGetComponent(out Toggle t) && t.group == this && !list.Contains(t))
+                        {
+                            list.Add(t);
+                        }
                     }
                 }
                 return list;
