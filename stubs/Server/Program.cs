@@ -15,7 +15,8 @@
 // READBOOK_SERVER_DATA, else data/ beside the binary.
 // Test-only routes (the app never calls them): /__test/pay?order=TRADENO|DINGDANID marks an order
 // paid (the only way a course is bought), /__test/state dumps the state, /__test/clock?days=N moves
-// the server's clock, /__test/comment?zuoyeid=&content=&rating= adds a teacher's review.
+// the server's clock, /__test/comment?zuoyeid=&content=&rating= adds a teacher's review,
+// /__test/tokens forgets every token (as a restart of the backend does), /__test/freeze?id=N freezes an account.
 // POST /h5/tiyanke?studentid=N is what the free trial-lesson H5 page (URLS.TIYANKE) does: it gives
 // the free trial course (price 0) once.
 using System;
@@ -257,7 +258,9 @@ namespace ReadBookServer
                 }
                 q.User = byToken ?? byId;
             }
-            if (q.User != null && q.User.Frozen)
+            // A frozen account's token still lets the token-free calls through: they check the account
+            // they are asked for (after a logout the app asks a token for stuid 0 with the old one).
+            if (q.User != null && q.User.Frozen && kind != TokenFree)
             {
                 throw new Fail("10004", "账号已冻结");
             }
@@ -333,6 +336,13 @@ namespace ReadBookServer
                     h.Comments.Add(new Comment { Content = q["content"], AddTime = S.NowStr, Teacher = q["teacher"] });
                     h.Rating = q.Int("rating", h.Rating);
                     return Ok(h);
+                case "tokens":
+                    S.Tokens.Clear();
+                    return Ok(D());
+                case "freeze":
+                    Account f = S.Acc(q["id"]) ?? throw new Fail("0", "no such account");
+                    f.Frozen = true;
+                    return Ok(D());
             }
             throw new Fail("0", "no such test route");
         }

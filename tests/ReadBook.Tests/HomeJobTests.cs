@@ -12,6 +12,18 @@ public class HomeJobTests
 
     static int Count(string screen, string text) => Regex.Matches(screen, Regex.Escape(text)).Count;
 
+    /// <summary>Sends a touch, again while the app holds input off for a request in flight.</summary>
+    static string Touch(PlayerSession session, string command)
+    {
+        string reply = session.Send(command);
+        for (int i = 0; i < 40 && reply.Contains("! input off"); i++)
+        {
+            session.Send("wait 0.25");
+            reply = session.Send(command);
+        }
+        return reply;
+    }
+
     /// <summary>Waits (game time) until the server's state holds it.</summary>
     static JsonNode Until(PlayerSession session, Func<JsonNode, bool> done)
     {
@@ -37,7 +49,7 @@ public class HomeJobTests
         Assert.Contains("GroupBtnPanel(Clone)/GroupBtn/introduce [Button]", screen);
         Assert.Contains("GroupBtnPanel(Clone)/GroupBtn/DailyTasks [Button]", screen);
         // Sections in the order trial, promotion, system, optional, each followed by its cards.
-        string[] order = { "\"体验课\"", "\"阅读体验课\"", "\"促销课\"", "\"名著精读+识字课 套餐\"", "\"系统课\"", "\"名著精读·三年级\"", "\"自选课\"", "\"自选好书课\"" };
+        string[] order = { "\"体验课\"", "\"阅读体验课\"", "\"促销课\"", "\"名著精读+识字课 套餐\"", "\"系统课\"", "\"名著精读·三年级\"", "\"自选课\"", "\"自选好书课\"", "\"识字课/体验课完整版 任选\"" };
         int at = screen.IndexOf("GroupBtnPanel(Clone)");
         foreach (string text in order)
         {
@@ -48,7 +60,6 @@ public class HomeJobTests
         Assert.Contains(Text(Home + "SellBookItem(Clone)/BookIcon/titlebgNew/booknameParent/BookName", "阅读体验课"), screen);
         Assert.Contains(Text(Home + "SellBookItem1(Clone)/Content/PriceObject/Text", "限售100  已售30"), screen);
         Assert.DoesNotContain("寒假阅读营", screen);
-        Assert.DoesNotContain("识字课/体验课完整版 任选", screen);
     }
 
     [Fact]
@@ -57,13 +68,13 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("自选好书课");
-        session.Send("tap dikuang/item_1");
+        Touch(session, "tap dikuang/item_1");
         session.WaitFor("UILessonDiscussPanel");
-        session.Send("tap dikuang/item_0");
-        session.Send("tap dikuang/item_0");
+        Touch(session, "tap dikuang/item_0");
+        Touch(session, "tap dikuang/item_0");
         session.Send("wait 1");
         string screen = session.Screen();
-        Assert.Equal(1, Count(screen, "\"自选课\""));
+        Assert.Equal(1, Count(screen, Text("LessonSystem(Clone)/Text", "自选课")));
         Assert.Equal(1, Count(screen, "\"自选好书课\""));
     }
 
@@ -84,7 +95,12 @@ public class HomeJobTests
                 {
                     continue;
                 }
-                string reply = session.Send("tap Content/Item" + m.Groups[1].Value);
+                string reply = Touch(session, "tap Content/Item" + m.Groups[1].Value);
+                if (reply.Contains("! no such object"))
+                {
+                    opened.Remove(banner);
+                    break;
+                }
                 if (banner == 1)
                 {
                     Assert.Contains("[device] open WeChat mini program gh_readbook_mall path pages/index/index", reply);
@@ -95,7 +111,7 @@ public class HomeJobTests
                 Assert.DoesNotContain("WebUrlPanel/buy/btn_buy", screen);
                 Assert.Contains(banner == 0 ? "[device] web view load " + session.Url("/h5/detail.html?ggid=11")
                     : "[device] web view load https://activity.example/summer-reading.html", session.Log);
-                session.Send("tap WebUrlPanel/Button");
+                Touch(session, "tap WebUrlPanel/Button");
                 break;
             }
             session.Send("wait 0.5");
@@ -109,7 +125,7 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("名著精读+识字课 套餐");
-        session.Send("tap SellBookItem1(Clone)/BookBtn#1");
+        Touch(session, "tap SellBookItem1(Clone)/BookBtn#1");
         string screen = session.WaitFor("WebDetailPanel/Text");
         Assert.Contains(Text("WebDetailPanel/Text", "名著精读+识字课 套餐"), screen);
         Assert.Contains("WebDetailPanel/buy/btn_buy [Button]", screen);
@@ -117,7 +133,7 @@ public class HomeJobTests
         JsonNode state = Until(session, s => s["Ads"].AsArray().Any(a => (string)a["Fields"]["Id"] == "5" && (string)a["Fields"]["Sold"] != "30"));
         string sold = (string)state["Ads"].AsArray().First(a => (string)a["Fields"]["Id"] == "5")["Fields"]["Sold"];
         Assert.InRange(int.Parse(sold), 31, 39);
-        session.Send("tap WebDetailPanel/Button");
+        Touch(session, "tap WebDetailPanel/Button");
         Assert.Contains(Text(Home + "SellBookItem1(Clone)/Content/PriceObject/Text", "限售100  已售" + sold), session.Screen());
     }
 
@@ -127,18 +143,20 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("GroupBtn/introduce");
-        session.Send("tap GroupBtn/introduce");
+        Touch(session, "tap GroupBtn/introduce");
         string screen = session.WaitFor("AllScrollView/Viewport/Content/CourseItem(Clone)/CouresName");
+        Assert.Contains("AllPanel/Panel/Toggle2 [Toggle on]", screen);
         Assert.Contains("\"名著精读·三年级\"", screen);
         Assert.DoesNotContain("\"一字一词·识字课\"", screen);
 
-        session.Send("tap dikuang/item_0");
-        session.Send("tap GroupBtn/Assessment");
+        Touch(session, "tap dikuang/item_0");
+        Touch(session, "tap GroupBtn/Assessment");
         screen = session.WaitFor("\"一字一词·识字课\"");
+        Assert.Contains("AllPanel/Panel/Toggle3 [Toggle on]", screen);
         Assert.DoesNotContain("\"名著精读·三年级\"", screen);
 
-        session.Send("tap dikuang/item_0");
-        session.Send("tap GroupBtn/DailyTasks");
+        Touch(session, "tap dikuang/item_0");
+        Touch(session, "tap GroupBtn/DailyTasks");
         Assert.Contains(Text("WebCommonPanel/Text", "如何上课"), session.WaitFor("WebCommonPanel"));
         Assert.Contains("[device] web view load " + session.Url("/help/ruhexue.shtml"), session.Log);
     }
@@ -148,21 +166,21 @@ public class HomeJobTests
     {
         using var session = new PlayerSession();
         session.WaitFor("UILoginInterfaceWindow");
-        session.Send("type Parent/Phone 13900000077");
-        session.Send("type Parent/Password trial77");
-        session.Send("tap Agreement/Toggle");
-        session.Send("tap BtnLogin");
+        Touch(session, "type Parent/Phone 13900000077");
+        Touch(session, "type Parent/Password trial77");
+        Touch(session, "tap Agreement/Toggle");
+        Touch(session, "tap BtnLogin");
         session.WaitFor("UIRegisterGuideWindow");
-        session.Send("tap top/NoGuide");
+        Touch(session, "tap top/NoGuide");
         session.WaitFor("UIMainMenuTabWindow/BG/Golesson");
-        session.Send("tap BG/Golesson");
+        Touch(session, "tap BG/Golesson");
         Assert.Contains(Text("WebCommonPanel/Text", "免费领取体验课"), session.WaitFor("WebCommonPanel"));
         string id = session.State()["Accounts"].AsArray().First(a => (string)a["Phone"] == "13900000077")["Id"].ToString();
         Assert.Contains("[device] web view load " + session.Url("/h5/tiyanke?mobile=13900000077&studentid=" + id), session.Log);
 
         // What the page does when the child claims the lesson there.
         session.Http.PostAsync(session.Url("/h5/tiyanke?studentid=" + id), null).Result.EnsureSuccessStatusCode();
-        session.Send("tap WebCommonPanel/Button");
+        Touch(session, "tap WebCommonPanel/Button");
         string screen = session.WaitFor("MyScrollView/Viewport/Content/CourseItem(Clone)/CouresName");
         Assert.Contains("\"阅读体验课\"", screen);
         Assert.DoesNotContain("UIMainMenuTabWindow/BG/Golesson", screen);
@@ -173,19 +191,19 @@ public class HomeJobTests
     {
         using var session = new PlayerSession();
         session.LogIn();
-        session.Send("tap dikuang/item_3");
+        Touch(session, "tap dikuang/item_3");
         session.WaitFor("ContactInformation/btnSetUp");
-        session.Send("tap ContactInformation/btnSetUp");
-        session.Send("tap btn_Logout/btn_AboutUs");
+        Touch(session, "tap ContactInformation/btnSetUp");
+        Touch(session, "tap btn_Logout/btn_AboutUs");
         session.WaitFor("UIMainMenuTabWindow/BG/Golesson");
-        session.Send("tap BG/Golesson");
+        Touch(session, "tap BG/Golesson");
         Assert.Contains("UILoginInterfaceWindow/top/btn_Back [Button]", session.WaitFor("UILoginInterfaceWindow"));
         Assert.DoesNotContain("WebCommonPanel", session.Screen());
 
         // Xiaoming already has courses: after logging in no page opens.
-        session.Send("type Parent/Phone 13800000001");
-        session.Send("type Parent/Password reader01");
-        session.Send("tap BtnLogin");
+        Touch(session, "type Parent/Phone 13800000001");
+        Touch(session, "type Parent/Password reader01");
+        Touch(session, "tap BtnLogin");
         for (int i = 0; i < 40 && session.Screen().Contains("UILoginInterfaceWindow"); i++)
         {
             session.Send("wait 0.25");
@@ -203,19 +221,18 @@ public class HomeJobTests
         using var session = new PlayerSession(new() { ["MEDIA_SECONDS"] = "2" });
         session.LogIn();
         session.WaitFor("GroupBtn/FreeZone");
-        session.Send("tap GroupBtn/FreeZone");
-        string screen = session.WaitFor("\"名师小课\"");
+        Touch(session, "tap GroupBtn/FreeZone");
+        string screen = session.WaitFor("\"88人学习  共2节\"");
         Assert.Contains("\"150人学习\"", screen);
-        Assert.Contains("\"88人学习  共2节\"", screen);
 
-        session.Send("tap ContentItem(Clone)/bg#2");
+        Touch(session, "tap ContentItem(Clone)/bg#2");
         screen = session.WaitFor("\"如何写读后感\"");
         Assert.Contains(Text("UIFreeLessonDetailWindow/parent/Top/name", "名师小课"), screen);
         Assert.Contains(Text("UIFreeLessonDetailWindow/parent/Bottom/serializeChapter", "共2讲/已更新2讲"), screen);
         Assert.Contains(Text("UIFreeLessonDetailWindow/parent/Bottom/peopleIcon/peopleNum", "151人学习"), screen);
         Assert.Equal(151, (int)session.State()["FreeZones"].AsArray().First(z => (string)z["Fields"]["Id"] == "82")["StudyNum"]);
 
-        session.Send("tap DetailItem(Clone)/bg#1");
+        Touch(session, "tap DetailItem(Clone)/bg#1");
         Assert.Contains("UIFreeZoneVideoWindow/ui_lesson_Video/btn_back", session.WaitFor("UIFreeZoneVideoWindow"));
         Assert.Contains("Play video by avpro url :" + session.Url("/media/free-9021.mp4"), session.Log);
         Until(session, s => s["Accounts"].AsArray().First(a => (int)a["Id"] == 101)["FreeStudied"].AsArray().Any(k => (string)k == "902:9021"));
@@ -228,11 +245,11 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("GroupBtn/FreeZone");
-        session.Send("tap GroupBtn/FreeZone");
+        Touch(session, "tap GroupBtn/FreeZone");
         session.WaitFor("\"名师直播回放\"");
-        session.Send("tap ContentItem(Clone)/bg#1");
+        Touch(session, "tap ContentItem(Clone)/bg#1");
         session.WaitFor("\"下期直播：怎样读童话\"");
-        session.Send("tap DetailItem(Clone)/bg#2");
+        Touch(session, "tap DetailItem(Clone)/bg#2");
         string screen = session.Screen();
         Assert.Contains(Text("Toast/mPrefab/Text", "等待开课"), screen);
         Assert.DoesNotContain("UIFreeZoneVideoWindow", screen);

@@ -14,36 +14,58 @@ public class LessonJobTests
     {
         var session = new PlayerSession(settings);
         session.LogIn(phone, password);
-        session.Send("tap dikuang/item_1");
+        Tap(session, "dikuang/item_1");
         session.WaitFor("CourseItem(Clone)/ButtonEx");
-        session.Send("tap CourseItem(Clone)/ButtonEx#1");
+        Tap(session, "CourseItem(Clone)/ButtonEx#1");
         session.WaitFor("BookItem(Clone)/bg");
         beforeBook?.Invoke(session);
-        session.Send("tap BookItem(Clone)/bg#1");
+        Tap(session, "BookItem(Clone)/bg#1");
         session.WaitFor("第4课 三打白骨精");
         return session;
     }
 
-    static JsonNode Account(PlayerSession session, int id)
+    /// <summary>Taps, again while the app has input off for a request in flight.</summary>
+    static void Tap(PlayerSession session, string path)
     {
-        return session.State()["Accounts"].AsArray().First(a => (int)a["Id"] == id);
+        for (int i = 0; i < 40 && session.Send("tap " + path).StartsWith("! input off"); i++)
+        {
+            session.Send("wait 0.25");
+        }
+    }
+
+    /// <summary>What the server holds for 小红 under <paramref name="path"/>, once her request has reached it.</summary>
+    static JsonNode Held(PlayerSession session, params string[] path)
+    {
+        for (int i = 0; ; i++)
+        {
+            JsonNode node = session.State()["Accounts"].AsArray().First(a => (int)a["Id"] == 102);
+            foreach (string key in path)
+            {
+                node = node?[key];
+            }
+            if (node != null || i == 50)
+            {
+                return node;
+            }
+            Thread.Sleep(100);
+        }
     }
 
     [Fact]
     public void LessonVideoPlaysAndTheServerRecordsTheWatch()
     {
         using var session = OpenBook(new() { ["MEDIA_SECONDS"] = "4" });
-        session.Send("tap item_template(Clone)/bg#2");
+        Tap(session, "item_template(Clone)/bg#2");
         session.WaitFor("UILessonVideoWindow/ui_lesson_Video/btn_back");
-        session.Send("tap VideoPlayerWindow/Animations");
+        Tap(session, "VideoPlayerWindow/Animations");
         Assert.Contains("Skin/up/bg/Text [Text] \"第2课 大闹天宫\"", session.Screen());
 
         session.WaitFor("恭喜你看完本节课程,快去完成作业检验学习效果吧!");
-        JsonNode lesson = Account(session, 102)["Lessons"]["3012"];
+        JsonNode lesson = Held(session, "Lessons", "3012");
         Assert.True((bool)lesson["Watched"]);
         Assert.True((int)lesson["Seconds"] > 0);
 
-        session.Send("tap VideoPanel/Animation/Layout/mCancel");
+        Tap(session, "VideoPanel/Animation/Layout/mCancel");
         string list = session.WaitFor("WorkBtnFlat");
         Assert.DoesNotContain("UILessonVideoWindow", list);
     }
@@ -52,9 +74,9 @@ public class LessonJobTests
     public void LessonWithHomeworkDueAsksBeforeReplaying()
     {
         using var session = OpenBook(null, "13800000001", "reader01");
-        session.Send("tap item_template(Clone)/bg#1");
+        Tap(session, "item_template(Clone)/bg#1");
         session.WaitFor("恭喜你成功完成本课次视频学习，是否去做作业检测学习效果？");
-        session.Send("tap DialogBox/Animation/Layout/mCancel");
+        Tap(session, "DialogBox/Animation/Layout/mCancel");
         session.WaitFor("UILessonVideoWindow/ui_lesson_Video/TV_bg/TV");
     }
 
@@ -62,12 +84,12 @@ public class LessonJobTests
     public void CastingFindsNoTvAndSendsNoCastLog()
     {
         using var session = OpenBook();
-        session.Send("tap item_template(Clone)/bg#2");
+        Tap(session, "item_template(Clone)/bg#2");
         session.WaitFor("ui_lesson_Video/TV_bg/TV");
-        session.Send("tap TV_bg/TV");
+        Tap(session, "TV_bg/TV");
         session.WaitFor("LebooBG/ResetAgain [Button]");
         Assert.Contains("[device] screen cast search: no device", session.Log);
-        session.Send("tap LebooBG/GoAcccpt");
+        Tap(session, "LebooBG/GoAcccpt");
         session.WaitFor("没有设备！");
         Assert.DoesNotContain(" cast ", session.State()["Log"].ToJsonString());
     }
@@ -76,9 +98,9 @@ public class LessonJobTests
     public void CastingOnMobileDataAsksForWifi()
     {
         using var session = OpenBook(new() { ["NETWORK"] = "ReachableViaCarrierDataNetwork" });
-        session.Send("tap item_template(Clone)/bg#2");
+        Tap(session, "item_template(Clone)/bg#2");
         session.WaitFor("ui_lesson_Video/TV_bg/TV");
-        session.Send("tap TV_bg/TV");
+        Tap(session, "TV_bg/TV");
         session.WaitFor("当前网络为移动网络，请连接WIFI！");
         Assert.DoesNotContain("screen cast search", session.Log);
     }
@@ -87,10 +109,10 @@ public class LessonJobTests
     public void LiveLessonOpensTheRoomWithTheChildsName()
     {
         using var session = OpenBook();
-        session.Send("tap item_template(Clone)/bg#3");
+        Tap(session, "item_template(Clone)/bg#3");
         session.WaitFor("WebLivePanel/Text [Text] \"第3课 直播答疑\"");
         Assert.Contains("[device] web view load https://live.example/index.html?courseid=room3013&nickname=%e5%b0%8f%e7%ba%a2", session.Log);
-        session.Send("tap WebLivePanel/Button");
+        Tap(session, "WebLivePanel/Button");
         Assert.DoesNotContain("WebLivePanel", session.Screen());
     }
 
@@ -100,7 +122,7 @@ public class LessonJobTests
         // The server's clock goes back to the morning before the live lesson (2024-09-05 19:00).
         string days = Math.Floor((new DateTime(2024, 9, 5, 8, 0, 0) - DateTime.Now).TotalDays).ToString(CultureInfo.InvariantCulture);
         using var session = OpenBook(beforeBook: s => s.Http.GetStringAsync(s.Url("/__test/clock?days=" + days)).Wait());
-        session.Send("tap item_template(Clone)/bg#3");
+        Tap(session, "item_template(Clone)/bg#3");
         session.WaitFor("直播尚未开始！");
         Assert.DoesNotContain("web view load", session.Log);
     }
@@ -109,33 +131,28 @@ public class LessonJobTests
     public void MidtermIsMarkedByTheServerAndOpensTheReport()
     {
         using var session = OpenBook();
-        session.Send("tap item_template(Clone)/bg#4");
+        Tap(session, "item_template(Clone)/bg#4");
         session.WaitFor("本次测评包括4道小题，测试时间15分钟，满分100分。");
-        session.Send("tap Btn_Start");
+        Tap(session, "Btn_Start");
         session.WaitFor("TimerBg/Text [Text] \"1/4\"");
         // Options in screen order: #1-3 question 1, #4-5 question 2, #6-7 question 3, #8-10 question 4 (two right answers).
         foreach (string pick in new[] { "1", "4", "7" })
         {
-            session.Send("tap Picture(Clone)/Image#" + pick);
-            session.Send("tap ButtonPanel/Next");
+            Tap(session, "Picture(Clone)/Image#" + pick);
+            Tap(session, "ButtonPanel/Next");
             session.Send("wait 1.2");
         }
-        session.Send("tap Picture(Clone)/Image#8");
-        session.Send("tap Picture(Clone)/Image#9");
+        Tap(session, "Picture(Clone)/Image#8");
+        Tap(session, "Picture(Clone)/Image#9");
         Assert.Contains("ButtonPanel/Next/Text [Text] \"提交\"", session.Screen());
-        session.Send("tap ButtonPanel/Next");
+        Tap(session, "ButtonPanel/Next");
         session.WaitFor("UIAnsweEndWindow/parent/bg/Bg_Down/ButtonPanel/SeeReport");
 
-        JsonNode paper = null;
-        for (int i = 0; i < 50 && paper == null; i++)
-        {
-            paper = Account(session, 102)["Papers"]["3014"];
-            Thread.Sleep(100);
-        }
+        JsonNode paper = Held(session, "Papers", "3014");
         Assert.Equal("25,25,0,25", (string)paper["Score"]);
         Assert.Equal("80141,80142", (string)paper["Answers"][3]["AnswerList"]);
 
-        session.Send("tap SeeReport");
+        Tap(session, "SeeReport");
         session.WaitFor("测评报告");
         Assert.Contains("GeneralizationScoreresult=25&InferScoreresult=25&FeelScoreresult=0&AppreciateScoreresult=25", session.Log);
     }
@@ -144,11 +161,11 @@ public class LessonJobTests
     public void MidtermWantsAnAnswerBeforeTheNextQuestion()
     {
         using var session = OpenBook();
-        session.Send("tap item_template(Clone)/bg#4");
+        Tap(session, "item_template(Clone)/bg#4");
         session.WaitFor("Btn_Start");
-        session.Send("tap Btn_Start");
+        Tap(session, "Btn_Start");
         session.WaitFor("TimerBg/Text [Text] \"1/4\"");
-        session.Send("tap ButtonPanel/Next");
+        Tap(session, "ButtonPanel/Next");
         string screen = session.Screen();
         Assert.Contains("请作答本题", screen);
         Assert.Contains("TimerBg/Text [Text] \"1/4\"", screen);
@@ -158,12 +175,12 @@ public class LessonJobTests
     public void AudioBookPlaysNextKeepsItsPlaceAndFloatsOverTheMenu()
     {
         using var session = OpenBook();
-        session.Send("tap Panel/ListenBook");
+        Tap(session, "Panel/ListenBook");
         session.WaitFor("LessonAudioName [Text] \"01 第一回 灵根孕育源流出\"");
-        session.Send("tap bgBtn/BtnNext");
+        Tap(session, "bgBtn/BtnNext");
         session.WaitFor("LessonAudioName [Text] \"02 第二回 悟彻菩提真妙理\"");
-        session.Send("tap bgBtn/TimedPlay");
-        session.Send("tap Panel/Min15");
+        Tap(session, "bgBtn/TimedPlay");
+        Tap(session, "Panel/Min15");
         Assert.Contains("播放15分钟后关闭", session.Screen());
 
         session.Send("wait 6");
@@ -171,9 +188,9 @@ public class LessonJobTests
         JsonNode prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(session.Folder, "data/PlayerPrefs.json")));
         Assert.Equal(session.Url("/media/audio-3102.wav"), (string)prefs["strings"][session.Url("/media/book-301.png")]);
 
-        session.Send("tap AudioBg/btn_back");
+        Tap(session, "AudioBg/btn_back");
         session.WaitFor("mWindowTop/AudioBtn [Button]");
-        session.Send("tap mWindowTop/AudioBtn");
+        Tap(session, "mWindowTop/AudioBtn");
         string back = session.Screen();
         Assert.DoesNotContain("mWindowTop/AudioBtn", back);
         Assert.Contains("LessonAudioName [Text] \"02 第二回 悟彻菩提真妙理\"", back);
@@ -183,9 +200,9 @@ public class LessonJobTests
     public void AudioBookPreviousOnTheFirstChapterStaysThere()
     {
         using var session = OpenBook();
-        session.Send("tap Panel/ListenBook");
+        Tap(session, "Panel/ListenBook");
         session.WaitFor("LessonAudioName [Text] \"01 第一回 灵根孕育源流出\"");
-        session.Send("tap bgBtn/BtnPrev");
+        Tap(session, "bgBtn/BtnPrev");
         session.Send("wait 1");
         Assert.Contains("LessonAudioName [Text] \"01 第一回 灵根孕育源流出\"", session.Screen());
     }

@@ -16,7 +16,8 @@ public sealed class PlayerSession : IDisposable
     static readonly string Config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
 
     readonly Process server;
-    readonly Process player;
+    Process player;
+    readonly Dictionary<string, string> env;
     readonly StringBuilder log = new();
     readonly Queue<string> lines = new();
     readonly object gate = new();
@@ -36,20 +37,33 @@ public sealed class PlayerSession : IDisposable
         File.WriteAllText(Path.Combine(assets, "ReadBook/Config/api.xml"),
             File.ReadAllText(Path.Combine(Root, "Assets/StreamingAssets/ReadBook/Config/api.xml"))
                 .Replace("127.0.0.1:5080", "127.0.0.1:" + Port));
-        var env = new Dictionary<string, string>
+        env = new Dictionary<string, string>
         {
             ["READBOOK_STREAMING_ASSETS"] = assets,
             ["READBOOK_DATA"] = Path.Combine(Folder, "data"),
         };
         foreach (var pair in settings ?? new())
         {
-            env["READBOOK_" + pair.Key] = pair.Value;
+            // "{folder}" in a value stands for this session's folder (test files written there at test time).
+            env["READBOOK_" + pair.Key] = pair.Value.Replace("{folder}", Folder);
         }
         player = Start(Path.Combine(Root, "Player/bin", Config, "net10.0/Player.dll"), "", env, OnLine);
     }
 
     /// <summary>Sends one command and returns its reply, up to the line ".".</summary>
     public string Send(string command, int timeoutSeconds = 60)
+    {
+        // The app turns input off while a request is in flight: a touch waits for it as a finger would.
+        string reply = SendOnce(command, timeoutSeconds);
+        for (int i = 0; i < 100 && reply.StartsWith("! input off"); i++)
+        {
+            Thread.Sleep(100);
+            reply = SendOnce(command, timeoutSeconds);
+        }
+        return reply;
+    }
+
+    string SendOnce(string command, int timeoutSeconds)
     {
         player.StandardInput.WriteLine(command);
         player.StandardInput.Flush();
@@ -75,6 +89,23 @@ public sealed class PlayerSession : IDisposable
     }
 
     public string Screen() => Send("screen");
+
+    /// <summary>Quits the Player and starts it again on the same data folder, as the phone reopens the app.</summary>
+    public void Restart()
+    {
+        player.StandardInput.WriteLine("quit");
+        player.StandardInput.Flush();
+        if (!player.WaitForExit(10000))
+        {
+            player.Kill(true);
+        }
+        player.WaitForExit();
+        lock (gate)
+        {
+            lines.Clear();
+        }
+        player = Start(Path.Combine(Root, "Player/bin", Config, "net10.0/Player.dll"), "", env, OnLine);
+    }
 
     /// <summary>Logs in with phone and password through the login window and waits for the main menu.</summary>
     public string LogIn(string phone = "13800000001", string password = "reader01")
