@@ -18,22 +18,13 @@ public class HomeworkJobTests
     {
         var session = new PlayerSession(settings);
         session.LogIn();
-        Do(session, "tap dikuang/item_1");
+        session.Send("tap dikuang/item_1");
         session.WaitFor("CourseItem(Clone)/ButtonEx");
-        Do(session, "tap CourseItem(Clone)/ButtonEx#1");
+        session.Send("tap CourseItem(Clone)/ButtonEx#1");
         session.WaitFor("BookItem(Clone)/bg");
-        Do(session, "tap BookItem(Clone)/bg#" + book);
+        session.Send("tap BookItem(Clone)/bg#" + book);
         session.WaitFor("item_template(Clone)/ItemName");
         return session;
-    }
-
-    /// <summary>Sends a tap or type; again once the app turns input back on (it is off while a request runs).</summary>
-    static void Do(PlayerSession session, string command)
-    {
-        for (int i = 0; i < 40 && session.Send(command).StartsWith("! input off"); i++)
-        {
-            session.Send("wait 0.25");
-        }
     }
 
     /// <summary>Waits (game time) until the server's state holds it.</summary>
@@ -65,29 +56,29 @@ public class HomeworkJobTests
         File.WriteAllBytes(Path.Combine(session.Folder, "photo.png"), Photo);
         File.WriteAllBytes(Path.Combine(session.Folder, "voice.wav"), Voice);
 
-        Do(session, "tap item_template(Clone)/RowBtn#1");
-        Do(session, "tap item_template(Clone)/WorkBtn");
+        session.Send("tap item_template(Clone)/RowBtn#1");
+        session.Send("tap item_template(Clone)/WorkBtn");
         session.WaitFor("item_4(Clone)/PhotoBtn1");
-        Do(session, "type item_2(Clone)/InputField 石猴很勇敢");
-        Do(session, "tap PhotoBtn1");
+        session.Send("type item_2(Clone)/InputField 石猴很勇敢");
+        session.Send("tap PhotoBtn1");
         session.WaitFor("PhotoBtn1/RawImage/CloseBtn");
-        Do(session, "tap item_5(Clone)/ButtonEx");
+        session.Send("tap item_5(Clone)/ButtonEx");
         session.WaitFor("\"作业上传成功\"");
         Until(session, s => Homework(s, "3011") != null);
 
-        Do(session, "tap item_template(Clone)/RowBtn#2");
-        Do(session, "tap item_template(Clone)/WorkBtn");
+        session.Send("tap item_template(Clone)/RowBtn#2");
+        session.Send("tap item_template(Clone)/WorkBtn");
         session.WaitFor("item_6(Clone)/RecordBtn");
-        Do(session, "type item_2(Clone)/InputField 悟空大闹天宫");
-        Do(session, "tap RecordBtn");
+        session.Send("type item_2(Clone)/InputField 悟空大闹天宫");
+        session.Send("tap RecordBtn");
         session.Send("wait 2");
-        Do(session, "tap PauseRecordBtn");
+        session.Send("tap PauseRecordBtn");
         session.Send("wait 0.5");
         for (int i = 0; i < 40 && session.Screen().Contains("UISubmitHomeworkWindow/parent/Anim"); i++)
         {
             session.Send("wait 0.25");  // the recording is still uploading
         }
-        Do(session, "tap item_5(Clone)/ButtonEx");
+        session.Send("tap item_5(Clone)/ButtonEx");
         Until(session, s => Homework(s, "3012") != null);
         return session;
     }
@@ -112,11 +103,11 @@ public class HomeworkJobTests
     public void PhotoHomeworkWithoutAPhotoIsNotSent()
     {
         using var session = OpenBook(1);
-        Do(session, "tap item_template(Clone)/RowBtn#1");
-        Do(session, "tap item_template(Clone)/WorkBtn");
+        session.Send("tap item_template(Clone)/RowBtn#1");
+        session.Send("tap item_template(Clone)/WorkBtn");
         session.WaitFor("item_4(Clone)/PhotoBtn1");
-        Do(session, "type item_2(Clone)/InputField 石猴很勇敢");
-        Do(session, "tap item_5(Clone)/ButtonEx");
+        session.Send("type item_2(Clone)/InputField 石猴很勇敢");
+        session.Send("tap item_5(Clone)/ButtonEx");
         Assert.Contains("UISubmitHomeworkWindow", session.WaitFor("\"请上传作业图片\""));
         Assert.Null(Homework(session.State(), "3011"));
     }
@@ -125,28 +116,28 @@ public class HomeworkJobTests
     public void HomeworkWallAndMyHomeworkListItAndALikeCountsOnce()
     {
         using var session = SubmitPhotoAndVoice();
-        Do(session, "tap BookDes/Panel/ReadRank");
+        session.Send("tap BookDes/Panel/ReadRank");
         string wall = session.WaitFor("孙悟空大闹天宫，我最喜欢他的勇敢。");
         Assert.Contains("UIMyHomeWorkWindow/top/Text [Text] \"作业墙\"", wall);
         Assert.Contains("观察很仔细，写得很好！", wall);
-        Do(session, "tap ItemHomeWorkWall0(Clone)/parent/BtnPanel/btn_zan#3");
+        session.Send("tap ItemHomeWorkWall0(Clone)/parent/BtnPanel/btn_zan#3");
         Assert.Contains("btn_zan/Title [Text] \"1\"", session.WaitFor("\"点赞成功\""));
         JsonNode liked = Until(session, s => s["Homework"].AsArray().First(h => (int)h["Id"] == 5001)["Likes"].AsArray().Count > 0);
         Assert.Equal("[101]", liked["Homework"].AsArray().First(h => (int)h["Id"] == 5001)["Likes"].ToJsonString());
 
-        Do(session, "tap UIMyHomeWorkWindow/top/btn_back");
-        Do(session, "tap UILessonDetailWindow/parent/top/BackBtn");
-        Do(session, "tap UILessonBooksWindow/parent/top/btn_Back");
-        Do(session, "tap dikuang/item_3");
+        session.Send("tap UIMyHomeWorkWindow/top/btn_back");
+        session.Send("tap UILessonDetailWindow/parent/top/BackBtn");
+        session.Send("tap UILessonBooksWindow/parent/top/btn_Back");
+        session.Send("tap dikuang/item_3");
         session.WaitFor("middle/btnMyHomeworks");
-        Do(session, "tap middle/btnMyHomeworks");
+        session.Send("tap middle/btnMyHomeworks");
         string mine = session.WaitFor("parent/text_content [Text] \"石猴很勇敢\"");
         Assert.Contains("UIMyHomeWorkWindow/top/Text [Text] \"我的作业\"", mine);
         Assert.Contains("parent/ImagePanel/pic1 [Button]", mine);
         Assert.Contains("parent/text_content [Text] \"悟空大闹天宫\"", mine);
         Assert.Contains("parent/sounds/Text [Text] \"" + (int)Homework(session.State(), "3012")["VoiceLen"] + "''\"", mine);
         Assert.DoesNotContain("小红", mine);
-        Do(session, "tap ItemHomeWorkWall0(Clone)/parent/ImagePanel/pic1");
+        session.Send("tap ItemHomeWorkWall0(Clone)/parent/ImagePanel/pic1");
         session.WaitFor("AdjustImageWindow/Scroll View/Content/RawImage [Button] [RawImage 4x3]");
     }
 
@@ -155,11 +146,11 @@ public class HomeworkJobTests
     {
         using var session = new PlayerSession();
         session.LogIn("13800000002", "reader02");
-        Do(session, "tap dikuang/item_3");
+        session.Send("tap dikuang/item_3");
         session.WaitFor("middle/btnMyHomeworks");
-        Do(session, "tap middle/btnMyHomeworks");
+        session.Send("tap middle/btnMyHomeworks");
         session.WaitFor("孙悟空大闹天宫，我最喜欢他的勇敢。");
-        Do(session, "tap btn_zan");
+        session.Send("tap btn_zan");
         Assert.Contains("btn_zan/Title [Text] \"0\"", session.WaitFor("\"不可以给自己点赞哦\""));
         Assert.Empty(session.State()["Homework"].AsArray().First(h => (int)h["Id"] == 5001)["Likes"].AsArray());
     }
@@ -168,22 +159,22 @@ public class HomeworkJobTests
     public void ReadingPlanAndCheckInAreRecordedAndShared()
     {
         using var session = OpenBook(1);
-        Do(session, "tap BookDes/Panel/ReadPlan");
+        session.Send("tap BookDes/Panel/ReadPlan");
         string plan = session.WaitFor("ItemReadPlan2(Clone)/text3 [Text] \"81-150\"");
         Assert.Contains("ItemReadPlan1(Clone)/text2 [Text] \"第一回至第七回\"", plan);
         Assert.Contains("ItemReadPlan1(Clone)/text3 [Text] \"1-80\"", plan);
 
-        Do(session, "tap middle/ShareBtn");
+        session.Send("tap middle/ShareBtn");
         session.WaitFor("StartPageText [Text] \"1\"");
-        Do(session, "type endPage 30");
-        Do(session, "type readbookFeel 很好看");
-        Do(session, "type InputFieldreadtime 20");
-        Do(session, "tap checkbtn");
+        session.Send("type endPage 30");
+        session.Send("type readbookFeel 很好看");
+        session.Send("type InputFieldreadtime 20");
+        session.Send("tap checkbtn");
         session.WaitFor("UIShareSDKWindow/parent/BgPanel/QQ");
         Assert.Equal(30, (int)Me(Until(session, s => Me(s)["ReadPages"]["301"] != null))["ReadPages"]["301"]);
         Assert.Contains(session.State()["Log"].AsArray(), l => ((string)l).Contains("reading stuid=101 book=301 pages=1-30 time=20 feeling=很好看"));
 
-        Do(session, "tap BgPanel/WechatCicleFriends");
+        session.Send("tap BgPanel/WechatCicleFriends");
         session.Send("wait 0.5");
         Assert.Contains("\"title\":\"阅读打卡小明", Shared(session, "WeChat"));
     }
@@ -192,12 +183,12 @@ public class HomeworkJobTests
     public void CheckInEndingBeforeTheStartPageIsRefused()
     {
         using var session = OpenBook(1);
-        Do(session, "tap BookDes/Panel/ReadPlan");
+        session.Send("tap BookDes/Panel/ReadPlan");
         session.WaitFor("middle/ShareBtn");
-        Do(session, "tap middle/ShareBtn");
+        session.Send("tap middle/ShareBtn");
         session.WaitFor("StartPageText [Text] \"1\"");
-        Do(session, "type endPage 1");
-        Do(session, "tap checkbtn");
+        session.Send("type endPage 1");
+        session.Send("tap checkbtn");
         string screen = session.WaitFor("阅读页数不能比开始阅读数小，请重新设置！");
         Assert.DoesNotContain("UIShareSDKWindow", screen);
         Assert.Null(Me(session.State())["ReadPages"]["301"]);
@@ -207,12 +198,12 @@ public class HomeworkJobTests
     public void MindMapShowsWithItsQrCodeAndSharesAScreenshot()
     {
         using var session = OpenBook(1);
-        Do(session, "tap BookDes/Panel/MindMap");
+        session.Send("tap BookDes/Panel/MindMap");
         string map = session.WaitFor("AdjustMindMapWindow/Scroll View/Content/RawImage [RawImage 84x84]");
         Assert.Contains("AdjustMindMapWindow/Background [RawImage 84x84]", map);
-        Do(session, "tap TopMenu/GoShare");
+        session.Send("tap TopMenu/GoShare");
         Assert.Contains("ShareDown/QRCode [RawImage 168x168]", session.WaitFor("UIShareSDKWindow/parent/BgPanel/QQ"));
-        Do(session, "tap BgPanel/QQ");
+        session.Send("tap BgPanel/QQ");
         session.Send("wait 0.5");
         Assert.Contains("ShareIcon.png", Shared(session, "QQ"));
         Assert.Contains("AdjustMindMapWindow/TopMenu/GoShare", session.Screen());
@@ -223,7 +214,7 @@ public class HomeworkJobTests
     public void MissingMindMapShowsTheTeacherIsUploading()
     {
         using var session = OpenBook(2);
-        Do(session, "tap BookDes/Panel/MindMap");
+        session.Send("tap BookDes/Panel/MindMap");
         Assert.DoesNotContain("AdjustMindMapWindow", session.WaitFor("\"老师上传中，请耐心等待哦！\""));
     }
 
@@ -232,13 +223,13 @@ public class HomeworkJobTests
     {
         using var session = new PlayerSession(new() { ["SHARE_SECONDS"] = "5" });
         session.LogIn();
-        Do(session, "tap GroupBtn/FreeZone");
+        session.Send("tap GroupBtn/FreeZone");
         session.WaitFor("ContentItem(Clone)/bg");
-        Do(session, "tap ContentItem(Clone)/bg#2");
+        session.Send("tap ContentItem(Clone)/bg#2");
         session.WaitFor("Top/shareButton");
-        Do(session, "tap Top/shareButton");
+        session.Send("tap Top/shareButton");
         session.WaitFor("UIShareSDKWindow/parent/BgPanel/QQ");
-        Do(session, "tap BgPanel/QQ");
+        session.Send("tap BgPanel/QQ");
         session.Send("wait 0.5");
         Assert.Contains("\"title\":\"名师小课\"", Shared(session, "QQ"));
         JsonNode state = Until(session, s => Me(s)["ShareDays"].AsArray().Count > 0);
@@ -250,9 +241,9 @@ public class HomeworkJobTests
     public void ComingBackAtOnceFromAShareRecordsNoShareTask()
     {
         using var session = OpenBook(1, new() { ["SHARE_SECONDS"] = "1" });
-        Do(session, "tap UILessonDetailWindow/parent/top/ShareBtn");
+        session.Send("tap UILessonDetailWindow/parent/top/ShareBtn");
         session.WaitFor("UIShareSDKWindow/parent/BgPanel/WechatFriends");
-        Do(session, "tap BgPanel/WechatFriends");
+        session.Send("tap BgPanel/WechatFriends");
         session.Send("wait 3");
         Assert.Contains("\"title\":\"小明邀请您加入整本书阅读\"", Shared(session, "WeChatMoments"));
         Assert.Empty(Me(session.State())["ShareDays"].AsArray());

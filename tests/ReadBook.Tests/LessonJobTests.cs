@@ -14,23 +14,14 @@ public class LessonJobTests
     {
         var session = new PlayerSession(settings);
         session.LogIn(phone, password);
-        Tap(session, "dikuang/item_1");
+        session.Send("tap dikuang/item_1");
         session.WaitFor("CourseItem(Clone)/ButtonEx");
-        Tap(session, "CourseItem(Clone)/ButtonEx#1");
+        session.Send("tap CourseItem(Clone)/ButtonEx#1");
         session.WaitFor("BookItem(Clone)/bg");
         beforeBook?.Invoke(session);
-        Tap(session, "BookItem(Clone)/bg#1");
+        session.Send("tap BookItem(Clone)/bg#1");
         session.WaitFor("第4课 三打白骨精");
         return session;
-    }
-
-    /// <summary>Taps, again while the app has input off for a request in flight.</summary>
-    static void Tap(PlayerSession session, string path)
-    {
-        for (int i = 0; i < 40 && session.Send("tap " + path).StartsWith("! input off"); i++)
-        {
-            session.Send("wait 0.25");
-        }
     }
 
     /// <summary>What the server holds for 小红 under <paramref name="path"/>, once her request has reached it.</summary>
@@ -55,9 +46,9 @@ public class LessonJobTests
     public void LessonVideoPlaysAndTheServerRecordsTheWatch()
     {
         using var session = OpenBook(new() { ["MEDIA_SECONDS"] = "4" });
-        Tap(session, "item_template(Clone)/bg#2");
+        session.Send("tap item_template(Clone)/bg#2");
         session.WaitFor("UILessonVideoWindow/ui_lesson_Video/btn_back");
-        Tap(session, "VideoPlayerWindow/Animations");
+        session.Send("tap VideoPlayerWindow/Animations");
         Assert.Contains("Skin/up/bg/Text [Text] \"第2课 大闹天宫\"", session.Screen());
 
         session.WaitFor("恭喜你看完本节课程,快去完成作业检验学习效果吧!");
@@ -65,7 +56,7 @@ public class LessonJobTests
         Assert.True((bool)lesson["Watched"]);
         Assert.True((int)lesson["Seconds"] > 0);
 
-        Tap(session, "VideoPanel/Animation/Layout/mCancel");
+        session.Send("tap VideoPanel/Animation/Layout/mCancel");
         string list = session.WaitFor("WorkBtnFlat");
         Assert.DoesNotContain("UILessonVideoWindow", list);
     }
@@ -74,9 +65,9 @@ public class LessonJobTests
     public void LessonWithHomeworkDueAsksBeforeReplaying()
     {
         using var session = OpenBook(null, "13800000001", "reader01");
-        Tap(session, "item_template(Clone)/bg#1");
+        session.Send("tap item_template(Clone)/bg#1");
         session.WaitFor("恭喜你成功完成本课次视频学习，是否去做作业检测学习效果？");
-        Tap(session, "DialogBox/Animation/Layout/mCancel");
+        session.Send("tap DialogBox/Animation/Layout/mCancel");
         session.WaitFor("UILessonVideoWindow/ui_lesson_Video/TV_bg/TV");
     }
 
@@ -84,12 +75,12 @@ public class LessonJobTests
     public void CastingFindsNoTvAndSendsNoCastLog()
     {
         using var session = OpenBook();
-        Tap(session, "item_template(Clone)/bg#2");
+        session.Send("tap item_template(Clone)/bg#2");
         session.WaitFor("ui_lesson_Video/TV_bg/TV");
-        Tap(session, "TV_bg/TV");
+        session.Send("tap TV_bg/TV");
         session.WaitFor("LebooBG/ResetAgain [Button]");
         Assert.Contains("[device] screen cast search: no device", session.Log);
-        Tap(session, "LebooBG/GoAcccpt");
+        session.Send("tap LebooBG/GoAcccpt");
         session.WaitFor("没有设备！");
         Assert.DoesNotContain(" cast ", session.State()["Log"].ToJsonString());
     }
@@ -98,9 +89,9 @@ public class LessonJobTests
     public void CastingOnMobileDataAsksForWifi()
     {
         using var session = OpenBook(new() { ["NETWORK"] = "ReachableViaCarrierDataNetwork" });
-        Tap(session, "item_template(Clone)/bg#2");
+        session.Send("tap item_template(Clone)/bg#2");
         session.WaitFor("ui_lesson_Video/TV_bg/TV");
-        Tap(session, "TV_bg/TV");
+        session.Send("tap TV_bg/TV");
         session.WaitFor("当前网络为移动网络，请连接WIFI！");
         Assert.DoesNotContain("screen cast search", session.Log);
     }
@@ -109,10 +100,10 @@ public class LessonJobTests
     public void LiveLessonOpensTheRoomWithTheChildsName()
     {
         using var session = OpenBook();
-        Tap(session, "item_template(Clone)/bg#3");
+        session.Send("tap item_template(Clone)/bg#3");
         session.WaitFor("WebLivePanel/Text [Text] \"第3课 直播答疑\"");
         Assert.Contains("[device] web view load https://live.example/index.html?courseid=room3013&nickname=%e5%b0%8f%e7%ba%a2", session.Log);
-        Tap(session, "WebLivePanel/Button");
+        session.Send("tap WebLivePanel/Button");
         Assert.DoesNotContain("WebLivePanel", session.Screen());
     }
 
@@ -122,7 +113,7 @@ public class LessonJobTests
         // The server's clock goes back to the morning before the live lesson (2024-09-05 19:00).
         string days = Math.Floor((new DateTime(2024, 9, 5, 8, 0, 0) - DateTime.Now).TotalDays).ToString(CultureInfo.InvariantCulture);
         using var session = OpenBook(beforeBook: s => s.Http.GetStringAsync(s.Url("/__test/clock?days=" + days)).Wait());
-        Tap(session, "item_template(Clone)/bg#3");
+        session.Send("tap item_template(Clone)/bg#3");
         session.WaitFor("直播尚未开始！");
         Assert.DoesNotContain("web view load", session.Log);
     }
@@ -131,28 +122,28 @@ public class LessonJobTests
     public void MidtermIsMarkedByTheServerAndOpensTheReport()
     {
         using var session = OpenBook();
-        Tap(session, "item_template(Clone)/bg#4");
+        session.Send("tap item_template(Clone)/bg#4");
         session.WaitFor("本次测评包括4道小题，测试时间15分钟，满分100分。");
-        Tap(session, "Btn_Start");
+        session.Send("tap Btn_Start");
         session.WaitFor("TimerBg/Text [Text] \"1/4\"");
         // Options in screen order: #1-3 question 1, #4-5 question 2, #6-7 question 3, #8-10 question 4 (two right answers).
         foreach (string pick in new[] { "1", "4", "7" })
         {
-            Tap(session, "Picture(Clone)/Image#" + pick);
-            Tap(session, "ButtonPanel/Next");
+            session.Send("tap Picture(Clone)/Image#" + pick);
+            session.Send("tap ButtonPanel/Next");
             session.Send("wait 1.2");
         }
-        Tap(session, "Picture(Clone)/Image#8");
-        Tap(session, "Picture(Clone)/Image#9");
+        session.Send("tap Picture(Clone)/Image#8");
+        session.Send("tap Picture(Clone)/Image#9");
         Assert.Contains("ButtonPanel/Next/Text [Text] \"提交\"", session.Screen());
-        Tap(session, "ButtonPanel/Next");
+        session.Send("tap ButtonPanel/Next");
         session.WaitFor("UIAnsweEndWindow/parent/bg/Bg_Down/ButtonPanel/SeeReport");
 
         JsonNode paper = Held(session, "Papers", "3014");
         Assert.Equal("25,25,0,25", (string)paper["Score"]);
         Assert.Equal("80141,80142", (string)paper["Answers"][3]["AnswerList"]);
 
-        Tap(session, "SeeReport");
+        session.Send("tap SeeReport");
         session.WaitFor("测评报告");
         Assert.Contains("GeneralizationScoreresult=25&InferScoreresult=25&FeelScoreresult=0&AppreciateScoreresult=25", session.Log);
     }
@@ -161,11 +152,11 @@ public class LessonJobTests
     public void MidtermWantsAnAnswerBeforeTheNextQuestion()
     {
         using var session = OpenBook();
-        Tap(session, "item_template(Clone)/bg#4");
+        session.Send("tap item_template(Clone)/bg#4");
         session.WaitFor("Btn_Start");
-        Tap(session, "Btn_Start");
+        session.Send("tap Btn_Start");
         session.WaitFor("TimerBg/Text [Text] \"1/4\"");
-        Tap(session, "ButtonPanel/Next");
+        session.Send("tap ButtonPanel/Next");
         string screen = session.Screen();
         Assert.Contains("请作答本题", screen);
         Assert.Contains("TimerBg/Text [Text] \"1/4\"", screen);
@@ -175,12 +166,12 @@ public class LessonJobTests
     public void AudioBookPlaysNextKeepsItsPlaceAndFloatsOverTheMenu()
     {
         using var session = OpenBook();
-        Tap(session, "Panel/ListenBook");
+        session.Send("tap Panel/ListenBook");
         session.WaitFor("LessonAudioName [Text] \"01 第一回 灵根孕育源流出\"");
-        Tap(session, "bgBtn/BtnNext");
+        session.Send("tap bgBtn/BtnNext");
         session.WaitFor("LessonAudioName [Text] \"02 第二回 悟彻菩提真妙理\"");
-        Tap(session, "bgBtn/TimedPlay");
-        Tap(session, "Panel/Min15");
+        session.Send("tap bgBtn/TimedPlay");
+        session.Send("tap Panel/Min15");
         Assert.Contains("播放15分钟后关闭", session.Screen());
 
         session.Send("wait 6");
@@ -188,9 +179,9 @@ public class LessonJobTests
         JsonNode prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(session.Folder, "data/PlayerPrefs.json")));
         Assert.Equal(session.Url("/media/audio-3102.wav"), (string)prefs["strings"][session.Url("/media/book-301.png")]);
 
-        Tap(session, "AudioBg/btn_back");
+        session.Send("tap AudioBg/btn_back");
         session.WaitFor("mWindowTop/AudioBtn [Button]");
-        Tap(session, "mWindowTop/AudioBtn");
+        session.Send("tap mWindowTop/AudioBtn");
         string back = session.Screen();
         Assert.DoesNotContain("mWindowTop/AudioBtn", back);
         Assert.Contains("LessonAudioName [Text] \"02 第二回 悟彻菩提真妙理\"", back);
@@ -200,9 +191,9 @@ public class LessonJobTests
     public void AudioBookPreviousOnTheFirstChapterStaysThere()
     {
         using var session = OpenBook();
-        Tap(session, "Panel/ListenBook");
+        session.Send("tap Panel/ListenBook");
         session.WaitFor("LessonAudioName [Text] \"01 第一回 灵根孕育源流出\"");
-        Tap(session, "bgBtn/BtnPrev");
+        session.Send("tap bgBtn/BtnPrev");
         session.Send("wait 1");
         Assert.Contains("LessonAudioName [Text] \"01 第一回 灵根孕育源流出\"", session.Screen());
     }
