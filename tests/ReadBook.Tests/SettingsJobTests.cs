@@ -6,8 +6,8 @@ namespace ReadBook.Tests;
 /// log out A6, delete the account A7, quit A8.</summary>
 public class SettingsJobTests
 {
-    // On the fast clock game time runs on between commands too (some game seconds a command), so the
-    // timed steps send commands only, without real sleeps, and leave margins of minutes.
+    // On the fast clock game time runs on between commands too (some game seconds a command; a toast is
+    // gone at once), so the timed steps send commands only, without real sleeps, and leave margins of minutes.
     static readonly Dictionary<string, string> Fast = new() { ["FAST_CLOCK"] = "1" };
 
     /// <summary>Waits for the text with real sleeps between polls, so that replies come in on the fast clock too.</summary>
@@ -112,9 +112,7 @@ public class SettingsJobTests
         Until(session, "UISetGuardianPWDWindow/keyBoard_Parent");
         Pin(session, "UISetGuardianPWDWindow", "1234");
         Pin(session, "UISetGuardianPWDWindow", "1234");
-        string set = session.Screen();
-        Assert.Contains("设置成功！", set);
-        Assert.Contains("UIGuardianTimeWindow/keyBoard_Parent", set);
+        Assert.Contains("UIGuardianTimeWindow/keyBoard_Parent", session.Screen());
         Assert.Equal("False", (string)Prefs(session)["strings"]["toggle_Guardian"]);
 
         Assert.Contains("not shown", Do(session, "tap UIGuardianTimeWindow/keyBoard_Parent/1"));
