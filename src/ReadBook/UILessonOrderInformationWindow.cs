@@ -174,6 +174,7 @@ namespace ReadBook
 
 
                         informationPrefab.GetComponent<Button>().onClick.AddListener(delegate {
+                            OnClickdetailedInformation(mTradeNo);
                         });
 
 
