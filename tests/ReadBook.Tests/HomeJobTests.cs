@@ -12,33 +12,6 @@ public class HomeJobTests
 
     static int Count(string screen, string text) => Regex.Matches(screen, Regex.Escape(text)).Count;
 
-    /// <summary>Sends a touch, again while the app holds input off for a request in flight.</summary>
-    static string Touch(PlayerSession session, string command)
-    {
-        string reply = session.Send(command);
-        for (int i = 0; i < 40 && reply.Contains("! input off"); i++)
-        {
-            session.Send("wait 0.25");
-            reply = session.Send(command);
-        }
-        return reply;
-    }
-
-    /// <summary>Waits (game time) until the server's state holds it.</summary>
-    static JsonNode Until(PlayerSession session, Func<JsonNode, bool> done)
-    {
-        for (int i = 0; i < 40; i++)
-        {
-            JsonNode state = session.State();
-            if (done(state))
-            {
-                return state;
-            }
-            session.Send("wait 0.25");
-        }
-        throw new Xunit.Sdk.XunitException("the server never got it; log:\n" + session.Log);
-    }
-
     [Fact]
     public void HomePageShowsBannersButtonsAndSectionsByPosition()
     {
@@ -68,10 +41,10 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("自选好书课");
-        Touch(session, "tap dikuang/item_1");
+        session.Send("tap dikuang/item_1");
         session.WaitFor("UILessonDiscussPanel");
-        Touch(session, "tap dikuang/item_0");
-        Touch(session, "tap dikuang/item_0");
+        session.Send("tap dikuang/item_0");
+        session.Send("tap dikuang/item_0");
         session.Send("wait 1");
         string screen = session.Screen();
         Assert.Equal(1, Count(screen, Text("LessonSystem(Clone)/Text", "自选课")));
@@ -95,7 +68,7 @@ public class HomeJobTests
                 {
                     continue;
                 }
-                string reply = Touch(session, "tap Content/Item" + m.Groups[1].Value);
+                string reply = session.Send("tap Content/Item" + m.Groups[1].Value);
                 if (reply.Contains("! no such object"))
                 {
                     opened.Remove(banner);
@@ -111,7 +84,7 @@ public class HomeJobTests
                 Assert.DoesNotContain("WebUrlPanel/buy/btn_buy", screen);
                 Assert.Contains(banner == 0 ? "[device] web view load " + session.Url("/h5/detail.html?ggid=11")
                     : "[device] web view load https://activity.example/summer-reading.html", session.Log);
-                Touch(session, "tap WebUrlPanel/Button");
+                session.Send("tap WebUrlPanel/Button");
                 break;
             }
             session.Send("wait 0.5");
@@ -125,15 +98,15 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("名著精读+识字课 套餐");
-        Touch(session, "tap SellBookItem1(Clone)/BookBtn#1");
+        session.Send("tap SellBookItem1(Clone)/BookBtn#1");
         string screen = session.WaitFor("WebDetailPanel/Text");
         Assert.Contains(Text("WebDetailPanel/Text", "名著精读+识字课 套餐"), screen);
         Assert.Contains("WebDetailPanel/buy/btn_buy [Button]", screen);
         Assert.Matches(@"\[device\] web view load http://127\.0\.0\.1:\d+/h5/detail\.html\?stuid=101&courseid=&ggid=5&token=\w+", session.Log);
-        JsonNode state = Until(session, s => s["Ads"].AsArray().Any(a => (string)a["Fields"]["Id"] == "5" && (string)a["Fields"]["Sold"] != "30"));
+        JsonNode state = session.StateWhen(s => s["Ads"].AsArray().Any(a => (string)a["Fields"]["Id"] == "5" && (string)a["Fields"]["Sold"] != "30"));
         string sold = (string)state["Ads"].AsArray().First(a => (string)a["Fields"]["Id"] == "5")["Fields"]["Sold"];
         Assert.InRange(int.Parse(sold), 31, 39);
-        Touch(session, "tap WebDetailPanel/Button");
+        session.Send("tap WebDetailPanel/Button");
         Assert.Contains(Text(Home + "SellBookItem1(Clone)/Content/PriceObject/Text", "限售100  已售" + sold), session.Screen());
     }
 
@@ -143,20 +116,20 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("GroupBtn/introduce");
-        Touch(session, "tap GroupBtn/introduce");
+        session.Send("tap GroupBtn/introduce");
         string screen = session.WaitFor("AllScrollView/Viewport/Content/CourseItem(Clone)/CouresName");
         Assert.Contains("AllPanel/Panel/Toggle2 [Toggle on]", screen);
         Assert.Contains("\"名著精读·三年级\"", screen);
         Assert.DoesNotContain("\"一字一词·识字课\"", screen);
 
-        Touch(session, "tap dikuang/item_0");
-        Touch(session, "tap GroupBtn/Assessment");
+        session.Send("tap dikuang/item_0");
+        session.Send("tap GroupBtn/Assessment");
         screen = session.WaitFor("\"一字一词·识字课\"");
         Assert.Contains("AllPanel/Panel/Toggle3 [Toggle on]", screen);
         Assert.DoesNotContain("\"名著精读·三年级\"", screen);
 
-        Touch(session, "tap dikuang/item_0");
-        Touch(session, "tap GroupBtn/DailyTasks");
+        session.Send("tap dikuang/item_0");
+        session.Send("tap GroupBtn/DailyTasks");
         Assert.Contains(Text("WebCommonPanel/Text", "如何上课"), session.WaitFor("WebCommonPanel"));
         Assert.Contains("[device] web view load " + session.Url("/help/ruhexue.shtml"), session.Log);
     }
@@ -166,21 +139,21 @@ public class HomeJobTests
     {
         using var session = new PlayerSession();
         session.WaitFor("UILoginInterfaceWindow");
-        Touch(session, "type Parent/Phone 13900000077");
-        Touch(session, "type Parent/Password trial77");
-        Touch(session, "tap Agreement/Toggle");
-        Touch(session, "tap BtnLogin");
+        session.Send("type Parent/Phone 13900000077");
+        session.Send("type Parent/Password trial77");
+        session.Send("tap Agreement/Toggle");
+        session.Send("tap BtnLogin");
         session.WaitFor("UIRegisterGuideWindow");
-        Touch(session, "tap top/NoGuide");
+        session.Send("tap top/NoGuide");
         session.WaitFor("UIMainMenuTabWindow/BG/Golesson");
-        Touch(session, "tap BG/Golesson");
+        session.Send("tap BG/Golesson");
         Assert.Contains(Text("WebCommonPanel/Text", "免费领取体验课"), session.WaitFor("WebCommonPanel"));
         string id = session.State()["Accounts"].AsArray().First(a => (string)a["Phone"] == "13900000077")["Id"].ToString();
         Assert.Contains("[device] web view load " + session.Url("/h5/tiyanke?mobile=13900000077&studentid=" + id), session.Log);
 
         // What the page does when the child claims the lesson there.
         session.Http.PostAsync(session.Url("/h5/tiyanke?studentid=" + id), null).Result.EnsureSuccessStatusCode();
-        Touch(session, "tap WebCommonPanel/Button");
+        session.Send("tap WebCommonPanel/Button");
         string screen = session.WaitFor("MyScrollView/Viewport/Content/CourseItem(Clone)/CouresName");
         Assert.Contains("\"阅读体验课\"", screen);
         Assert.DoesNotContain("UIMainMenuTabWindow/BG/Golesson", screen);
@@ -191,19 +164,19 @@ public class HomeJobTests
     {
         using var session = new PlayerSession();
         session.LogIn();
-        Touch(session, "tap dikuang/item_3");
+        session.Send("tap dikuang/item_3");
         session.WaitFor("ContactInformation/btnSetUp");
-        Touch(session, "tap ContactInformation/btnSetUp");
-        Touch(session, "tap btn_Logout/btn_AboutUs");
+        session.Send("tap ContactInformation/btnSetUp");
+        session.Send("tap btn_Logout/btn_AboutUs");
         session.WaitFor("UIMainMenuTabWindow/BG/Golesson");
-        Touch(session, "tap BG/Golesson");
+        session.Send("tap BG/Golesson");
         Assert.Contains("UILoginInterfaceWindow/top/btn_Back [Button]", session.WaitFor("UILoginInterfaceWindow"));
         Assert.DoesNotContain("WebCommonPanel", session.Screen());
 
         // Xiaoming already has courses: after logging in no page opens.
-        Touch(session, "type Parent/Phone 13800000001");
-        Touch(session, "type Parent/Password reader01");
-        Touch(session, "tap BtnLogin");
+        session.Send("type Parent/Phone 13800000001");
+        session.Send("type Parent/Password reader01");
+        session.Send("tap BtnLogin");
         for (int i = 0; i < 40 && session.Screen().Contains("UILoginInterfaceWindow"); i++)
         {
             session.Send("wait 0.25");
@@ -221,21 +194,21 @@ public class HomeJobTests
         using var session = new PlayerSession(new() { ["MEDIA_SECONDS"] = "2" });
         session.LogIn();
         session.WaitFor("GroupBtn/FreeZone");
-        Touch(session, "tap GroupBtn/FreeZone");
+        session.Send("tap GroupBtn/FreeZone");
         string screen = session.WaitFor("\"88人学习  共2节\"");
         Assert.Contains("\"150人学习\"", screen);
 
-        Touch(session, "tap ContentItem(Clone)/bg#2");
+        session.Send("tap ContentItem(Clone)/bg#2");
         screen = session.WaitFor("\"如何写读后感\"");
         Assert.Contains(Text("UIFreeLessonDetailWindow/parent/Top/name", "名师小课"), screen);
         Assert.Contains(Text("UIFreeLessonDetailWindow/parent/Bottom/serializeChapter", "共2讲/已更新2讲"), screen);
         Assert.Contains(Text("UIFreeLessonDetailWindow/parent/Bottom/peopleIcon/peopleNum", "151人学习"), screen);
         Assert.Equal(151, (int)session.State()["FreeZones"].AsArray().First(z => (string)z["Fields"]["Id"] == "82")["StudyNum"]);
 
-        Touch(session, "tap DetailItem(Clone)/bg#1");
+        session.Send("tap DetailItem(Clone)/bg#1");
         Assert.Contains("UIFreeZoneVideoWindow/ui_lesson_Video/btn_back", session.WaitFor("UIFreeZoneVideoWindow"));
         Assert.Contains("Play video by avpro url :" + session.Url("/media/free-9021.mp4"), session.Log);
-        Until(session, s => s["Accounts"].AsArray().First(a => (int)a["Id"] == 101)["FreeStudied"].AsArray().Any(k => (string)k == "902:9021"));
+        session.StateWhen(s => s["Accounts"].AsArray().First(a => (int)a["Id"] == 101)["FreeStudied"].AsArray().Any(k => (string)k == "902:9021"));
         Assert.Contains("DetailItem(Clone)/isStudyText", session.WaitFor("isStudyText"));
     }
 
@@ -245,11 +218,11 @@ public class HomeJobTests
         using var session = new PlayerSession();
         session.LogIn();
         session.WaitFor("GroupBtn/FreeZone");
-        Touch(session, "tap GroupBtn/FreeZone");
+        session.Send("tap GroupBtn/FreeZone");
         session.WaitFor("\"名师直播回放\"");
-        Touch(session, "tap ContentItem(Clone)/bg#1");
+        session.Send("tap ContentItem(Clone)/bg#1");
         session.WaitFor("\"下期直播：怎样读童话\"");
-        Touch(session, "tap DetailItem(Clone)/bg#2");
+        session.Send("tap DetailItem(Clone)/bg#2");
         string screen = session.Screen();
         Assert.Contains(Text("Toast/mPrefab/Text", "等待开课"), screen);
         Assert.DoesNotContain("UIFreeZoneVideoWindow", screen);

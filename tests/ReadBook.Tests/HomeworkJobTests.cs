@@ -27,21 +27,6 @@ public class HomeworkJobTests
         return session;
     }
 
-    /// <summary>Waits (game time) until the server's state holds it.</summary>
-    static JsonNode Until(PlayerSession session, Func<JsonNode, bool> done)
-    {
-        for (int i = 0; i < 40; i++)
-        {
-            JsonNode state = session.State();
-            if (done(state))
-            {
-                return state;
-            }
-            session.Send("wait 0.25");
-        }
-        throw new Xunit.Sdk.XunitException("the server never got it; log:\n" + session.Log);
-    }
-
     static JsonNode Homework(JsonNode state, string plan) => state["Homework"].AsArray().FirstOrDefault(h => (int)h["StuId"] == 101 && (string)h["PlanId"] == plan);
 
     static JsonNode Me(JsonNode state) => state["Accounts"].AsArray().First(a => (int)a["Id"] == 101);
@@ -64,7 +49,7 @@ public class HomeworkJobTests
         session.WaitFor("PhotoBtn1/RawImage/CloseBtn");
         session.Send("tap item_5(Clone)/ButtonEx");
         session.WaitFor("\"作业上传成功\"");
-        Until(session, s => Homework(s, "3011") != null);
+        session.StateWhen(s => Homework(s, "3011") != null);
 
         session.Send("tap item_template(Clone)/RowBtn#2");
         session.Send("tap item_template(Clone)/WorkBtn");
@@ -79,7 +64,7 @@ public class HomeworkJobTests
             session.Send("wait 0.25");  // the recording is still uploading
         }
         session.Send("tap item_5(Clone)/ButtonEx");
-        Until(session, s => Homework(s, "3012") != null);
+        session.StateWhen(s => Homework(s, "3012") != null);
         return session;
     }
 
@@ -122,7 +107,7 @@ public class HomeworkJobTests
         Assert.Contains("观察很仔细，写得很好！", wall);
         session.Send("tap ItemHomeWorkWall0(Clone)/parent/BtnPanel/btn_zan#3");
         Assert.Contains("btn_zan/Title [Text] \"1\"", session.WaitFor("\"点赞成功\""));
-        JsonNode liked = Until(session, s => s["Homework"].AsArray().First(h => (int)h["Id"] == 5001)["Likes"].AsArray().Count > 0);
+        JsonNode liked = session.StateWhen(s => s["Homework"].AsArray().First(h => (int)h["Id"] == 5001)["Likes"].AsArray().Count > 0);
         Assert.Equal("[101]", liked["Homework"].AsArray().First(h => (int)h["Id"] == 5001)["Likes"].ToJsonString());
 
         session.Send("tap UIMyHomeWorkWindow/top/btn_back");
@@ -171,7 +156,7 @@ public class HomeworkJobTests
         session.Send("type InputFieldreadtime 20");
         session.Send("tap checkbtn");
         session.WaitFor("UIShareSDKWindow/parent/BgPanel/QQ");
-        Assert.Equal(30, (int)Me(Until(session, s => Me(s)["ReadPages"]["301"] != null))["ReadPages"]["301"]);
+        Assert.Equal(30, (int)Me(session.StateWhen(s => Me(s)["ReadPages"]["301"] != null))["ReadPages"]["301"]);
         Assert.Contains(session.State()["Log"].AsArray(), l => ((string)l).Contains("reading stuid=101 book=301 pages=1-30 time=20 feeling=很好看"));
 
         session.Send("tap BgPanel/WechatCicleFriends");
@@ -232,7 +217,7 @@ public class HomeworkJobTests
         session.Send("tap BgPanel/QQ");
         session.Send("wait 0.5");
         Assert.Contains("\"title\":\"名师小课\"", Shared(session, "QQ"));
-        JsonNode state = Until(session, s => Me(s)["ShareDays"].AsArray().Count > 0);
+        JsonNode state = session.StateWhen(s => Me(s)["ShareDays"].AsArray().Count > 0);
         Assert.Contains(state["Log"].AsArray(), l => ((string)l).EndsWith("share stuid=101 3/1"));
         Assert.Equal("分享", (string)Me(state)["Points"].AsArray().Last()["Memo"]);
     }

@@ -134,6 +134,21 @@ public sealed class PlayerSession : IDisposable
         throw new Xunit.Sdk.XunitException("screen never showed '" + text + "':\n" + screen + "\nlog:\n" + Log);
     }
 
+    /// <summary>Waits (game time) until the server's state holds what the app sent.</summary>
+    public JsonNode StateWhen(Func<JsonNode, bool> done)
+    {
+        for (int i = 0; i < 40; i++)
+        {
+            JsonNode state = State();
+            if (done(state))
+            {
+                return state;
+            }
+            Send("wait 0.25");
+        }
+        throw new Xunit.Sdk.XunitException("the server never got it; log:\n" + Log);
+    }
+
     public string Log { get { lock (gate) { return log.ToString(); } } }
 
     public JsonNode State() => JsonNode.Parse(Http.GetStringAsync(Url("/__test/state")).Result);

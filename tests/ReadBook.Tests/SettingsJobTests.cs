@@ -27,32 +27,20 @@ public class SettingsJobTests
         throw new Xunit.Sdk.XunitException("screen " + (shown ? "never showed" : "kept showing") + " '" + text + "':\n" + screen + "\nlog:\n" + session.Log);
     }
 
-    /// <summary>Sends the command again (real sleeps between) while input is off (during a request); its reply.</summary>
-    static string Do(PlayerSession session, string command)
-    {
-        string reply = "";
-        for (int i = 0; i < 50 && (reply = session.Send(command)).Contains("! input off"); i++)
-        {
-            Thread.Sleep(100);
-            session.Send("wait 0.2");
-        }
-        return reply;
-    }
-
     /// <summary>Logs in, opens the Mine tab and its settings window.</summary>
     static PlayerSession Settings(Dictionary<string, string> settings = null, Action<PlayerSession> first = null)
     {
         var session = new PlayerSession(settings);
         first?.Invoke(session);
         Until(session, "UILoginInterfaceWindow");
-        Do(session, "type Parent/Phone 13800000001");
-        Do(session, "type Parent/Password reader01");
-        Do(session, "tap Agreement/Toggle");
-        Do(session, "tap BtnLogin");
+        session.Send("type Parent/Phone 13800000001");
+        session.Send("type Parent/Password reader01");
+        session.Send("tap Agreement/Toggle");
+        session.Send("tap BtnLogin");
         Until(session, "UIMainMenuTabWindow/dikuang/item_0");
-        Do(session, "tap dikuang/item_3");
+        session.Send("tap dikuang/item_3");
         Until(session, "ContactInformation/btnSetUp");
-        Do(session, "tap ContactInformation/btnSetUp");
+        session.Send("tap ContactInformation/btnSetUp");
         Until(session, "UISetUpMainWindow/Parent");
         return session;
     }
@@ -65,19 +53,19 @@ public class SettingsJobTests
     {
         foreach (char digit in digits)
         {
-            Do(session, "tap " + window + "/keyBoard_Parent/" + digit);
+            session.Send("tap " + window + "/keyBoard_Parent/" + digit);
         }
-        Do(session, "tap " + window + "/keyBoard_Parent/OK");
+        session.Send("tap " + window + "/keyBoard_Parent/OK");
     }
 
     [Fact]
     public void EyeProtectionRemindsAfter30MinutesAndCountsAgainAfterTheBreak()
     {
         using var session = Settings(Fast);
-        Do(session, "tap toggle_EyeProtection");
+        session.Send("tap toggle_EyeProtection");
         if (!session.Screen().Contains(Text("btn_EyeProtection/text_main", "已开启")))
         {
-            Do(session, "tap toggle_EyeProtection");
+            session.Send("tap toggle_EyeProtection");
         }
         string on = session.Screen();
         Assert.Contains(Text("btn_EyeProtection/text_main", "已开启"), on);
@@ -106,35 +94,35 @@ public class SettingsJobTests
     public void GuardianLocksAfterTwoHoursAndOnlyThePinUnlocks()
     {
         using var session = Settings(Fast);
-        Do(session, "tap toggle_Guardian");
+        session.Send("tap toggle_Guardian");
         Until(session, "家长监护模式");
-        Do(session, "tap mConfirm");
+        session.Send("tap mConfirm");
         Until(session, "UISetGuardianPWDWindow/keyBoard_Parent");
         Pin(session, "UISetGuardianPWDWindow", "1234");
         Pin(session, "UISetGuardianPWDWindow", "1234");
         Assert.Contains("UIGuardianTimeWindow/keyBoard_Parent", session.Screen());
         Assert.Equal("False", (string)Prefs(session)["strings"]["toggle_Guardian"]);
 
-        Assert.Contains("not shown", Do(session, "tap UIGuardianTimeWindow/keyBoard_Parent/1"));
+        Assert.Contains("not shown", session.Send("tap UIGuardianTimeWindow/keyBoard_Parent/1"));
         session.Send("wait 7000");
-        Assert.Contains("not shown", Do(session, "tap UIGuardianTimeWindow/keyBoard_Parent/1"));
+        Assert.Contains("not shown", session.Send("tap UIGuardianTimeWindow/keyBoard_Parent/1"));
         session.Send("wait 400");
         Pin(session, "UIGuardianTimeWindow", "4321");
         Assert.Contains(Text("UIGuardianTimeWindow/text_Title", "输入错误，请重新输入"), session.Screen());
-        Assert.DoesNotContain("!", Do(session, "tap UIGuardianTimeWindow/keyBoard_Parent/1"));
-        Do(session, "tap UIGuardianTimeWindow/keyBoard_Parent/Wrong");
+        Assert.DoesNotContain("!", session.Send("tap UIGuardianTimeWindow/keyBoard_Parent/1"));
+        session.Send("tap UIGuardianTimeWindow/keyBoard_Parent/Wrong");
         Pin(session, "UIGuardianTimeWindow", "1234");
         Assert.Contains(Text("UIGuardianTimeWindow/text_Title", "今日已学习2个小时了"), session.Screen());
-        Assert.Contains("not shown", Do(session, "tap UIGuardianTimeWindow/keyBoard_Parent/1"));
+        Assert.Contains("not shown", session.Send("tap UIGuardianTimeWindow/keyBoard_Parent/1"));
     }
 
     [Fact]
     public void GuardianPinEnteredDifferentlyTwiceIsNotSet()
     {
         using var session = Settings();
-        Do(session, "tap toggle_Guardian");
+        session.Send("tap toggle_Guardian");
         Until(session, "家长监护模式");
-        Do(session, "tap mConfirm");
+        session.Send("tap mConfirm");
         Until(session, "UISetGuardianPWDWindow/keyBoard_Parent");
         Pin(session, "UISetGuardianPWDWindow", "1234");
         Pin(session, "UISetGuardianPWDWindow", "1243");
@@ -161,22 +149,22 @@ public class SettingsJobTests
         Assert.Contains(Text("btn_ClearCache/text_Version", "2M"), screen);
         Assert.Contains(Text("btn_Version/text_Version", "v1.0.0"), screen);
 
-        Do(session, "tap toggle_MessageFree");
+        session.Send("tap toggle_MessageFree");
         string label = Prefs(session)["strings"]["toggle_MessageFree"].ToString() == "True" ? "已关闭" : "已开启";
         Assert.Contains(Text("btn_MessageFree/text_main", label), session.Screen());
 
-        Do(session, "tap btn_GoClearCache");
+        session.Send("tap btn_GoClearCache");
         Until(session, "是否清除本地缓存");
-        Do(session, "tap mConfirm");
+        session.Send("tap mConfirm");
         string cleared = Until(session, "清除成功");
         Assert.Contains(Text("btn_ClearCache/text_Version", "0M"), cleared);
         Assert.False(File.Exists(file));
 
-        Do(session, "tap btn_Version/btn_AboutUs");
+        session.Send("tap btn_Version/btn_AboutUs");
         Assert.Contains(Text("AboutOurPage/btn_Version/text_Version/VersionTitle", "v1.0.0"), Until(session, "AboutOurPage"));
-        Do(session, "tap btnUserAgreement");
+        session.Send("tap btnUserAgreement");
         Until(session, Text("WebCommonPanel/Text", "用户协议"));
-        Do(session, "tap btnPrivacy");
+        session.Send("tap btnPrivacy");
         Until(session, Text("WebCommonPanel/Text", "隐私条款"));
         Assert.Contains("[device] web view load https://service.example/xieyi/fuwu.html", session.Log);
         Assert.Contains("[device] web view load https://service.example/xieyi/yinsi.html", session.Log);
@@ -187,9 +175,9 @@ public class SettingsJobTests
     {
         using var session = Settings();
         string file = CacheFile(session);
-        Do(session, "tap btn_GoClearCache");
+        session.Send("tap btn_GoClearCache");
         Until(session, "是否清除本地缓存");
-        Do(session, "tap mCancel");
+        session.Send("tap mCancel");
         Until(session, "是否清除本地缓存", false);
         Assert.True(File.Exists(file));
         Assert.DoesNotContain("清除成功", session.Screen());
@@ -199,7 +187,7 @@ public class SettingsJobTests
     public void LogOutClearsTheUserAndShowsHome()
     {
         using var session = Settings();
-        Do(session, "tap btn_Logout/btn_AboutUs");
+        session.Send("tap btn_Logout/btn_AboutUs");
         string home = Until(session, "UISetUpMainWindow", false);
         Assert.Contains("UIMainMenuTabWindow/PanelRoot/UIMainPanel", home);
         Assert.DoesNotContain("UIMinePanel", home);
@@ -207,21 +195,21 @@ public class SettingsJobTests
         Assert.Equal(0, (int)prefs["ints"]["StudentID"]);
         Assert.Contains("\"lastUserId\":\"0\"", prefs["strings"]["ReadBook.SystemPrefs"].ToString());
 
-        Do(session, "tap dikuang/item_3");
+        session.Send("tap dikuang/item_3");
         Until(session, Text("Topbg/btnLogin/text_name", "点击登录"));
     }
 
     static void DeleteAccount(PlayerSession session, string password)
     {
-        Do(session, "tap btn_Account/btn_Account");
+        session.Send("tap btn_Account/btn_Account");
         Until(session, "UIAccountWindow/Parent/Btn_Destroy");
-        Do(session, "tap Btn_Destroy/btn_AboutUs");
+        session.Send("tap Btn_Destroy/btn_AboutUs");
         Until(session, "UIAccuntConfirmWindow/Parent/BtnLogin");
-        Do(session, "tap UIAccuntConfirmWindow/Parent/BtnLogin");
+        session.Send("tap UIAccuntConfirmWindow/Parent/BtnLogin");
         Until(session, "UIMPDestryWindow/Parent/BtnDestroy");
-        Do(session, "type UIMPDestryWindow/Parent/Phone 13800000001");
-        Do(session, "type UIMPDestryWindow/Parent/Password " + password);
-        Do(session, "tap UIMPDestryWindow/Parent/BtnDestroy");
+        session.Send("type UIMPDestryWindow/Parent/Phone 13800000001");
+        session.Send("type UIMPDestryWindow/Parent/Password " + password);
+        session.Send("tap UIMPDestryWindow/Parent/BtnDestroy");
     }
 
     static bool HasAccount(PlayerSession session) => session.State()["Accounts"].AsArray().Any(a => (int)a["Id"] == 101);
@@ -234,7 +222,7 @@ public class SettingsJobTests
         Until(session, "注销成功");
         Until(session, "UIMPDestryWindow", false);
         Assert.False(HasAccount(session));
-        Do(session, "tap dikuang/item_3");
+        session.Send("tap dikuang/item_3");
         Assert.DoesNotContain("UISetUpMainWindow", Until(session, Text("Topbg/btnLogin/text_name", "点击登录")));
         Assert.Equal(0, (int)Prefs(session)["ints"]["StudentID"]);
     }
@@ -256,7 +244,7 @@ public class SettingsJobTests
         session.LogIn();
         session.Send("key Escape");
         Assert.Contains(Text("mLabelTitle", "退出应用？"), session.WaitFor("是否确定退出整本书阅读？"));
-        Do(session, "tap mConfirm");
+        session.Send("tap mConfirm");
         for (int i = 0; i < 50 && !session.Log.Contains("[device] quit"); i++)
         {
             Thread.Sleep(100);
@@ -273,7 +261,7 @@ public class SettingsJobTests
         session.WaitFor("退出应用？");
         session.Send("key Escape");
         session.Send("wait 0.5");
-        Do(session, "tap mCancel");
+        session.Send("tap mCancel");
         session.Send("wait 0.5");
         string screen = session.Screen();
         Assert.DoesNotContain("退出应用？", screen);
