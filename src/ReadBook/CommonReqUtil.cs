@@ -858,7 +858,7 @@ namespace ReadBook
         /// <summary>
         /// 刷新主界面
         /// </summary>
-        private static void UpdateAllSituation()
+        internal static void UpdateAllSituation()
         {
                // Each window is refreshed only if it is currently open. The mine panel refresh
                // also re-runs InitResetEvent.

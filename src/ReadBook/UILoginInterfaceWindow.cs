@@ -138,7 +138,7 @@ namespace ReadBook
                 {
                     OnLoginSuccess();
                 }
-                UpdateAllSituation();
+                CommonReqUtil.UpdateAllSituation();
             });
         }
 
@@ -180,27 +180,6 @@ namespace ReadBook
             GameDataManager.Instance.UpdateDefsData(data.UserInfo);
         }
 
-        /// <summary>
-        /// Refreshes the open main screens for the new user, as CommonReqUtil does after a login.
-        /// </summary>
-        private void UpdateAllSituation()
-        {
-            var uiMainMenuTabWindow = UIManager.Singleton.GetWindow<UIMainMenuTabWindow>(UIWindowType.UI_MAIN_MENU_WINDOW);
-            if (uiMainMenuTabWindow != null && uiMainMenuTabWindow.mUIMinePanel != null)
-            {
-                uiMainMenuTabWindow.mUIMinePanel.InitData();
-                uiMainMenuTabWindow.InitResetEvent();
-            }
-            UIMyInFoWindow myInFoWindow = UIManager.Singleton.GetWindow<UIMyInFoWindow>(UIWindowType.UI_MYINFO_WINDOW);
-            if (myInFoWindow != null)
-            {
-                myInFoWindow.Hide();
-            }
-            if (uiMainMenuTabWindow != null && uiMainMenuTabWindow.mUILessonDiscussPanel != null)
-            {
-                uiMainMenuTabWindow.mUILessonDiscussPanel.UpdateUI();
-            }
-        }
         #endregion
 
         #region 第三方登录

@@ -16,8 +16,6 @@ public class CourseJobTests
         return session;
     }
 
-    static string Text(string path, string text) => path + " [Text] \"" + text + "\"";
-
     static JsonNode Course(PlayerSession session, string id) => session.State()["Courses"].AsArray().First(c => (string)c["Id"] == id);
 
     static JsonNode LastOrder(PlayerSession session) => session.State()["Orders"].AsArray().Last();

@@ -8,8 +8,6 @@ public class HomeJobTests
 {
     const string Home = "UIMainMenuTabWindow/PanelRoot/UIMainPanel/ScrollView/Viewport/Content/";
 
-    static string Text(string path, string text) => path + " [Text] \"" + text + "\"";
-
     static int Count(string screen, string text) => Regex.Matches(screen, Regex.Escape(text)).Count;
 
     [Fact]

@@ -16,27 +16,12 @@ public class MineJobTests
         return session;
     }
 
-    static JsonNode Me(PlayerSession session, int id = 101)
-    {
-        return session.State()["Accounts"].AsArray().First(a => (int)a["Id"] == id);
-    }
+    static JsonNode Me(PlayerSession session) => Me(session.State());
+
+    static JsonNode Me(JsonNode state) => state["Accounts"].AsArray().First(a => (int)a["Id"] == 101);
 
     /// <summary>Waits (game time) until the server holds what the app sent.</summary>
-    static JsonNode Until(PlayerSession session, Func<JsonNode, bool> done)
-    {
-        for (int i = 0; i < 40; i++)
-        {
-            JsonNode me = Me(session);
-            if (done(me))
-            {
-                return me;
-            }
-            session.Send("wait 0.25");
-        }
-        throw new Xunit.Sdk.XunitException("the server never got it:\n" + Me(session) + "\nlog:\n" + session.Log);
-    }
-
-    static string Text(string path, string text) => path + " [Text] \"" + text + "\"";
+    static JsonNode Until(PlayerSession session, Func<JsonNode, bool> done) => Me(session.StateWhen(state => done(Me(state))));
 
     [Fact]
     public void MineTabShowsTheSavedProfile()

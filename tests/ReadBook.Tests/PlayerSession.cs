@@ -90,6 +90,9 @@ public sealed class PlayerSession : IDisposable
 
     public string Screen() => Send("screen");
 
+    /// <summary>The line `screen` prints for a Text at the path.</summary>
+    public static string Text(string path, string text) => path + " [Text] \"" + text + "\"";
+
     /// <summary>Quits the Player and starts it again on the same data folder, as the phone reopens the app.</summary>
     public void Restart()
     {

@@ -1,4 +1,5 @@
 global using Xunit;
+global using static ReadBook.Tests.PlayerSession;
 
 namespace ReadBook.Tests;
 
