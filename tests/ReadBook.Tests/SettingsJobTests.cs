@@ -6,8 +6,7 @@ namespace ReadBook.Tests;
 /// log out A6, delete the account A7, quit A8.</summary>
 public class SettingsJobTests
 {
-    // On the fast clock game time runs on between commands too (some game seconds a command; a toast is
-    // gone at once), so the timed steps send commands only, without real sleeps, and leave margins of minutes.
+    // On the fast clock a wait's game time passes at once; the timed steps leave margins of minutes.
     static readonly Dictionary<string, string> Fast = new() { ["FAST_CLOCK"] = "1" };
 
     /// <summary>Waits for the text with real sleeps between polls, so that replies come in on the fast clock too.</summary>
@@ -44,8 +43,6 @@ public class SettingsJobTests
         Until(session, "UISetUpMainWindow/Parent");
         return session;
     }
-
-    static string Text(string path, string text) => path + " [Text] \"" + text + "\"";
 
     static JsonNode Prefs(PlayerSession session) => JsonNode.Parse(File.ReadAllText(Path.Combine(session.Folder, "data/PlayerPrefs.json")));
 

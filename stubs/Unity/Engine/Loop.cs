@@ -147,7 +147,8 @@ namespace UnityEngine.StandIn
             internal float Rate;
         }
 
-        // Frames back to back instead of at real pace (env READBOOK_FAST_CLOCK=1 or the setting FAST_CLOCK).
+        // While a wait command runs, frames back to back instead of at real pace (env READBOOK_FAST_CLOCK=1 or the
+        // setting FAST_CLOCK); between commands the loop keeps real pace, so game time tracks the commands sent.
         public static bool FastClock { get; set; } = Settings.Get("FAST_CLOCK", "0") is "1" or "true" or "True";
         public static bool IsQuitting { get { return s_Quit; } }
         // Raised once each frame, after the behaviours' Update (tweens, players that are not behaviours).
@@ -167,7 +168,11 @@ namespace UnityEngine.StandIn
                     break;
                 }
                 next += FrameTime;
-                if (!FastClock)
+                if (FastClock && Commands.IsWaiting)
+                {
+                    next = clock.Elapsed.TotalSeconds;
+                }
+                else
                 {
                     double wait = next - clock.Elapsed.TotalSeconds;
                     if (wait > 0)

@@ -30,6 +30,9 @@ namespace UnityEngine.StandIn
         private static float s_WaitUntil;
         private static TextWriter s_Waiting;
 
+        /// <summary>True while a wait command lets its game time pass; the fast clock hurries only then.</summary>
+        internal static bool IsWaiting { get { return s_Waiting != null; } }
+
         /// <summary>Called between frames: finishes a wait that is over, else runs one line read from stdin if one has
         /// come. Never blocks. False after quit, or once stdin is closed and every line is done.</summary>
         public static bool PollStdin(TextWriter output)
