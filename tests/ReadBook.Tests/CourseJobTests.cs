@@ -38,6 +38,8 @@ public class CourseJobTests
         throw new Xunit.Sdk.XunitException("screen still shows '" + text + "':\n" + session.Log);
     }
 
+    static string TimePlayed(PlayerSession session) => session.Screen().Split('\n').First(l => l.Contains("Skin/down/timePlay"));
+
     static void OpenAll(PlayerSession session)
     {
         session.Send("tap ToggleBg/AllCourse");
@@ -79,8 +81,17 @@ public class CourseJobTests
         session.Send("tap VideoPlayerWindow/Animations");
         session.WaitFor(Text("VideoPlayerWindow/Animations/Skin/up/bg/Text", "名著精读·三年级"));
         Assert.Contains("Play video by avpro url :http://127.0.0.1:" + session.Port + "/media/audition-201.mp4", session.Log);
+        // The skin's controls take the tap, not the window's trigger above them: pause holds the time, next seeks on,
+        // back closes the player.
+        session.Send("tap Skin/down/play");
+        string paused = TimePlayed(session);
+        session.Send("wait 2");
+        Assert.Equal(paused, TimePlayed(session));
+        session.Send("tap Skin/down/next");
+        Assert.NotEqual(paused, TimePlayed(session));
         session.Send("tap Skin/up/back");
-        WaitGone(session, "VideoPlayerWindow/Animations/Skin");
+        Assert.DoesNotContain("VideoPlayerWindow", session.Screen());
+        Assert.Contains("OnMedioEvent Closing", session.Log);
 
         session.Send("tap WebDetailPanel/Button");
         WaitGone(session, "WebDetailPanel");

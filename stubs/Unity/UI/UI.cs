@@ -153,7 +153,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : UIBehaviour
+    /// <summary>Takes pointer down and up as Unity's does, so that a press on a control stays with it and is not
+    /// taken by an EventTrigger further up.</summary>
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable { get; set; } = true;
 
@@ -161,6 +163,10 @@ namespace UnityEngine.UI
         {
             return interactable;
         }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
