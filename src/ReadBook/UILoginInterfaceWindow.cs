@@ -62,6 +62,11 @@ namespace ReadBook
             base.AfterShow();
             LoginParam param = mParam as LoginParam;
             mCallBack = param != null ? param.CallBack : null;
+            if (mCallBack == null && IsLoginScene())
+            {
+                // Nothing is behind this window at the start: a login goes on as SceneLogin's own callback does.
+                mCallBack = () => SwitchSceneManager.Singleton.EnterScene(SceneType.Main);
+            }
             mInputPassword.text = string.Empty;
             // At the start there is nothing behind this window, so it cannot be closed there.
             mBtnBack.gameObject.SetActive(!IsLoginScene());

@@ -133,7 +133,18 @@ public class AccountJobTests
     public void ServerCodesTellACourseIsHeldRenewTheTokenAndLogOut()
     {
         using var session = new PlayerSession();
-        session.LogIn();
+        // 10004 at the start: the frozen account's dialog logs out to the login window, and a login there opens the main menu.
+        session.WaitFor("UILoginInterfaceWindow");
+        session.Send("type Parent/Phone 13800000003");
+        session.Send("type Parent/Password reader03");
+        session.Send("tap Agreement/Toggle");
+        session.Send("tap BtnLogin");
+        session.WaitFor("\"账号已冻结，请切换账号重新登录，如有疑问，请联系客服\"");
+        session.Send("tap mConfirm");
+        session.Send("type Parent/Phone 13800000001");
+        session.Send("type Parent/Password reader01");
+        session.Send("tap BtnLogin");
+        session.WaitFor("UIMainMenuTabWindow/dikuang/item_0");
         // 40005: ordering the system course 小明 already holds.
         session.Send("tap SellBookItem1(Clone)/BookBtn#2");
         session.WaitFor("WebDetailPanel/buy/btn_buy");
