@@ -100,19 +100,25 @@ namespace UnityEngine
         }
 
         // What a prefab lays out that the code counts (childCount) instead of finding by name, and the asset
-        // components it puts on its objects: Assets/Prefabs/NAME.txt, one "PATH" or "PATH : Type" a line.
+        // components it puts on its objects and the texts of its labels: Assets/Prefabs/NAME.txt, one "PATH",
+        // "PATH : Type" or "PATH = text" a line.
         static GameObject Rows(GameObject go)
         {
             var file = Path.Combine(Application.dataPath, "Prefabs", go.name + ".txt");
             foreach (var line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
             {
-                var parts = line.Split(" : ");
+                var text = line.Split(" = ", 2);
+                var parts = text[0].Split(" : ");
                 if (line.Trim().Length > 0 && !line.StartsWith("#"))
                 {
                     var t = go.transform.Find(parts[0].Trim());
                     if (parts.Length > 1)
                     {
                         t.gameObject.AddComponent(typeof(Object).Assembly.GetType(parts[1].Trim(), true));
+                    }
+                    if (text.Length > 1)
+                    {
+                        t.GetComponent<UI.Text>().text = text[1];
                     }
                 }
             }
