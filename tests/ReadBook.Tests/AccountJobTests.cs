@@ -101,7 +101,10 @@ public class AccountJobTests
         session.Send("type Day_Picker 20");
         session.Send("tap ChoiceTime/BG/CompleteBtn");
         session.Send("tap NextStep");
-        // Step 2: province, city and district, then a school the server lists there.
+        // Step 2: a typed school needs a region; province, city and district, then a school the server lists there.
+        session.Send("type ChooseSchool/btnSchool/changename/inputName 实验小学");
+        session.Send("tap NextStep");
+        session.WaitFor("\"请学校和所在地\"");
         session.Send("tap btnRegion");
         session.Send("tap template(Clone)#1");
         session.Send("tap template(Clone)#1");
@@ -110,7 +113,9 @@ public class AccountJobTests
         session.WaitFor("SchoolName [Text] \"中关村第一小学\"");
         session.Send("tap SysTemSchool(Clone)#2");
         session.Send("tap NextStep");
-        // Step 3: grade and class.
+        // Step 3: grade and class, which 完成 asks for.
+        session.Send("tap NextStep");
+        session.WaitFor("\"请选择班级\"");
         session.Send("tap btnGrade");
         session.Send("type Grader 四年级");
         session.Send("tap ChoiceGrage/BG/CompleteBtn");

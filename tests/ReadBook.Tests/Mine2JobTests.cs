@@ -103,7 +103,8 @@ public class Mine2JobTests
     {
         using var session = MineTab(new() { ["QR_TEXT"] = "RBVIP-2024-0002" });
         session.Send("tap btnReadCard");
-        session.WaitFor("UILoginVipCardinfoWindow/btn_close");
+        var now = DateTime.Now;
+        session.WaitFor(Text("UILoginVipCardinfoWindow/textBindInfo", $"会员有效期至{now.Year + 1}年{now.Month}月{now.Day}号"));
         var state = session.State();
         Assert.Equal("101", state["VipCards"][1]["UsedBy"].ToString());
         Assert.Equal("1", Me(state)["VipLevel"].ToString());
