@@ -519,8 +519,7 @@ namespace ReadBook
 
 
         /// <summary>
-        /// The grade label is converted back to an index for the server. Locally the label itself
-        /// is kept in SexGradGe.
+        /// The grade label is converted back to an index for the server.
         /// </summary>
         private void OnCompleteBtnGrader()
         {
@@ -631,19 +630,18 @@ namespace ReadBook
         }
 
         /// <summary>
-        /// Sends one changed field. The success callback saves all displayed fields, not just the
-        /// one sent, so any text on screen at that moment is saved too. For example, after
-        /// OnClickOpenAdress clears the school box, a name edit stores an empty school.
+        /// Sends one changed field. The success callback saves the displayed name, sex and birthday,
+        /// not just the one sent, and the school box when it holds a school.
         /// </summary>
         void GetInterFace(string value)
         {
             CommonReqUtil.ReqGetUsrInFo(value.ToString(), delegate
                 {
                     UserPrefs.Current(SystemPrefs.Current().lastUserId).StuName = minputName.text;
-                    UserPrefs.Current(SystemPrefs.Current().lastUserId).SexGradGe = mTextgrade.text;
                     UserPrefs.Current(SystemPrefs.Current().lastUserId).Sex = mTextGender.text;
                     UserPrefs.Current(SystemPrefs.Current().lastUserId).BirthDay = mTextBirthday.text;
-                    UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = mSchoolInputName.text;
+                    if (!string.IsNullOrEmpty(mSchoolInputName.text))
+                        UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = mSchoolInputName.text;
                     UserPrefs.Current(SystemPrefs.Current().lastUserId).Save();
 
                     SetName(UserPrefs.Current(SystemPrefs.Current().lastUserId).StuName);
