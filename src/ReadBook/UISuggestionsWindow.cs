@@ -32,7 +32,6 @@ namespace ReadBook
 
         /// <summary>
         /// Holds the server file name per photo slot, indexed by the ImagePanel child index (0..2).
-        /// AfterShow does not clear it, so names from an earlier showing stay until overwritten.
         /// </summary>
         string[] mFileNames;
         /// <summary>
@@ -75,7 +74,6 @@ namespace ReadBook
                 () => SolreLor.Toast.Show("当前没有相册写入权限,请设置")),
                 () => SolreLor.Toast.Show("当前没有相册读取权限,请设置")),
                 () => SolreLor.Toast.Show("当前没有相机权限,请设置"));
-            mFileNames = new string[3];
             mInputField_Suggestions = transform.Find("Sugesstion/InputField_Suggestions").GetComponent<InputField>();
             mTextReamin = mInputField_Suggestions.transform.Find("Textremain").GetComponent<Text>();
 
@@ -114,6 +112,7 @@ namespace ReadBook
                 // throw here.
                 mImagePanel.GetChild(i).GetComponent<RawImage>().texture = null;
             }
+            mFileNames = new string[3];
             mPictureUrl = "";
             mPictureUrlOne = "";
             mPictureUrlTwo = "";
