@@ -24,7 +24,7 @@ namespace ReadBook
         private Transform ScanFrameposEnd;
         /// <summary>
         /// IsTrue blocks sending a scanned result; it is set after each server reply and cleared 7
-        /// seconds after a failed code.
+        /// seconds after a failed code or when the window is shown again.
         /// </summary>
         bool IsTrue;
         /// <summary>
@@ -56,6 +56,12 @@ namespace ReadBook
             previewImg.transform.Rotate(0, 0, -90);
             mSelectPhoto = transform.Find("SelectPhoto").GetComponent<Button>();
             mSelectPhoto.onClick.AddListener(OnClickSelectPhoto);
+        }
+        protected override void AfterShow()
+        {
+            base.AfterShow();
+            IsTrue = false;
+            SingletonMono<SDK_QRCode>.Singleton.result = null;
         }
         public void OnUpload()
         {
