@@ -226,6 +226,7 @@ namespace ReadBook
                         name = UserPrefs.Current(SystemPrefs.Current().lastUserId).StuName,
                         headingUrl = UserPrefs.Current(SystemPrefs.Current().lastUserId).StudentIcon,
                         Grade = MyGradge + "年级",
+                        Readday = DateTime.TryParse(UserPrefs.Current(SystemPrefs.Current().lastUserId).GetTime, out DateTime regTime) ? (DateTime.Now - regTime).Days.ToString() : null,
                         bookurl = Utils.GetImageURL(FengmianImageURL),
                         Numbook = readNumber.ToString(),
                         Progess = ((jindu / 3)).ToString(),
