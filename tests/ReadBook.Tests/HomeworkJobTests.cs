@@ -161,7 +161,9 @@ public class HomeworkJobTests
 
         session.Send("tap BgPanel/WechatCicleFriends");
         session.Send("wait 0.5");
-        Assert.Contains("\"title\":\"阅读打卡小明", Shared(session, "WeChat"));
+        string days = (DateTime.Now - DateTime.Parse("2024-09-01 10:00:00")).Days.ToString();
+        Assert.Contains("\"title\":\"阅读打卡小明累计在整本书阅读" + days + "天\"", Shared(session, "WeChat"));
+        Assert.Contains("&sday=" + days + "&", Shared(session, "WeChat"));
     }
 
     [Fact]

@@ -93,23 +93,23 @@ public class LessonJobTests
         session.Send("tap item_template(Clone)/bg#2");
         session.WaitFor("ui_lesson_Video/TV_bg/TV");
         session.Send("tap TV_bg/TV");
-        session.WaitFor(PlayerSession.Text("item_template(Clone)/textRank", "客厅电视"));
+        session.WaitFor(Text("item_template(Clone)/textRank", "客厅电视"));
         session.Send("tap LebooBG/ScrollView/Viewport/Content/item_template(Clone)");
-        session.WaitFor(PlayerSession.Text("BgTop/Name", "客厅电视"));
+        session.WaitFor(Text("BgTop/Name", "客厅电视"));
         Assert.Contains("[device] screen cast play " + session.Url("/media/lesson-3012.mp4") + " on 客厅电视", session.Log);
         session.StateWhen(s => s["Log"].ToJsonString().Contains(" cast device="));
 
         session.Send("wait 2");
         session.Send("tap ui_Center/down/Pause");
         session.Send("wait 2");
-        Assert.Contains(PlayerSession.Text("BgTop/Title", "已暂停"), session.Screen());
+        Assert.Contains(Text("BgTop/Title", "已暂停"), session.Screen());
         session.Send("tap ui_Center/top/Exit");
         string at = Regex.Match(session.Log, @"screen cast stop at (\d+) s").Groups[1].Value;
         Assert.Contains("screen cast pause at " + at + " s", session.Log);
         session.Send("tap VideoPlayerWindow/Animations");
         string back = session.Screen();
         Assert.DoesNotContain("ReplaceDeviceWindow", back);
-        Assert.Contains(PlayerSession.Text("Skin/down/timePlay", "00:" + at.PadLeft(2, '0')), back);
+        Assert.Contains(Text("Skin/down/timePlay", "00:" + at.PadLeft(2, '0')), back);
     }
 
     [Fact]

@@ -109,6 +109,11 @@ public class Mine2JobTests
         Assert.Equal("101", state["VipCards"][1]["UsedBy"].ToString());
         Assert.Equal("1", Me(state)["VipLevel"].ToString());
         Assert.Equal(DateTime.Now.AddDays(365).ToString("yyyy-MM-dd"), Me(state)["VipUntil"].ToString());
+
+        // Scanning again sends the card, now used: the server's answer shows that it was sent.
+        session.Send("tap UILoginVipCardinfoWindow/btn_close");
+        session.Send("tap btnReadCard");
+        session.WaitFor(Text("UIQRCodeWindow/ErrorText", "二维码错误"));
     }
 
     [Fact]
@@ -145,6 +150,14 @@ public class Mine2JobTests
         Assert.Equal("书很好看", feedback["Content"].ToString());
         Assert.Equal(2, feedback["Imgs"].AsArray().Count);
         Assert.NotEmpty(session.Http.GetByteArrayAsync(feedback["Imgs"][1].ToString()).Result);
+
+        session.Send("tap mConfirm");
+        session.Send("tap btnFeedback");
+        session.Send("type InputField_Suggestions 第二条");
+        session.Send("tap Send/SendSucess");
+        JsonNode second = session.StateWhen(s => s["Feedback"].AsArray().Count == 2)["Feedback"][1];
+        Assert.Equal("第二条", (string)second["Content"]);
+        Assert.Empty(second["Imgs"].AsArray());
         File.Delete(photo);
     }
 

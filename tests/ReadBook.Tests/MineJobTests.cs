@@ -127,8 +127,15 @@ public class MineJobTests
         Assert.DoesNotContain("UIMyDetails", session.WaitFor(Text("btngrade/textgrade", "四年级5班")));
         JsonNode me = Until(session, a => (string)a["BanName"] == "5班");
         Assert.Equal(4, (int)me["Grade"]);
+        // A later edit of another field saves neither the grade with its class nor an empty school.
+        session.Send("type upper/btnname/changename/inputName 明明");
+        session.WaitFor(Text("upper/btnname/textname", "明明"));
         session.Send("tap topTitle/btn_back");
         Assert.Contains(Text("Topbg/btnLogin/Class", "四年级5班"), session.WaitFor("UIMinePanel"));
+        session.Restart();
+        session.WaitFor("UIMainMenuTabWindow/dikuang/item_0");
+        session.Send("tap dikuang/item_3");
+        Assert.Contains(Text("Topbg/btnLogin/SchoolName", "海淀实验小学"), session.WaitFor(Text("Topbg/btnLogin/text_name", "明明")));
     }
 
     [Fact]
