@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SolreLor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -577,9 +578,8 @@ public class GameDataManager{
             data.Kind = int.Parse(jd["Kind"].ToString());
         }
 
-        // float.Parse reads with the current culture, so the decimal separator follows the device
-        // locale.
-        data.Progress = float.Parse(jd["Progress"].ToString());
+        // float.Parse reads with the invariant culture, so the decimal separator is always a dot.
+        data.Progress = float.Parse(jd["Progress"].ToString(), CultureInfo.InvariantCulture);
         data.KeChengName = jd["KeChengName"].ToString();
         data.WebUrl = jd["WebUrl"].ToString();
         data.FengMianImg = jd["FengMianImg"].ToString();
@@ -1785,7 +1785,11 @@ public class GameDataManager{
             List<CommonDegreeGroup> list = GetReadCommonDegreeGroupList();
             for (int i = 0; i < list.Count; i++)
             {
-                return GetXiangFaData(xiangfaID, list[i].ID);
+                XiangFaData found = GetXiangFaData(xiangfaID, list[i].ID);
+                if (found != null)
+                {
+                    return found;
+                }
             }
         }
         else
@@ -1808,7 +1812,7 @@ public class GameDataManager{
         if (xiangfaID != null)
         {
             XiangFaData xfdata = GetXiangFaData(xiangfaID, -1);
-            for (int i = 0; i < xfdata.pinglunList.Count; i++)
+            for (int i = 0; xfdata != null && i < xfdata.pinglunList.Count; i++)
             {
                 if (xfdata.pinglunList[i].PlId == pinglunID)
                 {
@@ -1821,8 +1825,17 @@ public class GameDataManager{
             List<CommonDegreeGroup> list = GetReadCommonDegreeGroupList();
             for (int i = 0; i < list.Count; i++)
             {
-                XiangFaData xfdata = GetXiangFaData(xiangfaID, list[i].ID);
-                return GetXiangFaPingLun(pinglunID, xfdata.NeiRongId);
+                for (int j = 0; j < list[i].xiangfalist.Count; j++)
+                {
+                    XiangFaData xfdata = list[i].xiangfalist[j];
+                    for (int k = 0; k < xfdata.pinglunList.Count; k++)
+                    {
+                        if (xfdata.pinglunList[k].PlId == pinglunID)
+                        {
+                            return xfdata.pinglunList[k];
+                        }
+                    }
+                }
             }
         }
 
@@ -1976,8 +1989,8 @@ public class GameDataManager{
         data.Description = jd["Description"].ToString();
         data.Name = jd["Name"].ToString();
         data.SurplusNumber = int.Parse(jd["SurplusNumber"].ToString());
-        // Price is parsed with the current culture, as Progress is.
-        data.Price = float.Parse(jd["Price"].ToString());
+        // Price is parsed with the invariant culture, as Progress is.
+        data.Price = float.Parse(jd["Price"].ToString(), CultureInfo.InvariantCulture);
         data.Id = int.Parse(jd["Id"].ToString());
         data.ImgList.Clear();
         foreach (var str in jd["ImgList"] as JArray)
