@@ -193,6 +193,7 @@ namespace ReadBook
             shotImage.ReadPixels(dd, 0, 0);
             shotImage.Apply();
             byte[] bytes = shotImage.EncodeToPNG();
+            UnityEngine.Object.Destroy(shotImage);
             // The file name is fixed, so each share overwrites the previous screenshot.
             System.IO.File.WriteAllBytes(PathUtils.TempPath + "/ShareIcon.png", bytes);
             TSingleton<UIManager>.Singleton.ShowWindow<UIShareSDKWindow>(UIWindowType.UI_SHARE_SDK_WINDOW, new ShareUrlContentParam()
@@ -269,7 +270,7 @@ namespace ReadBook
         {
 
             // One-finger drag moves the handle at half the finger speed, and the picture then
-            // follows the handle's world position.
+            // follows the handle's local position.
             if (1 == Input.touchCount)
             {
 
@@ -277,7 +278,7 @@ namespace ReadBook
                 {
                     Vector2 change = Input.GetTouch(0).deltaPosition;
                     headImages.transform.Translate(change.x * 0.5f, change.y * 0.5f, 0);
-                    headImage.GetComponent<RectTransform>().transform.localPosition = headImages.gameObject.transform.position;
+                    headImage.GetComponent<RectTransform>().transform.localPosition = headImages.gameObject.transform.localPosition;
                 }
             }
             var fingers = Lean.Touch.LeanTouch.GetFingers(false, false, 2);
