@@ -233,7 +233,7 @@ namespace ReadBook
         private LoopListViewItem2 OnGetItemByIndex(LoopListView2 loopList, int index)
         {
             // Negative indices give no item, so the list can scroll only to the right of index 0.
-            if (index < 0)
+            if (index < 0 || ITEMCOUNT <= 0)
             {
                 return null;
             }
