@@ -115,8 +115,12 @@ namespace ReadBook
                 mGameObjects = new List<GameObject>();
             }
 
-            // Clearing the list drops the references only; tags cloned for an earlier book stay
-            // under the panel.
+            // Tags cloned for an earlier book are destroyed before the list is cleared.
+            foreach (var go in mGameObjects)
+            {
+                if (go != null)
+                    UnityEngine.Object.Destroy(go);
+            }
             mGameObjects.Clear();
             UpdateMyUI();
         }
