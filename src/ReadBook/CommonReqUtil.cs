@@ -557,7 +557,7 @@ namespace ReadBook
             // Only an advertisement whose first entry has SalesWay 2 is kept. Any other value sets
             // CourseAdvertisingDetails to null, so a caller checks for null rather than checking
             // SalesWay again.
-            if (status.data[0].SalesWay == 2)
+            if (status.data != null && status.data.Count > 0 && status.data[0].SalesWay == 2)
             {
                 GameData.Current().CourseAdvertisingDetails= status; 
             }
@@ -811,9 +811,9 @@ namespace ReadBook
                             // for this id. Without that load, the writes below would not go to
                             // this user's prefs.
                             PrefsManager.Singleton.LoadObject<UserPrefs>(msg.data.UserInfo.Id.ToString());
-                            // This line reads MyKeCheng.Count without the null check used above. A
-                            // null list throws here and skips the rest of the profile copy.
-                            UserPrefs.Current(msg.data.UserInfo.Id).BookNumber = msg.data.MyKeCheng.Count;
+                            // A null MyKeCheng list counts as zero books, so the rest of the
+                            // profile copy still runs.
+                            UserPrefs.Current(msg.data.UserInfo.Id).BookNumber = msg.data.MyKeCheng != null ? msg.data.MyKeCheng.Count : 0;
                             UserPrefs.Current(msg.data.UserInfo.Id).StudentIcon = msg.data.UserInfo.TouXiangImg;
                             LogUtils.Log("msg.data.UserInfo.StuName = "+msg.data.UserInfo.StuName);
                             UserPrefs.Current(msg.data.UserInfo.Id).StuName = msg.data.UserInfo.StuName;
@@ -942,9 +942,8 @@ namespace ReadBook
                             SystemPrefs.Current().Sintegral = msg.data.UserInfo.JiFen.ToString(); 
                             SystemPrefs.Current().Save();
                             PrefsManager.Singleton.LoadObject<UserPrefs>(msg.data.UserInfo.Id.ToString());
-                            // As in the login flow, a null MyKeCheng throws here, and the catch
-                            // below silently hides it.
-                            UserPrefs.Current(msg.data.UserInfo.Id).BookNumber = msg.data.MyKeCheng.Count;
+                            // As in the login flow, a null MyKeCheng counts as zero books.
+                            UserPrefs.Current(msg.data.UserInfo.Id).BookNumber = msg.data.MyKeCheng != null ? msg.data.MyKeCheng.Count : 0;
                             UserPrefs.Current(msg.data.UserInfo.Id).StudentIcon = msg.data.UserInfo.TouXiangImg;
                             LogUtils.Log("msg.data.UserInfo.StuName = "+msg.data.UserInfo.StuName);
                             UserPrefs.Current(msg.data.UserInfo.Id).StuName = msg.data.UserInfo.StuName;
