@@ -58,6 +58,7 @@ namespace ReadBook
 
         public void Show(System.Action<bool> after, System.Action finished)
         {
+            ClearTween();
             if (playAnimation)
             {
                 mHiding = false;
@@ -108,6 +109,7 @@ namespace ReadBook
                 {
                     mOnFinished = () =>
                     {
+                        mOnFinished = null;
                         mHiding = false;
                         finished?.Invoke();
                     };
