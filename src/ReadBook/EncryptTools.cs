@@ -89,7 +89,7 @@ public class EncryptTools
                     //foucs on crash at e.g. '翻'
                     anResultFlag[i - p_StartIndex] = nFlag;
                 }
-                if (bsSrcString[p_EndIndex - 1] > 127 && anResultFlag[p_Length - 1] == 1)
+                if (p_Length > 0 && p_EndIndex < bsSrcString.Length && bsSrcString[p_EndIndex - 1] > 127 && anResultFlag[p_Length - 1] == 1)
                 {
                     nRealLength = p_Length + 1;
                 }
