@@ -103,15 +103,14 @@ namespace ReadBook
             }
 
             // ReadNum holds the raw learner count from SetContent. A count that is not a whole
-            // number (for example "1.2万") stops the click before any request or window opens.
-            if (!int.TryParse(ReadNum, out MaxReadNum))
-            {
-                return;
-            }
+            // number (for example "1.2万") is passed on as it is and not incremented.
+            bool isNum = int.TryParse(ReadNum, out MaxReadNum);
+            string shownNum = isNum ? (MaxReadNum + 1).ToString() : ReadNum;
             // The label is only updated after the server confirms the study. The detail window
             // below is opened at once with MaxReadNum + 1, so it does not wait for this reply.
             CommonReqUtil.ReqGetFreeStudyNum(mData.id, () =>
             {
+                if (isNum)
                 {
                     // Storing the incremented count means each confirmed click adds one more. For
                     // example, 41 becomes 42, and a second click later makes it 43.
@@ -135,7 +134,7 @@ namespace ReadBook
                     {
                         Tittle = tittle,
                         BookName = mData.name,
-                        PeopleNum = (MaxReadNum + 1).ToString(),
+                        PeopleNum = shownNum,
                         Description = mData.description,
                         Url = Utils.GetImageURL(mData.icon),
                         BookID = mData.bookID,
@@ -159,7 +158,7 @@ namespace ReadBook
                     {
                         Tittle = tittle,
                         BookName = mData.name,
-                        PeopleNum = (MaxReadNum + 1).ToString(),
+                        PeopleNum = shownNum,
                         Description = mData.description,
                         Url = Utils.GetImageURL(mData.icon),
                         BookID = mData.bookID,
@@ -194,7 +193,7 @@ namespace ReadBook
  
                          BOOKID = mData.id,
 
-                         StudentNum = (MaxReadNum + 1).ToString()
+                         StudentNum = shownNum
                      });
 
                 return;
