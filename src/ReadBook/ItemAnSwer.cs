@@ -18,6 +18,8 @@ namespace ReadBook
         private Image mIsRight;
         Color mUpBGcolor;
         Color mUpBGcolorText;
+        private Color mDefaultBGcolor;
+        private Color mDefaultTextColor;
         protected override void InitUI()
         {
             base.InitUI();
@@ -25,6 +27,8 @@ namespace ReadBook
             mImage = transform.Find("Image").GetComponent<Image>();
             mIsError = transform.Find("Isright/error").GetComponent<Image>();
             mIsRight = transform.Find("Isright/right").GetComponent<Image>();
+            mDefaultBGcolor = mImage.color;
+            mDefaultTextColor = mContent.color;
 
         }
         #region 中文
@@ -88,6 +92,8 @@ namespace ReadBook
             // The row height can only follow the text after layout has run, so the resize waits a
             // frame.
             MethodManager.Singleton.DoCoroutine(ForceRebuildLayout());
+            mImage.color = mDefaultBGcolor;
+            mContent.color = mDefaultTextColor;
             if (data.mQuestionList.IsSend)
             {
                 // Once submitted, the option stops taking clicks, so the answer cannot be changed.
