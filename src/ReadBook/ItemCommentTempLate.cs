@@ -390,9 +390,9 @@ namespace ReadBook
 
             if (option.mOption.IsRight != "1")
             {
-                // For ActionType other than "1", a wrong pick also lowers the selected-correct
-                // count.
-                if (option.mQuestionList.ActionType!="1")
+                // For ActionType other than "1" and "2", a wrong pick also lowers the
+                // selected-correct count.
+                if (option.mQuestionList.ActionType!="1" && option.mQuestionList.ActionType!="2")
                 {
                     if (ContrastMark != 0)
                     {
