@@ -111,6 +111,7 @@ namespace ReadBook
             UnityEngine.Object.DestroyImmediate(mHeadImg.sprite, true);
             mText_content.gameObject.SetActive(false);
             mImagePanel.gameObject.SetActive(false);
+            mObjsound.SetActive(false);
             UpdateUI();
         }
 
@@ -169,8 +170,10 @@ namespace ReadBook
             mImagePanel.gameObject.SetActive(true);
             mObjImg1.gameObject.SetActive(!string.IsNullOrEmpty(mMyhomework.NeiRong1));
             mObjImg2.gameObject.SetActive(!string.IsNullOrEmpty(mMyhomework.NeiRong2));
+            var boundEntry = mMyhomework;
             TSingleton<RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImgThumbnailName(mMyhomework.NeiRong1), (str, tex) =>
              {
+                 if (boundEntry != mMyhomework) return;
                  UnityEngine.Object.DestroyImmediate(mObjImg1.sprite, true);
                  mObjImg1.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
              }, null, reult =>
@@ -179,6 +182,7 @@ namespace ReadBook
              });
             TSingleton<RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImgThumbnailName(mMyhomework.NeiRong2), (str, tex) =>
             {
+                if (boundEntry != mMyhomework) return;
                 UnityEngine.Object.DestroyImmediate(mObjImg2.sprite, true);
                 mObjImg2.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             }, null, reult =>
