@@ -94,13 +94,13 @@ namespace ReadBook
         /// </summary>
         public void SetContent(CourseData data)
         {
-            mMyCourseData = data;
-            if (mMyCourseData == null)
+            if (data == null)
             {
                 LogUtils.Log("mMyCourseData is null");
                 return;
             }
 
+            mMyCourseData = data;
             UpdateAllUI();
         }
 
