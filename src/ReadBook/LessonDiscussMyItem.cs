@@ -100,8 +100,11 @@ namespace ReadBook
             DateTime.TryParse(begintime, out begin);
             string SPLITtime = begin.ToString("yyyy-MM-dd");
             text_BeginTime.text = StringUtils.LinkText("开课时间:", SPLITtime);
-            // Avatars are only switched on here, never off, so a recycled card can keep slots from
-            // a course that had more teachers.
+            // All avatar slots are switched off first, then one is switched on per teacher.
+            for (int i = 0; i < mCirCleImage.Count; i++)
+            {
+                mCirCleImage[i]?.gameObject.SetActive(false);
+            }
             if (mMyCourseData.Teacher != null && mMyCourseData.Teacher.Count > 0)
             {
                 for (int i = 0; i < mMyCourseData.Teacher.Count && i < mCirCleImage.Count; i++)
