@@ -193,6 +193,7 @@ namespace ReadBook
                     // them alongside the new tags created in the same call.
                     GameObject.DestroyImmediate(mGameObjects[i]);
                 }
+                this.mGameObjects.Clear();
             }
             this.mUIOptionalBookWindow = mUIOptional;
 
@@ -219,6 +220,7 @@ namespace ReadBook
 
             this.text_textNum.text = string.Format("{0}人在学", mBookInfoData.StudyNum);
             string imgUrl = mBookInfoData.FengMianImg;
+            OptionalBookInfo requestedBook = this.mBookInfoData;
             if (this.rawimage_headimg != null)
             {
                 // The cover is set asynchronously when loading finishes. A failure is only logged,
@@ -226,6 +228,10 @@ namespace ReadBook
                 TSingleton<RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImageURL(imgUrl),
                     (string str, Texture2D texture) =>
                     {
+                        if (requestedBook != this.mBookInfoData)
+                        {
+                            return;
+                        }
                         rawimage_headimg.texture = texture;
 
                     }, null,(string reult) => 
