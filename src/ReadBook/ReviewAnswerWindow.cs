@@ -101,6 +101,10 @@ namespace ReadBook
                 return;
             }
             mCurrentAnswerIndex = 0;
+            mOK1Index = 0;
+            mOK2Index = 0;
+            mOK3Index = 0;
+            mOK4Index = 0;
             mText_jindu.text = "答题进度0%";
             mImage_jindu.fillAmount = 0;
 
