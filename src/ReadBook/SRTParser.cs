@@ -29,7 +29,7 @@ namespace ReadBook
                 var parser = new SRTParser();
                 // Bytes are read as UTF-8; Load yields null for empty text, which leaves the
                 // parser with no blocks.
-                parser._subtitles = Load(Encoding.UTF8.GetString(data));
+                parser._subtitles = Load(Encoding.UTF8.GetString(data).TrimStart('\uFEFF'));
 
                 complete?.Invoke(parser);
             }, null, (remoteUrl) =>
