@@ -29,8 +29,21 @@ namespace ReadBook
         /// </summary>
         public static void Create(int fontSize, string target, Action<string, Texture2D> finishCallback = null)
         {
+            if (mCurrent != null && mCurrent.mIsWorking)
+            {
+                MethodManager.Singleton.DoCoroutine(WaitAndCreate(fontSize, target, finishCallback));
+                return;
+            }
             CreateTarget();
             mCurrent.CreateTextTexture(fontSize, target, finishCallback);
+        }
+        static IEnumerator WaitAndCreate(int fontSize, string target, Action<string, Texture2D> finishCallback)
+        {
+            while (mCurrent != null && mCurrent.mIsWorking)
+            {
+                yield return null;
+            }
+            Create(fontSize, target, finishCallback);
         }
         /// <summary>
         /// The first call instantiates the prefab under the window root at the anchored origin.
@@ -111,6 +124,7 @@ namespace ReadBook
             // Reads from the screen origin, which is the lower-left corner in Unity pixel
             // coordinates.
             t.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+            t.Apply();
 
             var path = PathUtils.CombinePath(PathUtils.TempPath, SAVE_FILE_NAME);
 
