@@ -24,7 +24,7 @@ namespace ReadBook
                 {
                     i = 0;
                 }
-                if (i > startX + front.width)
+                if (i >= startX + front.width)
                 {
                     break;
                 }
@@ -34,7 +34,7 @@ namespace ReadBook
                     {
                         j = 0;
                     }
-                    if (j > startY + front.height)
+                    if (j >= startY + front.height)
                     {
                         break;
                     }
@@ -65,7 +65,7 @@ namespace ReadBook
                 {
                     i = 0;
                 }
-                if (i > startX + front.width)
+                if (i >= startX + front.width)
                 {
                     break;
                 }
@@ -75,7 +75,7 @@ namespace ReadBook
                     {
                         j = 0;
                     }
-                    if (j > startY + front.height)
+                    if (j >= startY + front.height)
                     {
                         break;
                     }
@@ -129,9 +129,9 @@ namespace ReadBook
             }
 
             search = false;
-            for (int y = texture.height; y >= 0; y--)
+            for (int y = texture.height - 1; y >= 0; y--)
             {
-                for (int x = texture.width; x >= 0; x--)
+                for (int x = texture.width - 1; x >= 0; x--)
                 {
                     if (texture.GetPixel(x, y).a > minAlpha)
                     {
@@ -151,7 +151,7 @@ namespace ReadBook
             {
                 // Only rows between the two found rows are searched, which keeps the column scans
                 // away from rows that are already known to be empty.
-                for (int y = top; y < bottom; y++)
+                for (int y = top; y <= bottom; y++)
                 {
                     if (texture.GetPixel(x, y).a > minAlpha)
                     {
@@ -167,7 +167,7 @@ namespace ReadBook
             }
 
             search = false;
-            for (int x = texture.width; x >= 0; x--)
+            for (int x = texture.width - 1; x >= 0; x--)
             {
                 for (int y = bottom; y >= top; y--)
                 {
