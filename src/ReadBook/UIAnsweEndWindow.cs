@@ -70,7 +70,7 @@ namespace ReadBook
             // at that position matches.
             if (TSingleton<GameData>.Singleton.GetMyEvaluation.data.StudentAnswer.Count!=0 && IsAgainTipe)
             {
-                for (int i = 0; i < TSingleton<GameData>.Singleton.GetMyEvaluation.data.StudentAnswer.Count; i++)
+                for (int i = 0; i < TSingleton<GameData>.Singleton.GetMyEvaluation.data.StudentAnswer.Count && i < mQuestionLists.Count; i++)
                 {
                     if (mQuestionLists[i].Id == TSingleton<GameData>.Singleton.GetMyEvaluation.data.StudentAnswer[i].QuestionId)
                     {
