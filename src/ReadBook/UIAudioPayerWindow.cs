@@ -210,12 +210,17 @@ namespace ReadBook
         /// </summary>
         void InitTemplate()
         {
-            // The template stays as a hidden child, so a child count of entries plus one means the
-            // rows already exist and are not built again on a later show.
-            if (mTemplate.parent.transform.childCount - 1 == mBookYinPins.Count)
+            // The template stays as a hidden child; rows from an earlier show are removed so the
+            // list is built again from the current entries.
+            for (int i = mTemplate.parent.transform.childCount - 1; i >= 0; i--)
             {
-                return;
+                Transform child = mTemplate.parent.transform.GetChild(i);
+                if (child != mTemplate)
+                {
+                    UnityEngine.Object.Destroy(child.gameObject);
+                }
             }
+            mPlayObjType.Clear();
             for (int i = 0; i < mBookYinPins.Count; i++)
             {
                 Transform tarn = TSingleton<RPrefab>.Singleton.Instantiate(mTemplate.gameObject, mTemplate.parent.transform).transform;
@@ -503,20 +508,29 @@ namespace ReadBook
             {
                 LogUtils.Log("本地没有资源：" + url);
             }
-            mRequest = UnityWebRequestMultimedia.GetAudioClip(url, AudioType.UNKNOWN);
+            UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip(url, AudioType.UNKNOWN);
+            mRequest = request;
             // Runs at the same time as the request and writes the percentage to the loading text
             // until it completes.
             MethodManager.Singleton.DoCoroutine(StopAudio());
-            yield return mRequest.SendWebRequest();
-            if (!(mRequest.isNetworkError || mRequest.isHttpError) && mRequest.isDone)
+            yield return request.SendWebRequest();
+            // A newer download has replaced this one, so its result is not used.
+            if (request != mRequest)
+                yield break;
+            if (!(request.isNetworkError || request.isHttpError) && request.isDone)
             {
                 mLoading.SetActive(false);
                 // Whatever arrived is written to the cache, which also rewrites a file that was
                 // just read from it.
-                FileUtils.WriteAllBytes(dirname + "/" + picName, mRequest.downloadHandler.data);
-                AudioClip myClip = DownloadHandlerAudioClip.GetContent(mRequest);
+                FileUtils.WriteAllBytes(dirname + "/" + picName, request.downloadHandler.data);
+                AudioClip myClip = DownloadHandlerAudioClip.GetContent(request);
                 audioEvent(myClip);
                 mRotatSpeed = 45f;
+                SetImageColorState(mImageColor,false);
+            }
+            else
+            {
+                mLoading.SetActive(false);
                 SetImageColorState(mImageColor,false);
             }
         }
@@ -562,6 +576,7 @@ namespace ReadBook
                 if (mTotalDurationTimeText.text == mAudioTimeText.text)
                 {
                     mRotatSpeed = 0;
+                    mAudioTimeText.text = string.Empty;
                     PlaySong(PlayButton.NEXT);
                 }
                 else
