@@ -84,6 +84,7 @@ namespace ReadBook
         private AudioPlayerPanel mAudioPlayerPanel;
         private string mAudioTimer;
         private bool IsOpenVedio;
+        private bool mPausedByApp;
 
         protected override void InitUI()
         {
@@ -350,9 +351,12 @@ namespace ReadBook
             mAudioNameList.Clear();
             mBtnFlag = true;
             ISTiming = false;
-            // State is reset before the null check, so a book with no chapters leaves empty lists
-            // and the index at 0.
-            mCurrentNum = 0;
+            // State is reset before the null check, so a book with no chapters leaves empty lists;
+            // the index returns to 0 unless the same book is reopened.
+            if (!Identical)
+            {
+                mCurrentNum = 0;
+            }
 
             if (mBookYinPins == null)
             {
@@ -1007,13 +1011,15 @@ namespace ReadBook
         public void AppPause(bool bpause)
         {
             // The app going to the background acts like the pause button, and returning acts like
-            // the play button.
+            // the play button only if playback was active before.
             if (bpause)
             {
+                mPausedByApp = mBtnFlag;
                 AudioPlayAudio();
             }
-            else
+            else if (mPausedByApp)
             {
+                mPausedByApp = false;
                 ResetPlayVideo();
             }
         }
