@@ -134,8 +134,8 @@ namespace ReadBook
             CommonReqUtil.ReqMyBookRanKing(SystemPrefs.Current().lastUserId, mBookID, () =>
               {
                   // The ranking reply switches to the homework tab before the rank widgets are
-                  // looked up. The rank objects are only found in InitRank, so RefulshRank must
-                  // not run until this callback has finished.
+                  // looked up. The rank objects are only found in InitRank, so RefulshRank does
+                  // nothing until this callback has finished.
                   SetObjShow(0);
                   InitRank();
               });
@@ -272,6 +272,12 @@ namespace ReadBook
         }
         public void RefulshRank(bool flush = false)
         {
+            // The rank widgets are only looked up in InitRank, once the ranking reply is in.
+            if (mContentRank == null)
+            {
+                return;
+            }
+
             // Without a forced refresh, a rank list that already has rows is left alone, so
             // switching tabs back and forth never rebuilds it or restarts paging.
             if (!flush && mContentRank.childCount > 0)
