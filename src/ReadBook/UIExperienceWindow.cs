@@ -52,7 +52,7 @@ namespace ReadBook
             mMenuTabWindow?.ShowSelectObj();
         }
 
-        if (UserPrefs.Current(SystemPrefs.Current().lastUserId).isnew)
+        if (!IsLandingOnFreeLesson && UserPrefs.Current(SystemPrefs.Current().lastUserId).isnew)
             {
                 mClose.gameObject.SetActive(true);
                 mParent.gameObject.SetActive(true);
