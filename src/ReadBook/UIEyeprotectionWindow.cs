@@ -151,6 +151,7 @@ namespace ReadBook
             IsShowTime = 0;
             daojishiTime = 300;
             text_daojishiTime.text = "05:00";
+            LeanTween.cancel(mProEyes);
             mProEyes.transform.localPosition = new Vector3(0, 1800, 0);
         }
     }
