@@ -198,7 +198,12 @@ namespace ReadBook
         {
             // Only the type code "9999" with a non-empty study URL of the first chapter shares the
             // live room; every other lesson shares the fixed free-zone video link. Both paths read
-            // mBookDataList[0], so this assumes at least one chapter was loaded.
+            // mBookDataList[0], so nothing is shared while no chapter is loaded.
+            if (mBookDataList.Count == 0)
+            {
+                return;
+            }
+
             if (!string.IsNullOrEmpty(mBookDataList[0].studyURL) && MianFeiTypes == "9999")
             {
                 string BaseURL = @"https://live.example/index.html";
