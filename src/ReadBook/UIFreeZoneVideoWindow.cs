@@ -105,8 +105,6 @@ namespace ReadBook
             mlearningTasks.onClick.AddListener(OnlearningTasks);
 
             mTVShow.onClick.AddListener(OnTVShow);
-            // OnReturn is added twice, so one back tap runs it twice.
-            mBtn_back.onClick.AddListener(OnReturn);
             mResetAgain.onClick.AddListener(OnResetAgain);
             mGoAcccpt.onClick.AddListener(OnclickmGoAcccpt);
             mMousebtn.onClick.AddListener(IsSetActive);
