@@ -99,7 +99,7 @@ namespace ReadBook
         {
             base.AfterShow();
             // The list fills only after the request finishes; both tab handlers read mGelunbilist,
-            // so a tab tap before that finishes would hit a null list.
+            // so a tab tap before that finishes shows no rows.
             CommonReqUtil.ReqConsumption(Native.Singleton.Token, () =>
             {
                 if (GameData.Singleton.GetConsumption.data == null)
@@ -148,7 +148,7 @@ namespace ReadBook
             // Reuses the same list object the loop list reads from, so the list must be refreshed
             // after every refill.
             mGelunbilistTemp.Clear();
-            for (int i = 0; i < mGelunbilist.Count; i++)
+            for (int i = 0; mGelunbilist != null && i < mGelunbilist.Count; i++)
             {
                 if (mGelunbilist[i].Category == 0)
                 {
@@ -171,7 +171,7 @@ namespace ReadBook
         {
             ConsumptionType = 1;
             mGelunbilistTemp.Clear();
-            for (int i = 0; i < mGelunbilist.Count; i++)
+            for (int i = 0; mGelunbilist != null && i < mGelunbilist.Count; i++)
             {
                 if (mGelunbilist[i].Category == 1)
                 {
