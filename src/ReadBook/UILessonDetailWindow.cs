@@ -545,14 +545,20 @@ namespace ReadBook
         }
 
         /// <summary>
-        /// Re-requests the course's task info. The callback refreshes mBooks, but mBooklist is not
-        /// rebuilt, so the list refresh keeps the old filtered tasks.
+        /// Re-requests the course's task info. The callback refreshes mBooks and rebuilds
+        /// mBooklist from it before refreshing the list.
         /// </summary>
         public void InitData()
         {
             CommonReqUtil.ReqBookInfoMsg(mCourseData.ID, mBook.ID, mBook.BeginTime, () =>
             {
                 mBooks = TSingleton<GameData>.Singleton.BookInfo.data.MyKeChengBookInfo;
+                if (mBooklist == null)
+                {
+                    mBooklist = new List<BookInfo>();
+                }
+                mBooklist.Clear();
+                InitBookInfoData();
                 UpdateAllLoopView();
             });
         }
