@@ -292,9 +292,9 @@ namespace ReadBook
         private void OnClickLesson()
         {
 
-            // The scroll view's viewport and content are both pointed at the visible list, so that
-            // scrolling moves the active tab's rows.
-            mOrderInformationParent.viewport = mInformationCollectionLesson as RectTransform;
+            // The scroll view's content is pointed at the visible list and its viewport at the
+            // list's parent, so that scrolling moves the active tab's rows.
+            mOrderInformationParent.viewport = mInformationCollectionLesson.parent as RectTransform;
             mOrderInformationParent.content = mInformationCollectionLesson as RectTransform;
 
             mLessonBtnText.color = new Color32(96, 193, 90, 255);
@@ -333,7 +333,7 @@ namespace ReadBook
         private void OnClickShop()
         {
 
-            mOrderInformationParent.viewport = mInformationCollectionShop as RectTransform;
+            mOrderInformationParent.viewport = mInformationCollectionShop.parent as RectTransform;
             mOrderInformationParent.content = mInformationCollectionShop as RectTransform;
 
             mShopBtnText.color = new Color32(96, 193, 90, 255);
@@ -341,9 +341,8 @@ namespace ReadBook
             mInformationCollectionLesson.gameObject.SetActive(false);
             mInformationCollectionShop.gameObject.SetActive(true);
             mJumpProcessPage.gameObject.SetActive(false);
-            // Unlike the lesson tab, which checks for zero, the shop tab treats one child or fewer
-            // as empty.
-            if (mInformationCollectionShop.childCount <= 1)
+            // Like the lesson tab, the shop tab treats zero children as empty.
+            if (mInformationCollectionShop.childCount == 0)
             {
                 mJumpProcessPageShop.gameObject.SetActive(true);
             }
