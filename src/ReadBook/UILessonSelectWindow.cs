@@ -167,7 +167,7 @@ namespace ReadBook
             foreach(string courseid in mCourseList)
             {
                 // Example: picks "12" and "7" give "12,7", in the order they were ticked.
-                coursestr = StringUtils.LinkText(coursestr, courseid, ",");
+                coursestr = coursestr.Length == 0 ? courseid : StringUtils.LinkText(coursestr, ",", courseid);
             }
             LogUtils.Log(" 已经选择的课程  "+ coursestr);
             mLessonSelectParam.CallBack?.Invoke(coursestr);
@@ -225,6 +225,10 @@ namespace ReadBook
         
         public void SetContent(ReqMainBannerJsonTypes.CourseList courseList, UILessonSelectWindow lessonSelect, int index)
         {
+            // Setting isOn here also fires onValueChanged. A recycled row that was ticked
+            // therefore removes its id from the window's list, and a row that was not ticked is
+            // left alone.
+            mToggle.isOn = false;
             mlessonSelectParam = lessonSelect.mLessonSelectParam;
             mLessonSelect = lessonSelect;
             mcourseList = courseList;
@@ -235,10 +239,6 @@ namespace ReadBook
             {
                 return;
             }
-            // Setting isOn here also fires onValueChanged. A recycled row that was ticked
-            // therefore removes its id from the window's list, and a row that was not ticked is
-            // left alone.
-            mToggle.isOn = false;
             text_Text.color = Utils.GetColorForHtmlString("666666");
             float price;
             // If the price does not parse, price stays 0, so the row shows ￥0. The "G" format
