@@ -116,10 +116,10 @@ namespace ReadBook
             LogUtils.Log("dic2 " + dic.Count + " " + dicbook.Count);
             ISGOBuyIndex = ISGOBuy;
             SendJsonData(ID);
-            BibliographyEvent(ID);
-            // Both neighbour buttons are hidden here, after BibliographyEvent has set them.
+            // Both neighbour buttons are hidden here, before BibliographyEvent sets them.
             upBtn.gameObject.SetActive(false);
             downBtn.gameObject.SetActive(false);
+            BibliographyEvent(ID);
         }
 
         //保存修改按钮
@@ -153,7 +153,7 @@ namespace ReadBook
                 k++;
                 if (k == 1)
                 {
-                    sendBookID += i.ToString();
+                    sendBookID = i.ToString();
                 }
                 else
                 {
