@@ -213,6 +213,8 @@ namespace ReadBook
             // tapped or closed.
             if (PlayerPrefs.GetInt("OnCloseLeesonFree") == 1)
             {
+                SetClose(false);
+                SetParent(false);
                 SetGolessonIsSelect(true);
                 return;
             }
