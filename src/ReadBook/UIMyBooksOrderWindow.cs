@@ -79,6 +79,7 @@ namespace ReadBook
 
         MerchandiseAddress addressdata;
         string TradeNo;
+        int timerGeneration;
 
         void GetMerchandiseAddress(List<MerchandiseAddress> list)
         {
@@ -214,6 +215,7 @@ namespace ReadBook
         {
             // Reloads an existing order by its number to fill in the page and restart the
             // countdown.
+            this.TradeNo = TradeNo;
             ResManager.Instance.SendURLData(URLS.URL_OrderDetails, "TradeNo=" + TradeNo, ReadJsonTradeNoData, true);
         }
         private void ReadJsonTradeNoData(string data)
@@ -241,8 +243,8 @@ namespace ReadBook
             price.text = ActualPaymentText.text;
 
             int regulatTime = int.Parse(Jsondata["data"][0]["LostTime"].ToString());//剩余支付时间
-            // Each call starts a new countdown coroutine. Earlier countdowns are not stopped and
-            // keep writing to the same label.
+            // Each call starts a new countdown coroutine. Earlier countdowns end at their next
+            // tick and no longer write to the label.
             MethodManager.Singleton.DoCoroutine(OpenTimer(regulatTime, SurplusTimeText));
 
         }
@@ -284,10 +286,15 @@ namespace ReadBook
         /// </summary>
         private IEnumerator OpenTimer(int timer, Text TimerText)
         {
+            int generation = ++timerGeneration;
             TimerText.text = string.Format("{0:D2}:{1:D2}", timer / 60, timer % 60);
             while (timer > 0)
             {
                 yield return new WaitForSeconds(1);
+                if (generation != timerGeneration)
+                {
+                    yield break;
+                }
                 timer--;
                 TimerText.text = string.Format("{0:D2}:{1:D2}", timer / 60, timer % 60);
             }
