@@ -62,8 +62,7 @@ namespace ReadBook
             mGraderText = mChoiceGrage.Find("Grader/Text").GetComponent<Text>();
             mTextgrade = mBtnGrade.transform.Find("textSelect").GetComponent<Text>();
 
-            // May be null if that window is not loaded; the accept path checks for null but
-            // OnBack's mIsSelect branch and its final call do not.
+            // May be null if that window is not loaded; the accept path and OnBack check for null.
             MyInFowindow = TSingleton<UIManager>.Singleton.GetWindow<UIMyInFoWindow>(UIWindowType.UI_MYINFO_WINDOW);
 
             ///班级
@@ -136,8 +135,9 @@ namespace ReadBook
                 MyInFowindow.SetActiveSchool(false);
                 ToBack();
             }
-            // Grade and class go out as two separate requests; this part runs even when the check
-            // above failed, so the placeholder text can be sent.
+            // Grade and class go out as two separate requests; nothing is sent while either label
+            // still shows the placeholder.
+            if (mTextgrade.text.Equals("请选择") || mAllClassText.text.Equals("请选择")) return;
             JObject json = new JObject();
             // The grade is sent as the index from Utils.GetGraderIndex, not as its label.
             json["Grade"] = Utils.GetGraderIndex(mTextgrade.text);
@@ -231,7 +231,7 @@ namespace ReadBook
             // leaves the grade unset.
             if (mIsSelect)
             {
-                MyInFowindow.SetActiveSchool(true);
+                MyInFowindow?.SetActiveSchool(true);
             }
             else
             {
@@ -240,7 +240,7 @@ namespace ReadBook
                 {
                     MyInFowindow.SetGrade(mTextgrade.text + mAllClassText.text);
                 }
-                MyInFowindow.SetActiveSchool(false);
+                MyInFowindow?.SetActiveSchool(false);
             }
             ToBack();
 
