@@ -204,8 +204,8 @@ namespace ReadBook
         }
 
         /// <summary>
-        /// Appends the page to mHomeList and reports 1, or reports 0 when the page is empty. A null
-        /// or missing response never runs the callback.
+        /// Appends the page to mHomeList and reports 1, or reports 0 when the page is empty. A failed
+        /// request or a null or missing response reports -1.
         /// </summary>
         public void ReqZuoyeListMsg(int ismy,int courseid,int bookid,int bookplanid,int pagesize,int p, Action<int> action)
         {
@@ -227,7 +227,11 @@ namespace ReadBook
                         action?.Invoke(0);
                     }
                 }
-            });
+                else
+                {
+                    action?.Invoke(-1);
+                }
+            }).SetOnFiled(() => action?.Invoke(-1));
         }
 
         public MessageData.ReqZuoYeListJsonTypes.HomeWorkList GetItemDataByIndex(int index)
@@ -342,9 +346,16 @@ namespace ReadBook
         /// </summary>
         void OnDataSourceLoadMoreFinished(int code)
         {
+            // A failed request returns the tip to None and steps pageCount back so the next pull
+            // asks for the same page again.
+            if (code < 0)
+            {
+                mLoadingTipStatus = LoadingTipStatus.None;
+                pageCount--;
+            }
             // An empty page returns the tip to None and shows the end-of-list text on the tip
             // label.
-            if (code == 0)
+            else if (code == 0)
             {
                 mLoadingTipStatus = LoadingTipStatus.None;
                 if (mDesText != null)
