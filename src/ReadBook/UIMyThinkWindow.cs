@@ -139,6 +139,9 @@ namespace ReadBook
                 text_discuss.text = pingluncount;
                 // Only "0" counts as not liked; any other string counts as liked.
                 bool YiZan = mydata.YiZan == "0" ? false : true;
+
+                Button bg = CanvasManager.FindGameObj<Button>(transitem, "bg");
+                bg.onClick.AddListener(() => { OnClickMessage(ID, FengMianImg, studentName, TouXiangImg ?? "", bookname, content, time, zanCount, YiZan, ShuId, pingluncount); });
             }
         }
         //other
@@ -217,7 +220,7 @@ namespace ReadBook
                 {
                     // The background click opens the thought detail with this row's values
                     // captured by the closure.
-                    OnClickMessage(ID, FengMianImg, GameDataManager.Instance.GetDefsData().StudentID, GameDataManager.Instance.GetDefsData().StudentHeadImg, bookname, content, time, zanCount, YiZan, ShuId, pingluncount);
+                    OnClickMessage(ID, FengMianImg, studentName, TouXiangImg, bookname, content, time, zanCount, YiZan, ShuId, pingluncount);
                 });
             }
         }
