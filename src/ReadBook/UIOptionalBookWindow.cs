@@ -117,24 +117,23 @@ namespace ReadBook
 
 
         /// <summary>
-        /// IsGradShow is read before it flips, so the arrows and panel take the state from before
-        /// this click. The first click keeps the panel hidden and sets the flag to true; the second
-        /// click shows the panel.
+        /// IsGradShow is read before it flips, so the arrows and panel take the state the flag
+        /// will hold after this click. The first click shows the panel and sets the flag to true.
         /// </summary>
         void OngradBtnClicked()
         {
-            this.image_downImage.gameObject.SetActive(!IsGradShow);
-            this.image_upImage.gameObject.SetActive(IsGradShow);
-            togglegroup_Panel.SetActive(IsGradShow);
+            this.image_downImage.gameObject.SetActive(IsGradShow);
+            this.image_upImage.gameObject.SetActive(!IsGradShow);
+            togglegroup_Panel.SetActive(!IsGradShow);
             if (IsGradShow)
             {
                 IsGradShow = false;
-                this.text_Text7.color = Utils.GetColorForHtmlString("FF8345");
+                this.text_Text7.color = Utils.GetColorForHtmlString("999999");
             }
             else
             {
                 IsGradShow = true;
-                this.text_Text7.color = Utils.GetColorForHtmlString("999999");
+                this.text_Text7.color = Utils.GetColorForHtmlString("FF8345");
             }
         }
         void Ongrad1ValueChanged(bool arg)
