@@ -23,8 +23,8 @@ namespace ReadBook
         private Transform ScanFramepos;
         private Transform ScanFrameposEnd;
         /// <summary>
-        /// IsTrue blocks sending a scanned result; it is set after each server reply and cleared 7
-        /// seconds after a failed code or when the window is shown again.
+        /// IsTrue blocks sending a scanned result; it is set when one is sent and after each server
+        /// reply, and cleared 7 seconds after a failed code or when the window is shown again.
         /// </summary>
         bool IsTrue;
         /// <summary>
@@ -234,11 +234,12 @@ namespace ReadBook
              
                     });
             }
-            // Sends once per decoded result while not blocked; the request goes every frame until
-            // a reply sets IsTrue.
+            // Sends once per decoded result while not blocked; IsTrue is set when the request goes
+            // so it is not repeated while the reply is pending.
             if (SingletonMono<SDK_QRCode>.Singleton.result != null && !(IsTrue))
             {
                 //开通会员
+                IsTrue = true;
 
                 ResManager.Instance.SendURLData(URLS.URL_DengLu_KaiTongHuiYuan, "ErWeiMa=" + SingletonMono<SDK_QRCode>.Singleton.result
                     +
