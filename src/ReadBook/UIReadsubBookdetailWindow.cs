@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -178,9 +179,9 @@ namespace ReadBook
 
                                 var obj2 = JsonConvert.DeserializeObject(str) as JObject;
                                 var ret = obj2["data"][0]["result"];
-                                // Only the exact string "true" counts as success here, matching
-                                // how JToken prints a JSON true.
-                                if (ret.ToString() == "true")
+                                // Only "true" in any letter case counts as success here, covering
+                                // how JValue prints a JSON true.
+                                if (ret.ToString().ToLower() == "true")
                                 {
                                     textZanCount.text = zanCount;
                                     d.Zan = zanCount;
@@ -220,8 +221,8 @@ namespace ReadBook
         //点击共读发布
         void OnClickSend()
         {
-            // Empty input sends nothing; the text goes into the query unescaped, so & or = in it
-            // reach the server as separators.
+            // Empty input sends nothing; the text is escaped, so & or = in it stay part of the
+            // content.
             string content = inputfield.text;
             if (string.IsNullOrEmpty(content))
             {
@@ -229,7 +230,7 @@ namespace ReadBook
             }
             DefsData defsData = GameDataManager.Instance.GetDefsData();
             ResManager.Instance.SendURLData(URLS.URL_GongDu_26FaBuXiangFa,
-                "CommonReadId=" + IDType + "&StudentId=" + defsData.StudentID + "&Content=" + content + "&UploadFile=", SendCallContent, true);
+                "CommonReadId=" + IDType + "&StudentId=" + defsData.StudentID + "&Content=" + Uri.EscapeDataString(content) + "&UploadFile=", SendCallContent, true);
         }
         //留言发送后回调
         void SendCallContent(string str)
@@ -296,7 +297,7 @@ namespace ReadBook
                 
                 LogUtils.Log(message["data"][0]["result"]);
                 //获得匹配
-                if (message["data"][0]["result"].ToString() == "true")
+                if (message["data"][0]["result"].ToString().ToLower() == "true")
                 {
                     
                     // Only the cached list is changed; the screen is then rebuilt from it rather
