@@ -58,9 +58,9 @@ namespace ReadBook
                 return;
             }
             var defsdata = GameDataManager.Instance.GetDefsData();
-            // PlId is always 0 and LeiBie 1 here; the text goes into the query string as typed,
-            // without encoding.
-            ResManager.Instance.SendURLData(URLS.URL_GongDu_27PingLunHuiFu, string.Format("PingLunID={0}&PlId={1}&StudentId={2}&Content={3}&LeiBie=1",curNeiRongID,0,defsdata.StudentID, text), SendCall);
+            // PlId is always 0 and LeiBie 1 here; the text is escaped before it goes into the
+            // query string.
+            ResManager.Instance.SendURLData(URLS.URL_GongDu_27PingLunHuiFu, string.Format("PingLunID={0}&PlId={1}&StudentId={2}&Content={3}&LeiBie=1",curNeiRongID,0,defsdata.StudentID, System.Uri.EscapeDataString(text)), SendCall);
            
         }
 
