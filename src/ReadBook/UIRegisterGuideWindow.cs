@@ -93,6 +93,8 @@ namespace ReadBook
         private Transform mMonthColumnList;
         private Transform mYearmnList;
         private string SchoolName;
+        private string mPickedSchoolName;
+        private string mPickedSchoolDisplay;
         private Transform TestContent;
         public List<string> CountryDataDay;
 
@@ -367,7 +369,7 @@ namespace ReadBook
                     if (!string.IsNullOrWhiteSpace(mSchoolInputName.text))
                     {
                         JObject School = new JObject();
-                        School["SchoolName"] = mSchoolInputName.text;
+                        School["SchoolName"] = GetSchoolNameToSend();
                         string paths = School.ToString();
                         GetInterFace(paths);
                     }
@@ -601,7 +603,7 @@ namespace ReadBook
                      mSchoolList = TSingleton<GameData>.Singleton.GetMySchool.data.SchoolList;
                      // An empty list hides the school list and asks for the school to be typed by
                      // hand.
-                     if (mSchoolList != null && mSchoolList.Count == 0)
+                     if (mSchoolList == null || mSchoolList.Count == 0)
                      {
                          mMyLoopList.gameObject.SetActive(false);
                          Toast.Show("此地区暂无学校数据,请手动输入！");
@@ -681,7 +683,18 @@ namespace ReadBook
             {
                 mSchoolInputName.text = schoolname;
             }
+            mPickedSchoolName = schoolname;
+            mPickedSchoolDisplay = mSchoolInputName.text;
             GetScenePage(scenece);
+        }
+
+        private string GetSchoolNameToSend()
+        {
+            if (mPickedSchoolDisplay != null && mSchoolInputName.text == mPickedSchoolDisplay)
+            {
+                return mPickedSchoolName;
+            }
+            return mSchoolInputName.text;
         }
         private void EndInput(string value)
         {
@@ -690,10 +703,10 @@ namespace ReadBook
             if (!string.IsNullOrWhiteSpace(mSchoolInputName.text))
             {
                 JObject School = new JObject();
-                School["SchoolName"] = mSchoolInputName.text;
+                School["SchoolName"] = GetSchoolNameToSend();
                 string paths = School.ToString();
                 GetInterFace(paths);
-                UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = mSchoolInputName.text;
+                UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = GetSchoolNameToSend();
                 UserPrefs.Current(SystemPrefs.Current().lastUserId).Save();
             }
             GetScenePage(scenece);
