@@ -20,6 +20,7 @@ namespace ReadBook
         /// PwdFrequency is 1 during the first entry and 2 during the confirming entry.
         /// </summary>
         private uint PwdFrequency;
+        private string FirstPwd;
         private Text Pwd1;
         private Text Pwd2;
         private Text Pwd3;
@@ -141,9 +142,9 @@ namespace ReadBook
             // OK does nothing until all four digits are filled.
             if (PwdFrequency == 1 && PwdIndex == 5)
             {
-                // The first entry is stored in PlayerPrefs under the student ID before it is
-                // confirmed. The second entry is compared against that stored value.
-                PlayerPrefs.SetString(GameDataManager.Instance.GetDefsData().StudentID, Pwd1.text + Pwd2.text + Pwd3.text + Pwd4.text);
+                // The first entry is held in memory until it is confirmed. The second entry is
+                // compared against that held value.
+                FirstPwd = Pwd1.text + Pwd2.text + Pwd3.text + Pwd4.text;
                 Pwd1.text = "";
                 Pwd2.text = "";
                 Pwd3.text = "";
@@ -155,9 +156,9 @@ namespace ReadBook
             }
             else if (PwdFrequency == 2 && PwdIndex == 5)
             {
-                // On a mismatch, both entries start over. The stored first entry stays until the
+                // On a mismatch, both entries start over. The held first entry stays until the
                 // next first entry overwrites it.
-                if (Pwd1.text + Pwd2.text + Pwd3.text + Pwd4.text != PlayerPrefs.GetString(GameDataManager.Instance.GetDefsData().StudentID))
+                if (Pwd1.text + Pwd2.text + Pwd3.text + Pwd4.text != FirstPwd)
                 {
                     PwdDoesNotMatch.GetChild(0).GetComponent<Text>().text = "两次输入不一致，请重新输入";
                     Pwd1.text = "";
@@ -169,6 +170,7 @@ namespace ReadBook
                 }
                 else
                 {
+                    PlayerPrefs.SetString(GameDataManager.Instance.GetDefsData().StudentID, FirstPwd);
                     Toast.Show("设置成功！");
 
                     PlayerPrefs.SetString("toggle_Guardian", "False");
