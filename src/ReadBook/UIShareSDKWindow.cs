@@ -244,12 +244,10 @@ namespace ReadBook
             }
             else
             {
-                // On resume, the value is whole hours if over one hour, else whole minutes if over
-                // one minute, else whole seconds (at least "1"); e.g. 90 s away gives "1", 5 min
-                // gives "5". The unit is not returned, so "> 3" compares a mixed-unit count.
-                var num = int.Parse(DateStringFromNow(timeStamp.ToString(),DateTime.Now));
+                // On resume, the value is the whole number of seconds the app was away.
+                var num = ConvertDateTimeToLong(DateTime.Now) - timeStamp;
 
-                // A share is only reported when the app was away for more than three units and a
+                // A share is only reported when the app was away for more than three seconds and a
                 // share button was pressed; otherwise the pending flag is cleared so a later
                 // ordinary pause does not report.
                 if (num > 3&& IsActiveShare)
