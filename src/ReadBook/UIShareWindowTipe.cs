@@ -275,8 +275,8 @@ namespace ReadBook
                 // The label text is its own format string; formatting it again on a rebuild finds
                 // no slot and keeps the old number.
                 mMakeCount.text = string.Format(mMakeCount.text, makeCount);
-                // Every rebuild of item 0 adds one more listener, so one tap may open the web
-                // panel several times.
+                // Item 0 may be rebuilt, so the listener is removed before it is added again.
+                mReceive_Cutom_Btn.onClick.RemoveListener(OnJumpCutomHaiBao);
                 mReceive_Cutom_Btn.onClick.AddListener(OnJumpCutomHaiBao);
             }
             else if (index == 1)
