@@ -217,12 +217,11 @@ namespace ReadBook
                 return;
             }
             LogUtils.Log("地址id:" + GameDataManager.Instance.GetMerchandiseAddress()[0].Id);
-            // The address sent is the first entry of the merchandise address list, not
-            // mToggleIDIndex, so the toggle only gates this call.
+            // The address sent is the selected toggle id, mToggleIDIndex.
             ResManager.Instance.SendURLData(URLS.URL_IntegralForGoods,
                 string.Format("GoodsId={0}&StuAddressId={1}&StuId={2}&UserName={3}",
                 mShopId,
-                GameDataManager.Instance.GetMerchandiseAddress()[0].Id,
+                mToggleIDIndex,
                 GameDataManager.Instance.GetDefsData().StudentID,
                 GameDataManager.Instance.GetDefsData().StudentPhone), (js) =>
                 {
@@ -290,9 +289,15 @@ namespace ReadBook
         }
         void ReadJson(string jsonBuy)
         {
-            // Assumes the reply always has a "data" array. A missing key or a non-array makes this
-            // null and the Count access throws.
-            JArray mJsonObj = JsonConvert.DeserializeObject<JObject>(jsonBuy)["data"] as JArray;
+            // An empty reply or one without a "data" array is shown as a failed payment.
+            JObject mJsonRoot = string.IsNullOrEmpty(jsonBuy) ? null : JsonConvert.DeserializeObject<JObject>(jsonBuy);
+            JArray mJsonObj = mJsonRoot == null ? null : mJsonRoot["data"] as JArray;
+            if (mJsonObj == null)
+            {
+                SetAlertStr("支付失败");
+                NetLoader.HideNow();
+                return;
+            }
             if ((mJsonObj as JContainer).Count > 0)
             {
                 string WeChatPayInfo = string.Format("{0}", mJsonObj[0]["WeChatPayInfo"]);
@@ -354,8 +359,7 @@ namespace ReadBook
                 }
                 else if (result == "2")
                 {
-                    // Pending returns without scheduling another query and leaves the loader
-                    // visible.
+                    // Pending returns without scheduling another query.
                     return;
                 }
                 else
