@@ -73,11 +73,19 @@ namespace ReadBook
             this.text_Score.text = TSingleton<GameData>.Singleton.GetShoppingMall.data.StudentJiFen;
             List<ReqShoppingMallJsonTypes.IntegralMall> list = TSingleton<GameData>.Singleton.GetShoppingMall.data.IntegralMall;
             // The content holds the inactive template plus one child per item, so childCount - 1
-            // equal to the item count means the list is already built. If the count changed, new
-            // items are added after the old ones, which stay.
+            // equal to the item count means the list is already built. If the count changed, the
+            // old rows are removed and the list is built again.
             if ((this.content.childCount - 1) == list.Count)
             {
                 return;
+            }
+            for (int i = this.content.childCount - 1; i >= 0; i--)
+            {
+                GameObject child = this.content.GetChild(i).gameObject;
+                if (child != this.objItem)
+                {
+                    GameObject.Destroy(child);
+                }
             }
             for (int i = 0; i < list.Count; i++)
             {
