@@ -216,7 +216,7 @@ namespace ReadBook
                     // reply. PageUrl is sent as empty.
                     ResManager.Instance.SendURLData(URLS.URL_PostShareBook,
                  "BeginPage=" + StartPageText.text + "&EndPage=" + endPage.text + string.Format("&Feeling={0}&FreeBookId={1}&Grade={2}&PageUrl={3}",
-                readbookFeel.text, FreeBookId, MyGradge, null) + "&ReadTime=" + InputFieldreadtime.text + "&StuId=" + GameDataManager.Instance.GetDefsData().StudentID, OnPostShareBook, true);
+                Uri.EscapeDataString(readbookFeel.text), FreeBookId, MyGradge, null) + "&ReadTime=" + Uri.EscapeDataString(InputFieldreadtime.text) + "&StuId=" + GameDataManager.Instance.GetDefsData().StudentID, OnPostShareBook, true);
 
 
 
