@@ -39,6 +39,10 @@ namespace ReadBook
 
         private bool ShareBtn;
 
+        private bool mShareTextScaled;
+        private bool mAdaptiveScaled;
+        private bool mHeadScaled;
+
         private GameObject mShareFame;
         private Button mCloseFrame;
         protected override void InitUI()
@@ -403,23 +407,30 @@ namespace ReadBook
             string NowTime = ApiDateTime.Now.Year.ToString() + "/" + ApiDateTime.Now.Month.ToString() + "/" + ApiDateTime.Now.Day.ToString();
             AdaptiveText = CanvasManager.FindGameObj<Transform>(this.transform, "AdaptiveText");
             ShareTime.text = DateSegmentation(NowTime.ToString());
-            // Each anchored y is multiplied by ScreenRatio. This repeats on every share, so the
-            // positions compound if the share is done more than once.
-            ShareTime.GetComponent<RectTransform>().anchoredPosition = new Vector2(ShareTime.GetComponent<RectTransform>().anchoredPosition.x, ShareTime.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            // Each anchored y is multiplied by ScreenRatio once, on the first share only.
+            if (!mShareTextScaled)
+                ShareTime.GetComponent<RectTransform>().anchoredPosition = new Vector2(ShareTime.GetComponent<RectTransform>().anchoredPosition.x, ShareTime.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
             Logincontent.text = GameDataManager.Instance.GetDefsData().qiandao.QianDaoShu;
-            Logincontent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Logincontent.GetComponent<RectTransform>().anchoredPosition.x, Logincontent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            if (!mShareTextScaled)
+                Logincontent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Logincontent.GetComponent<RectTransform>().anchoredPosition.x, Logincontent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
             LogincontentName.text = GameDataManager.Instance.GetDefsData().StudentName;
-            LogincontentName.GetComponent<RectTransform>().anchoredPosition = new Vector2(LogincontentName.GetComponent<RectTransform>().anchoredPosition.x, LogincontentName.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            if (!mShareTextScaled)
+                LogincontentName.GetComponent<RectTransform>().anchoredPosition = new Vector2(LogincontentName.GetComponent<RectTransform>().anchoredPosition.x, LogincontentName.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            mShareTextScaled = true;
 
 
-            AdaptiveText.GetComponent<RectTransform>().anchoredPosition = new Vector2(AdaptiveText.GetComponent<RectTransform>().anchoredPosition.x, AdaptiveText.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            if (!mAdaptiveScaled)
+                AdaptiveText.GetComponent<RectTransform>().anchoredPosition = new Vector2(AdaptiveText.GetComponent<RectTransform>().anchoredPosition.x, AdaptiveText.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            mAdaptiveScaled = true;
             RawImage Heading = CanvasManager.FindGameObj<RawImage>(this.transform, "headimgFenxiang");
             // The capture and share run only after the head image has loaded, so the picture
             // includes it.
             ResManager.Instance.LoadPicture(GameDataManager.Instance.GetDefsData().StudentHeadImg, (string str, Texture2D SetSprite) =>
             {
                 Heading.texture = SetSprite;
-                Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.x, Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+                if (!mHeadScaled)
+                    Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.x, Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+                mHeadScaled = true;
                 GameObject.Find("WeChatComponent").GetComponent<WechatSharePictures>().SharePicture();
 
                 MethodManager.Singleton.DoCoroutine(OnSharingPictures());
@@ -464,16 +475,22 @@ namespace ReadBook
             Text LogincontentName = CanvasManager.FindGameObj<Text>(this.transform, "LogincontentName");
             string NowTime = ApiDateTime.Now.Year.ToString() + "/" + ApiDateTime.Now.Month.ToString() + "/" + ApiDateTime.Now.Day.ToString();
             ShareTime.text = DateSegmentation(NowTime.ToString());
-            ShareTime.GetComponent<RectTransform>().anchoredPosition = new Vector2(ShareTime.GetComponent<RectTransform>().anchoredPosition.x, ShareTime.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            if (!mShareTextScaled)
+                ShareTime.GetComponent<RectTransform>().anchoredPosition = new Vector2(ShareTime.GetComponent<RectTransform>().anchoredPosition.x, ShareTime.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
             Logincontent.text = GameDataManager.Instance.GetDefsData().qiandao.QianDaoShu;
-            Logincontent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Logincontent.GetComponent<RectTransform>().anchoredPosition.x, Logincontent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            if (!mShareTextScaled)
+                Logincontent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Logincontent.GetComponent<RectTransform>().anchoredPosition.x, Logincontent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
             LogincontentName.text = GameDataManager.Instance.GetDefsData().StudentName;
-            LogincontentName.GetComponent<RectTransform>().anchoredPosition = new Vector2(LogincontentName.GetComponent<RectTransform>().anchoredPosition.x, LogincontentName.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            if (!mShareTextScaled)
+                LogincontentName.GetComponent<RectTransform>().anchoredPosition = new Vector2(LogincontentName.GetComponent<RectTransform>().anchoredPosition.x, LogincontentName.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+            mShareTextScaled = true;
             RawImage Heading = CanvasManager.FindGameObj<RawImage>(this.transform, "headimgFenxiang");
             ResManager.Instance.LoadPicture(GameDataManager.Instance.GetDefsData().StudentHeadImg, (string str, Texture2D SetSprite) =>
             {
                 Heading.texture = SetSprite;
-                Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.x, Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+                if (!mHeadScaled)
+                    Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.x, Heading.gameObject.transform.parent.GetComponent<RectTransform>().anchoredPosition.y * ScreenRatio);
+                mHeadScaled = true;
                 GameObject.Find("WeChatComponent").GetComponent<WechatSharePictures>().SharePicture();
 
                 MethodManager.Singleton.DoCoroutine(OnSharingPictures());
