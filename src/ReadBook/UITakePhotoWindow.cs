@@ -196,12 +196,14 @@ namespace ReadBook
             // takes priority, then homework submission, then the profile picture flow.
             if (TSingleton<UIManager>.Singleton.GetWindow<UIQRCodeWindow>(UIWindowType.UI_QRCODE_WINDOW) != null)
             {
+                Canvas_Waiting.Show(false);
             }
             else if (TSingleton<UIManager>.Singleton.GetWindow<UISubmitHomeworkWindow>(UIWindowType.UI_SUBMIT_HOMEWORK_WINDOW) != null)
             {
                 ResManager.Instance.LoadPicture(path,
              delegate (string str, Texture2D Sprite)
              {
+                 Canvas_Waiting.Show(false);
                  if (Sprite == null)
                  {
 
