@@ -54,7 +54,8 @@ namespace ReadBook
             mExitBg= transform.Find("Animation/background/ExitBg").GetComponent<Image>();
             // Looked up by scene object name once; the null checks below guard the calls if it is
             // absent.
-            StatusBar = GameObject.Find("SDK_Orientation").GetComponent<SDK_Orientation>();
+            GameObject orientationObject = GameObject.Find("SDK_Orientation");
+            StatusBar = orientationObject != null ? orientationObject.GetComponent<SDK_Orientation>() : null;
         }
 
         protected override void AfterShow()
