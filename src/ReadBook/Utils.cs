@@ -43,7 +43,7 @@ namespace ReadBook
             int i = 0;
             // Each pass subtracts one trailing character's advance; characters the font lacks
             // subtract nothing but still count toward i.
-            while (currentLength + dotLength > textSize)
+            while (currentLength + dotLength > textSize && i < text.text.Length)
             {
                 char temp = text.text[text.text.Length - 1 - i];
                 CharacterInfo tempInfo;
@@ -329,13 +329,18 @@ namespace ReadBook
         }
         static System.Collections.IEnumerator SyncReqCamera(Action action)
         {
+            bool answered = true;
             if (!Permission.HasUserAuthorizedPermission("android.permission.CAMERA"))
             {
-                Permission.RequestUserPermission("android.permission.CAMERA");
+                answered = false;
+                var callbacks = new PermissionCallbacks();
+                callbacks.PermissionGranted += p => answered = true;
+                callbacks.PermissionDenied += p => answered = true;
+                Permission.RequestUserPermission("android.permission.CAMERA", callbacks);
             }
-            // Waits one frame after the request before checking again; the result may not yet
-            // reflect the user's choice.
+            // Waits until the user has answered the request before checking again.
             yield return 1;
+            while (!answered) yield return null;
             if (!Permission.HasUserAuthorizedPermission("android.permission.CAMERA"))
             {
                 Toast.Show("当前没有相机权限,请设置");
@@ -364,11 +369,17 @@ namespace ReadBook
         }
         static System.Collections.IEnumerator SyncReqExternalStorageRead(Action action)
         {
+            bool answered = true;
             if (!Permission.HasUserAuthorizedPermission("android.permission.READ_EXTERNAL_STORAGE"))
             {
-                Permission.RequestUserPermission("android.permission.READ_EXTERNAL_STORAGE");
+                answered = false;
+                var callbacks = new PermissionCallbacks();
+                callbacks.PermissionGranted += p => answered = true;
+                callbacks.PermissionDenied += p => answered = true;
+                Permission.RequestUserPermission("android.permission.READ_EXTERNAL_STORAGE", callbacks);
             }
             yield return 1;
+            while (!answered) yield return null;
             if (!Permission.HasUserAuthorizedPermission("android.permission.READ_EXTERNAL_STORAGE"))
             {
                 Toast.Show("当前没有内存卡读取权限,请设置");

@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Android's Permission: no device, so a permission is granted unless the setting
-// PERMISSION_<LAST PART OF ITS NAME> (e.g. PERMISSION_CAMERA) says "denied"; a request shows no dialog.
+// PERMISSION_<LAST PART OF ITS NAME> (e.g. PERMISSION_CAMERA) says "denied"; a request shows no dialog, and
+// its callbacks answer at once from that setting.
 using UnityEngine.StandIn;
 
 namespace UnityEngine.Android
@@ -14,6 +15,22 @@ namespace UnityEngine.Android
 
         public static void RequestUserPermission(string permission)
         {
+        }
+
+        public static void RequestUserPermission(string permission, PermissionCallbacks callbacks)
+        {
+            callbacks.Answer(permission, HasUserAuthorizedPermission(permission));
+        }
+    }
+
+    public class PermissionCallbacks
+    {
+        public event System.Action<string> PermissionGranted;
+        public event System.Action<string> PermissionDenied;
+
+        internal void Answer(string permission, bool granted)
+        {
+            (granted ? PermissionGranted : PermissionDenied)?.Invoke(permission);
         }
     }
 }
