@@ -329,6 +329,7 @@ namespace ReadBook
 				mDisableResolutionChiose = true;
 				mDisableSubTitleChiose = mShowParam.subtitle == null || mShowParam.subtitle.Count <= 0;
 				mBuffing.disableResolutionChiose = true;
+				mUrlData = null;
 				if (mVideo.Play((string)param, process)) { mLoading.Show(); }
 				SetSubTitle(subTitle);
 				mCurSkin.EnableResolutionSelect(!mDisableResolutionChiose);
@@ -485,7 +486,8 @@ namespace ReadBook
 			mVideo = TSingleton<VideoPlayerManager>.Singleton.ChangeMediaPlayer(videoObj, imageObj);
 			mLoading.Hide();
 			mError.Hide();
-			Play(resolution, mVideo.timeMS);
+			if (mUrlData == null && mShowParam != null && !string.IsNullOrEmpty(mShowParam.url)) { mVideo.Play(mShowParam.url, mVideo.timeMS); }
+			else { Play(resolution, mVideo.timeMS); }
 			mSkin.InitShow(mVideo);
 			SetSubTitle(subTitle);
 		}
