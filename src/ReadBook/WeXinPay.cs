@@ -149,7 +149,7 @@ namespace ReadBook
 
         /// <summary>
         /// isSuccess means the query request completed, not that the payment succeeded. A true flag
-        /// with a null resp, as the timeout sends, makes resp.data throw.
+        /// with a null resp, as the timeout sends, counts as not paid and schedules a retry.
         /// </summary>
         public void PayVerifyCallBack(bool isSuccess, MessageData.ReqAppWeChatPayQuery resp)
         {
@@ -158,7 +158,7 @@ namespace ReadBook
             {
                 // The server marks a paid order with the string "1"; any other value counts as not
                 // paid.
-                bool isVerifySuccess = resp.data.isPaySucc.Equals("1");
+                bool isVerifySuccess = resp != null && resp.data != null && resp.data.isPaySucc.Equals("1");
                 LogUtils.Log(" isVerifySuccess : " + isVerifySuccess);
                 if (isVerifySuccess)
                 {
@@ -170,17 +170,19 @@ namespace ReadBook
                 else
                 {
                     // A server error message stops retrying at once.
-                    if (!string.IsNullOrEmpty(resp.data.errorinfo))
+                    if (resp != null && resp.data != null && !string.IsNullOrEmpty(resp.data.errorinfo))
                     {
+                        LeanTween.cancel(WeChatPayManeger.Singleton.gameObject);
                         Toast.Show(resp.data.errorinfo);
                         TSingleton<WeXinPay>.Singleton.OnPayResultAction?.Invoke(PayStatus.Failed);
                         return;
                     }
 
-                    // The check is for exactly zero, so the count must not drop below zero between
-                    // checks.
-                    if (WeChatPayManeger.Singleton.RetryTime == 0)
+                    // A timeout can start a check beside a pending one, so the count may drop below
+                    // zero; ending stops the timer that is still waiting.
+                    if (WeChatPayManeger.Singleton.RetryTime <= 0)
                     {
+                        LeanTween.cancel(WeChatPayManeger.Singleton.gameObject);
                         LogUtils.Log("Test three times to complete, check failed, \n                    please contact customer service.");
                         TSingleton<WeXinPay>.Singleton.OnPayResultAction?.Invoke(PayStatus.Failed);
                         return;
