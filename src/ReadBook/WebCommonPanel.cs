@@ -214,6 +214,7 @@ namespace ReadBook
 
         private void GoIntoAPP()
         {
+            unSelectURL = 0;
             Exit();
             UIMainMenuTabWindow menu = TSingleton<UIManager>.Singleton.ShowWindow<UIMainMenuTabWindow>(UIWindowType.UI_MAIN_MENU_WINDOW);
             menu.ShowTab(MENUTYPE.MenuState_KeCheng);
