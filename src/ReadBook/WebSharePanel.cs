@@ -34,6 +34,7 @@ namespace ReadBook
             // value to the moments feed; baseImg holds the URL-escaped image data.
             NativeWebView.Singleton.RegisterFunction("method/hb", (Dictionary<string, string> rawMessage) => {
                 Boolean WX = false;
+                Boolean received = false;
                 foreach (var item in rawMessage)
                 {
                     if (item.Key.Equals("IsShow"))
@@ -50,6 +51,7 @@ namespace ReadBook
                     if (item.Key.Equals("baseImg"))
                     {
                         imgData = item.Value;
+                        received = true;
                     }
                 }
                 // imgData is a field, so a call without baseImg still reuses the image from an
@@ -65,7 +67,10 @@ namespace ReadBook
 
                     // The image arrives URL-escaped and must be unescaped before it is handed to
                     // the share call.
-                    imgData = UnityWebRequest.UnEscapeURL(imgData);
+                    if (received)
+                    {
+                        imgData = UnityWebRequest.UnEscapeURL(imgData);
+                    }
                 }
 
                 if (WX)
