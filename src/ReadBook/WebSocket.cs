@@ -157,6 +157,10 @@ namespace ReadBook
         private void ShowLoader()
         {
             TSingleton<UIManager>.Singleton.SetEventSystemEnabled(this, false);
+            if (mNetLoaderDelay != null)
+            {
+                LeanTween.cancel(mNetLoaderDelay.id);
+            }
             mNetLoaderDelay = LeanTween.delayedCall(1f, () =>
             {
                 NetLoader.ShowNow();
