@@ -104,7 +104,7 @@ namespace ReadBook
             if (mBlockActions.Count == 0)
             {
                 var first = mQueue.Dequeue();
-                mDispatch(first.recv);
+                if (first.state != State.Dispatched) mDispatch(first.recv);
                 Dispatch();
                 return;
             }
