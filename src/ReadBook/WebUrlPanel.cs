@@ -242,6 +242,7 @@ namespace ReadBook
                     // A non-numeric id gives 0, which is then used both for the lookup and as GGID
                     // for the selector.
                     int.TryParse(mpay.GGId, out int value);
+                    var webUrlParam = mWebUrlParam;
                     var mBannerCoures = GameData.Singleton.MainBannerData.data.GetCourseAdvertisingDetails(value);
 
                     // With no bundle details, or a bundle of exactly one course, payment starts at
@@ -261,6 +262,7 @@ namespace ReadBook
                             CallBack = (courseid) =>
                             {
                                 mpay.CoureID = courseid;
+                                mWebUrlParam = webUrlParam;
                                 GOWeXinPay(mpay);
                             },
                             GGID = value
