@@ -79,14 +79,13 @@ namespace SolreLor
             //下载网络资源 
             CreateDownLoader(url, req, (req1) =>
             {
-                if (!bLocal)
+                var clip = DownloadHandlerAudioClip.GetContent(req1);
+                if (!bLocal && clip != null)
                 {
-                    // The bytes are written before decoding, so a reply that fails to decode is
-                    // still cached and will keep failing from disk.
+                    // The bytes are written only after they decode, so a reply that fails to decode is
+                    // not cached.
                     FileUtils.WriteAllBytes(localPath, req1.downloadHandler.data);
                 }
-
-                var clip = DownloadHandlerAudioClip.GetContent(req1);
                 if (clip != null)
                 {
                     complete?.Invoke(url, clip);
