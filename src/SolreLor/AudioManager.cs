@@ -125,7 +125,7 @@ namespace SolreLor
                     {
                         if (source != null && source.clip != null)
                         {
-                            AudioType curType = mAudioList[source.clip.name].AudioType;
+                            AudioType curType = mAudioList.TryGetValue(source.clip.name, out var curInfo) ? curInfo.AudioType : audioType;
                             mAudioList.Remove(source.clip.name);
                             Object.Destroy(obj);
                             if (source.clip.name.StartsWith("http") && curType != AudioType.Question)
@@ -292,6 +292,10 @@ namespace SolreLor
                     if (kvp.Value.AudioType == audioType)
                     {
                         kvp.Value.AudioSource.Stop();
+                        if (audioType == AudioType.Single)
+                        {
+                            SetVolumePerExcept(AudioType.Single, 5f, false);
+                        }
                         this.DelayList.RemoveAll((DelayInfo item) =>
                         {
                             return item.AudioSource == kvp.Value.AudioSource;
@@ -335,6 +339,10 @@ namespace SolreLor
                 foreach (var kvp in mAudioList)
                 {
                     kvp.Value.AudioSource.Stop();
+                    if (kvp.Value.AudioType == AudioType.Single)
+                    {
+                        SetVolumePerExcept(AudioType.Single, 5f, false);
+                    }
                     if (callAction)
                     {
                         kvp.Value.OnComplete?.Invoke();
@@ -377,6 +385,10 @@ namespace SolreLor
                     record.OnComplete?.Invoke();
                 }
                 var type = mAudioList[name].AudioType;
+                if (type == AudioType.Single)
+                {
+                    SetVolumePerExcept(AudioType.Single, 5f, false);
+                }
                 mAudioList.Remove(name);
                 Object.Destroy(record.AudioObj);
                 if (name.StartsWith("http") && type != AudioType.Question)
@@ -495,7 +507,8 @@ namespace SolreLor
         public void Pause(AUDIO_TYPE type, bool bPause)
         {
             var audioData = AudioConfig.Singleton.GetAudioConfig(type);
-            Pause(audioData.path, bPause);
+            var clip = RAudio.Singleton.Load(audioData.path);
+            Pause(clip != null ? clip.name : null, bPause);
         }
 
         public float GetAudioDuring(string name)
@@ -655,11 +668,9 @@ namespace SolreLor
                         return;
                     }
                     clip.name = url;
-                    Play(clip, false, true, playComplete, audioType);
+                    AudioSource source = Play(clip, false, true, playComplete, audioType);
                     SetPlayTime(url, time);
-                    // Play runs a second time here with stopSameName true, so it reuses and
-                    // restarts the same tracked source and returns it.
-                    loadComplete?.Invoke(Play(clip, false, true, playComplete, audioType));
+                    loadComplete?.Invoke(source);
                 }, null, re =>
                 {
                     loadFailed?.Invoke();
@@ -675,10 +686,10 @@ namespace SolreLor
                     {
                         return;
                     }
-                    loadComplete?.Invoke(Play(clip, false, true, playComplete, audioType));
                     clip.name = url;
-                    Play(clip, false, true, playComplete, audioType);
+                    AudioSource source = Play(clip, false, true, playComplete, audioType);
                     SetPlayTime(url, time);
+                    loadComplete?.Invoke(source);
                 }, null, remotUrl =>
                 {
                     download();
@@ -811,11 +822,12 @@ namespace SolreLor
                 // A source that is not playing and not flagged paused counts as finished.
                 if (!delay.AudioSource.isPlaying)
                 {
+                    this.DelayList.RemoveAt(i);
                     if (delay.DelayAction != null)
                     {
                         delay.DelayAction.Invoke();
                     }
-                    this.DelayList.RemoveAt(i);
+                    i = Mathf.Min(i, this.DelayList.Count);
                 }
             }
         }
