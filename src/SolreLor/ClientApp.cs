@@ -81,11 +81,10 @@ namespace SolreLor
         private void InitGame()
         {
             // Keeps ObjectManager.Init from running twice.
-            if (TSingleton<ObjectManager>.Singleton.Inited)
+            if (!TSingleton<ObjectManager>.Singleton.Inited)
             {
-                return;
+                TSingleton<ObjectManager>.Singleton.Init();
             }
-            TSingleton<ObjectManager>.Singleton.Init();
 
             // Set before the Create calls, so Update never re-enters InitGame, even if one of them
             // throws.
