@@ -188,7 +188,7 @@ namespace SolreLor
                 else
                 {
                     // 非成功状态 
-                    if (!ProcessErrorCode(StringUtils.StringToInt(data[strCode].ToString()), data[strMsg].ToString(), msg.RightErrorCode, callback))
+                    if (!ProcessErrorCode(StringUtils.StringToInt(data[strCode].ToString()), data[strMsg]?.ToString(), msg.RightErrorCode, callback))
                     {
                         callback.failedAction?.Invoke();
                         return;
