@@ -74,7 +74,7 @@ namespace SolreLor
                         ab = LoadAssets(bundleName);
                     if (ab != null)
                     {
-                        return ab.LoadAsset(assetName);
+                        return systemTypeInstance != null ? ab.LoadAsset(assetName, systemTypeInstance) : ab.LoadAsset(assetName);
                     }
 
                 }
@@ -240,8 +240,9 @@ namespace SolreLor
                 return null;
 
             ab = AssetBundle.LoadFromFile(path);
-            // A failed load stores null, so later lookups return the cached null without retrying.
-            mLoadedObject.Add(assetBundleName, ab);
+            // A failed load stores nothing, so later lookups try the file again.
+            if (ab != null)
+                mLoadedObject.Add(assetBundleName, ab);
             return ab;
         }
 
