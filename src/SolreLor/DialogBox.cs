@@ -180,6 +180,7 @@ namespace SolreLor
             // A value of 1 enables closing by clicking the background.
             this.mClickToBack = _message.m_ClickToBack == 1;
             dialogData = _message;
+            mCurrentButtonType = DIALOG_BOTTON_TYPE.CLOSE;
             Adapter.OnOpen(_message);
         }
 
