@@ -76,7 +76,7 @@ namespace SolreLor.DownLoad {
         }
 
         private IEnumerator StartDownLoad() {
-            yield return mRequest.SendWebRequest();
+            mRequest.SendWebRequest();
             // Progress reaches listeners once per frame only while the request is still running;
             // it stops once the send completes.
             while (!mRequest.isDone) {
