@@ -145,9 +145,8 @@ namespace SolreLor
                 list = new List<string>();
                 if (string.IsNullOrEmpty(data))
                     return;
-                // Quotes are not stripped here, so "[\"a\",\"b\"]" yields items that keep their
-                // quote marks.
-                data = data.Replace("[", "").Replace("]", "");
+                // Quotes are stripped here, so "[\"a\",\"b\"]" yields items a and b.
+                data = data.Replace("[", "").Replace("]", "").Replace("\"", "");
                 string[] strArray = data.Split(new char[] { ',' });
                 if (strArray == null || strArray.Length == 0) return;
                 for (int i = 0; i < strArray.Length; i++)
