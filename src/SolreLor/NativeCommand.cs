@@ -35,14 +35,15 @@ namespace SolreLor
         public void ProcessCommand()
         {
             // HashSet order is not insertion order, so queued commands may run in any order. An
-            // action that adds a deferred command during this loop makes the enumerator throw
-            // InvalidOperationException.
-            foreach (var commond in nativeCommonds)
+            // action that adds a deferred command during this loop queues it for the next drain.
+            var pending = nativeCommonds;
+            nativeCommonds = new HashSet<BaseNativeCommond>();
+            foreach (var commond in pending)
             {
                 commond?.OnAction();
             }
-            // Cleared only after every action has run.
-            nativeCommonds.Clear();
+            // The drained set is cleared only after every action has run.
+            pending.Clear();
         }
 
         public void Clear()
