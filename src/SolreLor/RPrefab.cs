@@ -82,7 +82,7 @@ namespace SolreLor
                 return null;
             // Copies the prefab's local transform so the instance sits under the parent as the
             // prefab was authored.
-            GameObject prefabObj = GameObject.Instantiate(prefab, prefab.transform.localPosition, prefab.transform.localRotation, parent);
+            GameObject prefabObj = GameObject.Instantiate(prefab, parent, false);
             prefabObj.transform.localScale = prefab.transform.localScale;
             if (!string.IsNullOrEmpty(name))
                 prefabObj.name = name;
