@@ -63,15 +63,17 @@ namespace SolreLor
                 {
                     var _image = image as Image;
                     // Destroys the previous texture before assigning the new one so replaced
-                    // downloads do not pile up in memory; this needs a current sprite to exist.
-                    UnityEngine.Object.DestroyImmediate(_image.sprite.texture, true);
+                    // downloads do not pile up in memory; only textures downloaded here are destroyed.
+                    ReleaseUrlTexture(_image.sprite);
                     _image.sprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), Vector2.zero);
+                    mUrlTextures.Add(texture2d);
                 }
                 else if (image is BaseImage)
                 {
                     var _image = image as BaseImage;
-                    UnityEngine.Object.DestroyImmediate(_image.sprite.texture, true);
+                    ReleaseUrlTexture(_image.sprite);
                     _image.sprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), Vector2.zero);
+                    mUrlTextures.Add(texture2d);
                 }
                 else if (image is RawImage)
                 {
@@ -91,6 +93,16 @@ namespace SolreLor
             {
                 failed?.Invoke();
             });
+        }
+
+        HashSet<Texture> mUrlTextures = new HashSet<Texture>();
+
+        private void ReleaseUrlTexture(Sprite sprite)
+        {
+            if (sprite != null && mUrlTextures.Remove(sprite.texture))
+            {
+                UnityEngine.Object.DestroyImmediate(sprite.texture, true);
+            }
         }
 
         public void LoadHeadIcon(string url, CircleImage image, Action completed = null, Action failed = null)
