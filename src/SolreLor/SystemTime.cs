@@ -92,8 +92,8 @@ namespace SolreLor
         //根据启动游戏到现在的秒数差得到当前时间
         public long GetServerTimeNow()
         {
-            // Adds whole seconds to a millisecond value, so the result mixes units.
-            return TSingleton<SystemTime>.Singleton.ServerTime + (long)Time.realtimeSinceStartup;
+            // ServerTime already includes client time elapsed since the last sync, in milliseconds.
+            return TSingleton<SystemTime>.Singleton.ServerTime;
         }
 
         //计算毫秒数
