@@ -35,13 +35,13 @@ namespace SolreLor
         protected string ErrorMsg(string key, params object[] values)
         {
             StringBuilder stringBuilder = new StringBuilder();
-            StringUtils.LinkText("key = ", key, ",");
+            stringBuilder.Append(StringUtils.LinkText("key = ", key, ","));
             if (values.Length != 0)
             {
                 int i = 0;
                 foreach (object value in values)
                 {
-                    StringUtils.LinkText("values[", (i++).ToString(), "] = ", value.ToString(), ",");
+                    stringBuilder.Append(StringUtils.LinkText("values[", (i++).ToString(), "] = ", value.ToString(), ","));
                 }
             }
             return stringBuilder.ToString();
