@@ -28,7 +28,7 @@ namespace SolreLor
             if (jd.IsObject)//如果解析的是对象则转成json字符串
                 return jd.ToJson();
             else//解析的是基础类型则直接转成字符串
-                return (string)jd;
+                return jd.IsArray ? jd.ToJson() : jd.ToString();
         }
 
         /// <summary>
