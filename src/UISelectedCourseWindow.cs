@@ -18,6 +18,7 @@ class UISelectedCourseWindow : WWindow {
     int SelectBook = 0;
     Transform item_template;
     List<HotGameData> MyCourseDataList;
+    List<GameObject> bookRows = new List<GameObject>();
     Text bgTitleContent;//成功与失
     Button btnConfirmTake;//确认领取
     protected override void InitUI()
@@ -39,6 +40,14 @@ class UISelectedCourseWindow : WWindow {
     public void OnFresh(List<string> dic,List<HotGameData> COURSEDATA)
     {
         vsBook = new List<string>();
+        SelectBook = 0;
+        for (int i = 0; i < bookRows.Count; i++)
+        {
+            if (bookRows[i] != null) Destroy(bookRows[i]);
+        }
+        bookRows.Clear();
+        GetBibliography.enabled = false;
+        GetBibliography.GetComponent<Image>().color = new Color32(201, 201, 201, 255);//#C9C9C9FF
         item_template = CanvasManager.FindGameObj<Transform>(transform, "item_template");
         item_template.gameObject.SetActive(false);
         NoSelectTitle = CanvasManager.FindGameObj<Transform>(transform, "NoSelectTitle");
@@ -71,6 +80,7 @@ class UISelectedCourseWindow : WWindow {
             if (MyCourseDataList[i].CourseId == id)
             {
                 GameObject obj = RPrefab.Singleton.Instantiate(item_template.gameObject, item_template.parent);
+                bookRows.Add(obj);
                 obj.gameObject.SetActive(true);
                 Text GrageText = obj.transform.CanvasFindGameObj<Text>("GrageText");
                 Text bookname = obj.transform.CanvasFindGameObj<Text>("bookname");
