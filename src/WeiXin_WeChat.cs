@@ -40,9 +40,6 @@ public class WeiXinUtl : TSingleton<WeiXinUtl>
         }
 
         print("GetWeiXinAuthInfo 1");
-        Hashtable weixunData = result["credential"] as Hashtable;
-        print("json = " + MiniJSON.jsonEncode(weixunData));
-        print("result = " + MiniJSON.jsonEncode(result));
         print("GetWeiXinAuthInfo 2");
         wxAuthorizeData.Parse(MiniJSON.jsonEncode(result));
         if (m_LoginAction != null)
@@ -62,7 +59,7 @@ public class WeiXinUtl : TSingleton<WeiXinUtl>
     {
         if (state == ResponseState.Success)
         {
-            print(" MiniJSON.jsonEncode(result).ToString() = " + MiniJSON.jsonEncode(ssdk.GetAuthInfo(PlatformType.WeChat)));
+            print("authorize success, platform = " + type);
             print("result = " + MiniJSON.jsonEncode(result));
             GetWeiXinAuthInfo(ssdk.GetAuthInfo(PlatformType.WeChat));
             ssdk.GetUserInfo(PlatformType.WeChat);
@@ -171,15 +168,15 @@ public class WXLoginData
         public void Parse(string text)
         {
             JsonData jd_temp = JsonMapper.ToObject(text);
-            jd_temp["unionid"] = unionid;
-            jd_temp["country"] = country;
-            jd_temp["nickname"] = nickname;
-            jd_temp["city"] = city;
-            jd_temp["language"] = language;
-            jd_temp["province"] = province;
-            jd_temp["headimgurl"] = headimgurl;
-            jd_temp["sex"] = sex;
-            jd_temp["openid"] = openid;
+            unionid = jd_temp["unionid"].ToString();
+            country = jd_temp["country"].ToString();
+            nickname = jd_temp["nickname"].ToString();
+            city = jd_temp["city"].ToString();
+            language = jd_temp["language"].ToString();
+            province = jd_temp["province"].ToString();
+            headimgurl = jd_temp["headimgurl"].ToString();
+            sex = int.Parse(jd_temp["sex"].ToString());
+            openid = jd_temp["openid"].ToString();
         }
 
 
