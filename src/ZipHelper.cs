@@ -47,19 +47,33 @@ public class ZipHelper:TSingleton<ZipHelper>
         // Only top-level entries are read; a subfolder is passed to File.OpenRead and fails there.
         foreach (string file in filesystemEntries)
         {
-            FileStream fileStream = File.OpenRead(file);
-            // The whole file is read into memory at once, so one large log sizes the buffer to its
-            // full length.
-            byte[] buffer = new byte[fileStream.Length];
-            fileStream.Read(buffer, 0, buffer.Length);
-            // Name is the text after the last backslash of the source path; for "C:\logs\" that
-            // cuts at index 7, giving the bare file name.
-            ZipEntry entry = new ZipEntry(file.Substring(sourceFilePath.LastIndexOf("\\") + 1))
+            byte[] buffer;
+            ZipEntry entry;
+            FileStream fileStream = null;
+            try
             {
-                DateTime = System.DateTime.Now,
-                Size = fileStream.Length
-            };
-            fileStream.Close();
+                fileStream = File.OpenRead(file);
+                // The whole file is read into memory at once, so one large log sizes the buffer to its
+                // full length.
+                buffer = new byte[fileStream.Length];
+                fileStream.Read(buffer, 0, buffer.Length);
+                // Name is the bare file name of the entry, taken with the platform's own separators.
+                entry = new ZipEntry(Path.GetFileName(file))
+                {
+                    DateTime = System.DateTime.Now,
+                    Size = fileStream.Length
+                };
+            }
+            catch (Exception ex)
+            {
+                LogUtils.LogException(ex);
+                continue;
+            }
+            finally
+            {
+                if (fileStream != null)
+                    fileStream.Close();
+            }
 
             // The checksum is reset per file so each entry's CRC covers only its own bytes.
             crc.Reset();
