@@ -217,6 +217,7 @@ public class CourseJobTests
         session.Send("tap BuyButtonEx");
         string screen = session.WaitFor(Text("UIBuyCarWindow/parent/bottom/textPrice", "2本"));
         Assert.Contains(Text("UIBuyCarWindow/parent/ScrollView/Viewport/Content/item_template(Clone)/bookName", "小王子"), screen);
+        Assert.Equal(2, screen.Split("UIBuyCarWindow/parent/ScrollView/Viewport/Content/item_template(Clone)/Panel/bule(Clone)").Length - 1);
         session.Send("tap UIBuyCarWindow/parent/bottom/ButtonEx");
         screen = session.WaitFor(Text("Toast/mPrefab/Text", "选购成功"));
         Assert.DoesNotContain("UIOptionalBookWindow", screen);

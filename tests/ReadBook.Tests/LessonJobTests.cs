@@ -162,6 +162,9 @@ public class LessonJobTests
         }
         session.Send("tap Picture(Clone)/Image#8");
         session.Send("tap Picture(Clone)/Image#9");
+        // A wrong option picked and taken back again leaves the full score.
+        session.Send("tap Picture(Clone)/Image#10");
+        session.Send("tap Picture(Clone)/Image#10");
         Assert.Contains("ButtonPanel/Next/Text [Text] \"提交\"", session.Screen());
         session.Send("tap ButtonPanel/Next");
         session.WaitFor("UIAnsweEndWindow/parent/bg/Bg_Down/ButtonPanel/SeeReport");
