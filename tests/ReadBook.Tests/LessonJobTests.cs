@@ -215,6 +215,9 @@ public class LessonJobTests
         string back = session.Screen();
         Assert.DoesNotContain("mWindowTop/AudioBtn", back);
         Assert.Contains("LessonAudioName [Text] \"02 第二回 悟彻菩提真妙理\"", back);
+        session.Send("wait 1");
+        session.Send("tap bgBtn/BtnNext");
+        session.WaitFor("LessonAudioName [Text] \"01 第一回 灵根孕育源流出\"");
     }
 
     [Fact]
