@@ -153,6 +153,9 @@ public class MineJobTests
         Assert.Contains(Text("btnClass/textSelect", "请选择"), screen);
         Assert.Contains("UIMyDetails/parent/AcceptSugessage", screen);
         Assert.Contains(Text("btngrade/textgrade", "三年级"), screen);
+        // Nothing is saved while the class still shows the placeholder.
+        JsonNode me = Me(session);
+        Assert.Equal((3, "2班"), ((int)me["Grade"], (string)me["BanName"]));
     }
 
     [Fact]
