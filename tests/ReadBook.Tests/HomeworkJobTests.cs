@@ -167,6 +167,22 @@ public class HomeworkJobTests
     }
 
     [Fact]
+    public void CheckInNoteWithAmpersandAndPlusReachesTheServerWhole()
+    {
+        using var session = OpenBook(1);
+        session.Send("tap BookDes/Panel/ReadPlan");
+        session.WaitFor("middle/ShareBtn");
+        session.Send("tap middle/ShareBtn");
+        session.WaitFor("StartPageText [Text] \"1\"");
+        session.Send("type endPage 30");
+        session.Send("type readbookFeel 好看&开心=1+1");
+        session.Send("type InputFieldreadtime 20");
+        session.Send("tap checkbtn");
+        JsonNode state = session.StateWhen(s => Me(s)["ReadPages"]["301"] != null);
+        Assert.Contains(state["Log"].AsArray(), l => ((string)l).Contains("pages=1-30 time=20 feeling=好看&开心=1+1"));
+    }
+
+    [Fact]
     public void CheckInEndingBeforeTheStartPageIsRefused()
     {
         using var session = OpenBook(1);

@@ -127,6 +127,8 @@ public class SettingsJobTests
         Assert.Contains(Text("UISetGuardianPWDWindow/ReInput/Text", "两次输入不一致，请重新输入"), screen);
         Assert.DoesNotContain("UIGuardianTimeWindow", screen);
         Assert.Null(Prefs(session)["strings"]["toggle_Guardian"]);
+        // The unconfirmed first entry is not kept as the PIN of pupil 101.
+        Assert.Null(Prefs(session)["strings"]["101"]);
     }
 
     static string CacheFile(PlayerSession session)
