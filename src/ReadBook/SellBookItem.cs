@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using SolreLor;
 using UnityEngine.UI;
 using UnityEngine;
@@ -178,15 +179,15 @@ namespace ReadBook
 
             LogUtils.LogWarning("mData.IOSPrice::" + mData.IOSPrice);
             float IOSPrice;
-            float.TryParse(mData.IOSPrice, out IOSPrice);
+            float.TryParse(mData.IOSPrice, NumberStyles.Float, CultureInfo.InvariantCulture, out IOSPrice);
             string price = IOSPrice.ToString("G");
 
             float SourcePrice;
-            float.TryParse(mData.SourcePrice, out SourcePrice);
+            float.TryParse(mData.SourcePrice, NumberStyles.Float, CultureInfo.InvariantCulture, out SourcePrice);
             string originalPrice = SourcePrice.ToString("G");
 
             float NowPrice;
-            float.TryParse(mData.NowPrice, out NowPrice);
+            float.TryParse(mData.NowPrice, NumberStyles.Float, CultureInfo.InvariantCulture, out NowPrice);
             string nowPrice = NowPrice.ToString("G");
 
             text_Price.text = string.Format(PresentPrice, Utils.ReservedDecimal(nowPrice.ToString()));

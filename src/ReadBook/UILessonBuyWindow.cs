@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections;
 using UnityEngine.Networking;
 using SolreLor;
+using System.Globalization;
 
 namespace ReadBook
 {
@@ -325,22 +326,21 @@ namespace ReadBook
             }
 
             string textRawPriceStr = resObj["data"][0]["orignalprice"].ToString();
-            // float.Parse uses the current culture, so a decimal-comma locale can misread values
-            // like "99.5".
-            textRawPrice.text = "原价" + Utils.ReservedDecimal(float.Parse(textRawPriceStr).ToString());
+            // Prices are read with the invariant culture, so "99.5" reads the same in every locale.
+            textRawPrice.text = "原价" + Utils.ReservedDecimal(float.Parse(textRawPriceStr, CultureInfo.InvariantCulture).ToString());
             // Only VipDengJi "1" gets the member price. Everyone else sees the original price on
             // the buy button, and the struck-through original price row is hidden.
             if (resObj["data"][0]["VipDengJi"].ToString() == "1")
             {
                 string textDiscountPriceStr = resObj["data"][0]["vipprice"].ToString();
                 btn_buyText.text = "折扣价";
-                textDiscountPrice.text = Utils.ReservedDecimal(float.Parse(textDiscountPriceStr.ToString()).ToString());
+                textDiscountPrice.text = Utils.ReservedDecimal(float.Parse(textDiscountPriceStr.ToString(), CultureInfo.InvariantCulture).ToString());
             }
             else
             {
                 textRawPrice.gameObject.transform.parent.gameObject.SetActive(false);
                 btn_buyText.text = "原价";
-                textDiscountPrice.text = Utils.ReservedDecimal(float.Parse(textRawPriceStr).ToString());
+                textDiscountPrice.text = Utils.ReservedDecimal(float.Parse(textRawPriceStr, CultureInfo.InvariantCulture).ToString());
             }
 
             var picUrl = resObj["data"][0]["Pictures"].ToString();

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SolreLor;
 using System;
+using System.Globalization;
 using SuperScrollView;
 using System.Collections.Generic;
 using MessageData;
@@ -243,7 +244,7 @@ namespace ReadBook
             float price;
             // If the price does not parse, price stays 0, so the row shows ￥0. The "G" format
             // drops trailing zeros: "9.90" shows as 9.9.
-            float.TryParse(mcourseList.Price, out price);
+            float.TryParse(mcourseList.Price, NumberStyles.Float, CultureInfo.InvariantCulture, out price);
             string convertPrice = price.ToString("G");
             text_Text.text = StringUtils.LinkText(mcourseList.CourseName,"       ￥", convertPrice);
         }

@@ -3,6 +3,7 @@ using SolreLor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
@@ -192,7 +193,7 @@ namespace ReadBook
             PurchaseName.text = Jsondata["data"][0]["OrderDetails"]["CourseName"].ToString();//订单名称
             float Actual;
             // If Total does not parse, Actual stays 0 and the page shows zero.
-            float.TryParse(Jsondata["data"][0]["OrderDetails"]["Total"].ToString(), out Actual);
+            float.TryParse(Jsondata["data"][0]["OrderDetails"]["Total"].ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out Actual);
             ActualPaymentText.text = Utils.ReservedDecimal(Actual.ToString());//实际支付;
             OrderTimeText.text = Jsondata["data"][0]["OrderDetails"]["AddTime"].ToString();//订单时间
             // The price label always matches the actual payment text.
@@ -236,7 +237,7 @@ namespace ReadBook
             PurchaseName.text = Jsondata["data"][0]["CourseName"].ToString();//订单名称
 
             float Actual;
-            float.TryParse(Jsondata["data"][0]["Total"].ToString(), out Actual);
+            float.TryParse(Jsondata["data"][0]["Total"].ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out Actual);
 
             ActualPaymentText.text = Utils.ReservedDecimal(Actual.ToString());//实际支付;
             OrderTimeText.text = Jsondata["data"][0]["AddTime"].ToString();//订单时间

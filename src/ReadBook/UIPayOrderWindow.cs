@@ -1,6 +1,7 @@
 using UnityEngine;
 using SolreLor;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 using MessageData;
 using SuperScrollView;
@@ -91,7 +92,7 @@ namespace ReadBook
             UpdateLoopView();
             float price;
             // An unparsable total shows as ￥0, and "G" drops trailing zeros.
-            float.TryParse(mOrderInfoParam.Price, out price);
+            float.TryParse(mOrderInfoParam.Price, NumberStyles.Float, CultureInfo.InvariantCulture, out price);
             string convertPrice = price.ToString("G");
             text_textDiscountPrice.text = string.Format("<size=26>￥</size>{0}", convertPrice);
 
@@ -203,7 +204,7 @@ namespace ReadBook
                     if (Nums != null)
                     {
                         float price;
-                        float.TryParse(data.Price, out price);
+                        float.TryParse(data.Price, NumberStyles.Float, CultureInfo.InvariantCulture, out price);
                         string convertPrice = price.ToString("G");
                         Nums.text = string.Format("<size=26>￥</size>{0}", convertPrice);
                     }

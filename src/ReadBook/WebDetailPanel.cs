@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using Beebyte.Obfuscator;
 using SolreLor;
@@ -366,7 +367,7 @@ namespace ReadBook
                     for(int i=0;i<mOrderCourseInfos.Count;i++)
                     {
                         float single;
-                        float.TryParse(mOrderCourseInfos[i].Price,out single);
+                        float.TryParse(mOrderCourseInfos[i].Price, NumberStyles.Float, CultureInfo.InvariantCulture, out single);
                         totalPrice=totalPrice+single;
                     }                    
                 }

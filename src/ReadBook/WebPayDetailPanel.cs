@@ -4,6 +4,7 @@ namespace ReadBook
     using UnityEngine;
     using UnityEngine.UI;
     using System;
+    using System.Globalization;
     using LitJson;
     using MessageData;
     using Newtonsoft.Json;
@@ -128,7 +129,7 @@ namespace ReadBook
             float num;
             // A price that fails to parse shows as 0; "G" drops trailing zeros, so "19.90" shows
             // as 19.9.
-            float.TryParse(mOrderInfoParam.Price, out num);
+            float.TryParse(mOrderInfoParam.Price, NumberStyles.Float, CultureInfo.InvariantCulture, out num);
 
             ss = num.ToString("G");
             text_textDiscountPrice.text = $"<size=26>￥</size>{ss}";

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using LitJson;
 using UnityEngine;
 using System.Linq;
@@ -62,7 +63,7 @@ namespace SolreLor
             if (jd.IsString)
             {
                 float value = -1f;
-                if (!float.TryParse((string)jd, out value))
+                if (!float.TryParse((string)jd, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 {
                     value = -1f;
                     LogUtils.Log("ToFloat error. jd = " + (string)jd);
@@ -82,7 +83,7 @@ namespace SolreLor
             if (jd.IsString)
             {
                 double value = -1d;
-                if (!double.TryParse((string)jd, out value))
+                if (!double.TryParse((string)jd, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 {
                     value = -1d;
                     LogUtils.Log("ToFloat error. jd = " + (string)jd);
