@@ -132,12 +132,14 @@ namespace ReadBook
 
             LogUtils.Log(mBookInfoData.FengMianImg);
             string ImageUrl = mBookInfoData.FengMianImg;
+            var requestedBook = mBookInfoData;
             if (rawimage_headimg != null)
             {
                 // The cover loads asynchronously; failures are only logged and leave the previous
                 // texture in place.
                 TSingleton<RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImageURL(ImageUrl), (string str, Texture2D texture) =>
                 {
+                    if (requestedBook != mBookInfoData) return;
                     rawimage_headimg.texture = texture;
                 }, null, (string reult) =>
                 {

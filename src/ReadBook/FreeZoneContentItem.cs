@@ -273,6 +273,7 @@ namespace ReadBook
             }
             TSingleton<RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImageURL(freeZoneContentData.icon), (string str, Texture2D tex) =>
             {
+                if (freeZoneContentData.icon != mData.icon) return;
                 // Pivot Vector2.zero puts the sprite's origin at its bottom-left corner.
                 mIcon.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             }, null, (string reult) => { LogUtils.Log("reult =  " + reult); });

@@ -110,8 +110,9 @@ namespace ReadBook
             {
                 // The cover loads asynchronously, so a recycled card can briefly show the previous
                 // course's cover until the callback assigns the new texture.
+                var boundCourse = mMyCourseData;
                 TSingleton<RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImageURL(mMyCourseData.FengMianImg),
-                    (str, texture) => { rawimage_RawImage.texture = texture; }, null,
+                    (str, texture) => { if (boundCourse != mMyCourseData) return; rawimage_RawImage.texture = texture; }, null,
                     reult => { LogUtils.Log("reult =  " + reult); });
             }
 

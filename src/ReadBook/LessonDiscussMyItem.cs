@@ -116,8 +116,9 @@ namespace ReadBook
 
             if (rawimage_RawImage != null)
             {
+                var boundCourse = mMyCourseData;
                 TSingleton<RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImageURL(mMyCourseData.FengMianImg),
-                    (str, texture) => { rawimage_RawImage.texture = texture; }, null,
+                    (str, texture) => { if (boundCourse != mMyCourseData) return; rawimage_RawImage.texture = texture; }, null,
                     reult => { LogUtils.Log("reult =  " + reult); });
             }
 

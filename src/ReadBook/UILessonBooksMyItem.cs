@@ -131,9 +131,11 @@ namespace ReadBook
         {
             SetLockUI();
             text_CouresName.text = mBook.BookName;
+            var boundBook = mBook;
 
             SolreLor.TSingleton<SolreLor.RTexture>.Singleton.LoadImgDownLoadOrLocal(Utils.GetImageURL(mBook.FengMianImg), (u, texture) =>
             {
+                if (boundBook != mBook) return;
                 rawimage_RawImage.texture = texture;
             },
             null,
