@@ -409,7 +409,10 @@ namespace ReadBook
         private void UpdateAllDots()
         {
             int nearestItemIndex = mLoopList.CurSnapNearestItemIndex;
-
+            if (ITEMCOUNT <= 0)
+            {
+                return;
+            }
 
 
             int i = ITEMCOUNT;
