@@ -83,8 +83,10 @@ namespace SolreLor
 
                         // Same release of the old texture for RawImage, which holds a texture
                         // rather than a sprite.
-                        UnityEngine.Object.DestroyImmediate(_image.texture, true);
+                        if (mUrlTextures.Remove(_image.texture))
+                            UnityEngine.Object.DestroyImmediate(_image.texture, true);
                         _image.texture = texture2d;
+                        mUrlTextures.Add(texture2d);
                     }
                 }
                 // Graphics of any other type get no texture, yet completed still fires.
