@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SolreLor;
 using MessageData;
 using SuperScrollView;
@@ -120,7 +121,7 @@ namespace ReadBook
             string bargain;
             // If TruePrice does not parse, f1 stays 0 and the label shows 0. The "G" format drops
             // trailing zeros, so "39.90" is shown as 39.9.
-            float.TryParse(mMyCourseData.TruePrice, out f1);
+            float.TryParse(mMyCourseData.TruePrice, NumberStyles.Float, CultureInfo.InvariantCulture, out f1);
             bargain = f1.ToString("G");
 
             text_CouresName.text = mMyCourseData.KeChengName;
