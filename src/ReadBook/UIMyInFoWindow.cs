@@ -98,6 +98,8 @@ namespace ReadBook
         public List<ReqGetSchoolJsonTypes.SchoolList> mSchoolList;
         private ReqShoppingAddressJsonTypes.MyShippingAddress mAddressData;
         private string SchoolName;
+        private string mPickedSchoolName;
+        private string mPickedSchoolDisplay;
         /// <summary>
         /// Looks up every widget once by hierarchy path. Renaming or moving a node in the prefab
         /// makes the matching Find return null, and the GetComponent call after it then throws.
@@ -373,10 +375,10 @@ namespace ReadBook
             if (!string.IsNullOrWhiteSpace(mSchoolInputName.text))
             {
                 JObject obj = new JObject();
-                obj["SchoolName"] = mSchoolInputName.text;
+                obj["SchoolName"] = GetSchoolNameToSend();
                 GetInterFace(obj.ToString());
 
-                UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = mSchoolInputName.text;
+                UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = GetSchoolNameToSend();
                 UserPrefs.Current(SystemPrefs.Current().lastUserId).Save();
             }
         }
@@ -591,7 +593,7 @@ namespace ReadBook
             if (!string.IsNullOrWhiteSpace(mSchoolInputName.text))
             {
                 JObject obj = new JObject();
-                obj["SchoolName"] = mSchoolInputName.text;
+                obj["SchoolName"] = GetSchoolNameToSend();
                 GetInterFace(obj.ToString());
             }
 
@@ -641,7 +643,7 @@ namespace ReadBook
                     UserPrefs.Current(SystemPrefs.Current().lastUserId).Sex = mTextGender.text;
                     UserPrefs.Current(SystemPrefs.Current().lastUserId).BirthDay = mTextBirthday.text;
                     if (!string.IsNullOrEmpty(mSchoolInputName.text))
-                        UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = mSchoolInputName.text;
+                        UserPrefs.Current(SystemPrefs.Current().lastUserId).XueXiaoMing = GetSchoolNameToSend();
                     UserPrefs.Current(SystemPrefs.Current().lastUserId).Save();
 
                     SetName(UserPrefs.Current(SystemPrefs.Current().lastUserId).StuName);
@@ -671,7 +673,7 @@ namespace ReadBook
 
         /// <summary>
         /// Puts a picked school into the input box, shortened to 13 characters plus an ellipsis
-        /// when it is over 14. Later submits send this shortened text.
+        /// when it is over 14. Later submits send the full picked name while the box still shows it.
         /// </summary>
         public void GetSchooName(string schoolname)
         {
@@ -690,7 +692,17 @@ namespace ReadBook
                 mSchoolInputName.text =
                     schoolname;
             }
-           
+            mPickedSchoolName = schoolname;
+            mPickedSchoolDisplay = mSchoolInputName.text;
+        }
+
+        private string GetSchoolNameToSend()
+        {
+            if (mPickedSchoolDisplay != null && mSchoolInputName.text == mPickedSchoolDisplay)
+            {
+                return mPickedSchoolName;
+            }
+            return mSchoolInputName.text;
         }
 
         /// <summary>
