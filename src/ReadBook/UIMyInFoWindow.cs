@@ -900,14 +900,11 @@ namespace ReadBook
                 mSchoolInputName.text = null;
                 mSchoolList = new List<ReqGetSchoolJsonTypes.SchoolList>();
                 mSchoolList = TSingleton<GameData>.Singleton.GetMySchool.data.SchoolList;
-                if (mSchoolList != null)
+                if (mSchoolList == null || mSchoolList.Count == 0)
                 {
-                    if (mSchoolList.Count == 0)
-                    {
-                        mMyLoopList.gameObject.SetActive(false);
-                        Toast.Show("此地区暂无学校数据,请手动输入！");
-                        return;
-                    }
+                    mMyLoopList.gameObject.SetActive(false);
+                    Toast.Show("此地区暂无学校数据,请手动输入！");
+                    return;
                 }
 
                 if (mMyLoopList != null)
