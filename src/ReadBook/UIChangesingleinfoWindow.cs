@@ -81,9 +81,9 @@ namespace ReadBook
                 }
                 JObject nameValues = new JObject();
                 nameValues["Name"] = mInputName.text;
-                // NewValues carries the JObject's JSON text, for example {"Name": "..."}, which is
-                // placed directly in the query string.
-                ResManager.Instance.SendURLData(URLS.URL_DengLu_XiuGaiZiLiao, string.Format("StuId={0}&NewValues={1}", defsData.StudentID, nameValues), ChangeNameCall, true);
+                // NewValues carries the JObject's JSON text, for example {"Name": "..."}, escaped
+                // before it goes into the query string.
+                ResManager.Instance.SendURLData(URLS.URL_DengLu_XiuGaiZiLiao, string.Format("StuId={0}&NewValues={1}", defsData.StudentID, System.Uri.EscapeDataString(nameValues.ToString())), ChangeNameCall, true);
                 return;
             }
             if (mEType == EType.ChangeGrade)

@@ -129,7 +129,7 @@ namespace ReadBook
             jObject["Shi"] = this.mAddressData.CityId;
             jObject["Qu"] = this.mAddressData.DistrictId;
             jObject["DiZhi"] = this.mInput_address.text;
-            string json = jObject.ToString();
+            string json = System.Uri.EscapeDataString(jObject.ToString());
             // IsAddress picks add versus edit; edit sends GameDataManager.dizhiID as ObjId, not
             // mAddressData.Id.
             if (GameDataManager.Instance.IsAddress == true)
