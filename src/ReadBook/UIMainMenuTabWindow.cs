@@ -247,6 +247,8 @@ namespace ReadBook
         {
             if (PlayerPrefs.GetInt("OnCloseLeesonFree") == 1)
             {
+                SetClose(false);
+                SetParent(false);
                 SetGolessonIsSelect(true);
                 return;
             }
