@@ -60,7 +60,6 @@ public class WeiXinUtl : TSingleton<WeiXinUtl>
         if (state == ResponseState.Success)
         {
             print("authorize success, platform = " + type);
-            print("result = " + MiniJSON.jsonEncode(result));
             GetWeiXinAuthInfo(ssdk.GetAuthInfo(PlatformType.WeChat));
             ssdk.GetUserInfo(PlatformType.WeChat);
         }
@@ -84,9 +83,6 @@ public class WeiXinUtl : TSingleton<WeiXinUtl>
     {
         if (state == ResponseState.Success)
         {
-            LogUtils.Log("get user info result :");
-            LogUtils.Log(MiniJSON.jsonEncode(result));
-            LogUtils.Log("AuthInfo:" + MiniJSON.jsonEncode(ssdk.GetAuthInfo(PlatformType.WeChat)));
             LogUtils.Log("Get userInfo success !Platform :" + type);
             GetWeiXinUserInfo(result);
         }
