@@ -61,7 +61,8 @@ namespace ReadBook
             base.InitUI();
             mBtn_back = transform.Find("ui_lesson_Video/btn_back").GetComponent<UIButtonExtension>();
             mlearningTasks = transform.Find("ui_lesson_Video/learningTasks").GetComponent<Button>();
-            StatusBar = GameObject.Find("SDK_Orientation").GetComponent<SDK_Orientation>();
+            GameObject orientationObject = GameObject.Find("SDK_Orientation");
+            StatusBar = orientationObject != null ? orientationObject.GetComponent<SDK_Orientation>() : null;
             mlearningTasks.gameObject.SetActive(false);
             mLebooBG = transform.Find("LebooBG");
             clasdatas = new List<CircumscribedData>();

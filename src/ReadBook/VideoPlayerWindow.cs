@@ -91,7 +91,8 @@ namespace ReadBook
 			mReplayFlag = FindObject("Animations/replayFlag");
 			mSubTittleText = this.GetComponent<Text>("Animations/SubTittle");
 
-			StatusBar = GameObject.Find("SDK_Orientation").GetComponent<SDK_Orientation>();
+			GameObject orientationObject = GameObject.Find("SDK_Orientation");
+			StatusBar = orientationObject != null ? orientationObject.GetComponent<SDK_Orientation>() : null;
 		}
 
 		protected override void InitValue()
