@@ -328,6 +328,7 @@ namespace ReadBook
                 case WEBTYPE.BANNER:
                 case WEBTYPE.MAINCOURES:
                     mpay.GGId = mWebUrlParam.Id;
+                    var webUrlParam = mWebUrlParam;
 
                     DialogBox.ShowWith(DIALOG_TYPE.BUYTIPS, (buttonType, param) =>
                     {
@@ -352,6 +353,7 @@ namespace ReadBook
                                         CallBack = (courseid) =>
                                         {
                                             mpay.CoureID = courseid;
+                                            mWebUrlParam = webUrlParam;
                                             GOWeXinPay(mpay);
                                         }
 
