@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SolreLor;
 using UnityEngine.UI;
@@ -165,13 +166,13 @@ namespace ReadBook
 
             // TryParse leaves 0 when the text is empty or not a number. "G" prints the shortest
             // form, so "99.00" shows as 99 and "19.9" as 19.9.
-            float.TryParse(mWebUrlParam.TruePrice, out float truePrice);
+            float.TryParse(mWebUrlParam.TruePrice, NumberStyles.Float, CultureInfo.InvariantCulture, out float truePrice);
             var price = "";
             price = truePrice.ToString("G");
             string Buyformat = "<color=#FFFFFF><size=30>折扣价</size></color><color=#FFFFFF><size=26>￥</size></color><color=#FFFFFF><size=30>{0}</size></color>"; ;
             mBuyText.text = string.Format(Buyformat, price);
 
-            float.TryParse(mWebUrlParam.ShowPrice, out float showPrice);
+            float.TryParse(mWebUrlParam.ShowPrice, NumberStyles.Float, CultureInfo.InvariantCulture, out float showPrice);
 
             mTextRawPrice.text = StringUtils.LinkText("原价:", showPrice.ToString("G"), "元");
             LogUtils.Log("showPrice = " + showPrice.ToString());
