@@ -2,7 +2,7 @@ using System.Text.Json.Nodes;
 
 namespace ReadBook.Tests;
 
-/// <summary>The Courses tab's jobs C1-C7: catalogue, audition, buying, the trial paywall, my courses, chosen books, a book's lessons.</summary>
+/// <summary>The Courses tab's jobs: catalogue, audition, buying, the trial paywall, my courses, chosen books, a book's lessons.</summary>
 public class CourseJobTests
 {
     const string Panel = "UILessonDiscussPanel/Parent/";

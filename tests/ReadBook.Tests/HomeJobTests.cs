@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace ReadBook.Tests;
 
-/// <summary>The Home tab's jobs B1-B6: home page, banners, course cards, shortcut buttons, free trial lesson, free zone.</summary>
+/// <summary>The Home tab's jobs: home page, banners, course cards, shortcut buttons, free trial lesson, free zone.</summary>
 public class HomeJobTests
 {
     const string Home = "UIMainMenuTabWindow/PanelRoot/UIMainPanel/ScrollView/Viewport/Content/";

@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 namespace ReadBook.Tests;
 
 /// <summary>
-/// D5, D6, D8-D10: homework, the homework wall, the reading plan, the mind map and the share sheet,
+/// Homework, the homework wall, the reading plan, the mind map and the share sheet,
 /// from 西游记 (course 201). Lesson 1's homework is a photo, lesson 2's a recording.
 /// </summary>
 public class HomeworkJobTests

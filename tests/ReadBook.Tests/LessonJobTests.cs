@@ -5,8 +5,9 @@ using System.Text.RegularExpressions;
 namespace ReadBook.Tests;
 
 /// <summary>
-/// D1-D4 and D7, from the lesson list of 西游记 (course 201). 小红 (102) has finished lesson 1, so
-/// lesson 2 plays straight away; 小明 (101) still owes lesson 1's homework.
+/// The lesson jobs (video, screen cast, live class, midterm, audio book), from the lesson list of
+/// 西游记 (course 201). 小红 (102) has finished lesson 1, so lesson 2 plays straight away; 小明 (101)
+/// still owes lesson 1's homework.
 /// </summary>
 public class LessonJobTests
 {

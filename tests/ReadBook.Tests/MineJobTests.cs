@@ -2,7 +2,7 @@ using System.Text.Json.Nodes;
 
 namespace ReadBook.Tests;
 
-/// <summary>The Mine tab's jobs E1-E7: profile, my info, grade and school, daily tasks, points, mall.</summary>
+/// <summary>The Mine tab's jobs: profile, my info, grade and school, daily tasks, points, mall.</summary>
 public class MineJobTests
 {
     static string Today => DateTime.Now.ToString("yyyy-MM-dd");

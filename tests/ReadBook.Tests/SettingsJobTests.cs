@@ -2,8 +2,8 @@ using System.Text.Json.Nodes;
 
 namespace ReadBook.Tests;
 
-/// <summary>The settings and session jobs: eye protection E15, guardian mode E16, other settings E17,
-/// log out A6, delete the account A7, quit A8.</summary>
+/// <summary>The settings and session jobs: eye protection, guardian mode, other settings,
+/// log out, delete the account, quit.</summary>
 public class SettingsJobTests
 {
     // On the fast clock a wait's game time passes at once; the timed steps leave margins of minutes.

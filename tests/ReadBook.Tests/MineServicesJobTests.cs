@@ -2,8 +2,8 @@ using System.Text.Json.Nodes;
 
 namespace ReadBook.Tests;
 
-/// <summary>Mine tab jobs E8-E14: orders, ranking, invite poster, VIP card, feedback, contact, help.</summary>
-public class Mine2JobTests
+/// <summary>Mine tab jobs: orders, ranking, invite poster, VIP card, feedback, contact, help.</summary>
+public class MineServicesJobTests
 {
     const string Mine = "UIMainMenuTabWindow/PanelRoot/UIMinePanel/";
 
