@@ -784,8 +784,7 @@ namespace ReadBook
             // minute and second parts count; for example "00:03:25" gives 0*3600 + 3*60 + 25 = 205
             // seconds. A string that cannot be parsed throws FormatException.
             DateTime dateTime = Convert.ToDateTime(s);
-            int Vi_Sec = Convert.ToInt32(dateTime.Hour) * 3600 + Convert.ToInt32(dateTime.Minute) * 60 + Convert.ToInt32(dateTime.Second);
-            return Vi_Sec;
+            return dateTime.Hour * 3600 + dateTime.Minute * 60 + dateTime.Second;
         }
         /// <summary>
         /// 视频时长

@@ -257,7 +257,7 @@ namespace SolreLor
         /// </summary>
         public virtual void SendMessage(BaseMsgPak msg, CallBackClass  callback,string host)
         {
-            if(((BaseMsgPak) msg).SetDefaultParams)
+            if(msg.SetDefaultParams)
                 SetDefaultParams(msg);
             SetDefaultCombinParams(msg);
             if (MethodManager.Singleton.GetNetWrokManager() == null || callback == null)
@@ -310,7 +310,7 @@ namespace SolreLor
 
         public virtual void SendMessageJson(BaseMsgPak msg, CallBackClass callback,string host)
         {
-            if(((BaseMsgPak) msg).SetDefaultParams)
+            if(msg.SetDefaultParams)
                 SetDefaultParams(msg);
             SetDefaultCombinParams(msg);
             if (MethodManager.Singleton.GetNetWrokManager() == null || callback == null)

@@ -30,7 +30,7 @@ namespace SolreLor
                 this.doNext = doNext;
                 // The sequence moves on only when this window hides and raises onHideAction.
                 var window = TSingleton<UIManager>.Singleton.ShowWindow<T>(windowName, windowParam);
-                ((WWindow)window).onHideAction += doNext;
+                window.onHideAction += doNext;
             }
 
             public void Clear()

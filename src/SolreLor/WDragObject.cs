@@ -69,7 +69,7 @@ namespace SolreLor
             //2.记录按下的点
             RectTransformUtility.ScreenPointToLocalPointInRectangle(m_ParentRectTrans_, data.position, data.pressEventCamera, out m_Local_Pointer_Pos_);
 
-            ((Transform)m_TargetObj).gameObject.transform.SetAsLastSibling();
+            m_TargetObj.gameObject.transform.SetAsLastSibling();
 
             if (canvasGroup == null)
             {
@@ -104,7 +104,7 @@ namespace SolreLor
                 // the pointer now at (30,-5) the offset is (20,-15), so the panel moves to
                 // (120,35).
                 Vector3 offset = local_cur - m_Local_Pointer_Pos_;
-                ((Transform)m_TargetObj).localPosition = m_Panel_Local_Pos_ + offset;
+                m_TargetObj.localPosition = m_Panel_Local_Pos_ + offset;
             }
         }
 
