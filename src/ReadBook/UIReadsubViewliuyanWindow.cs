@@ -206,7 +206,7 @@ namespace ReadBook
         /// </summary>
         private void OnReturn()
         {
-            var page = CanvasManager.Instance.FindChild("Canvas_Readsub_Bookdetail");
+            var page = CanvasManager.Instance.FindChild(UIReadsubBookdetailWindow.PrefabName);
             if(page!=null)
                 page.GetComponent<UIReadsubBookdetailWindow>().ReadJson(null);
             ToBack();

@@ -237,7 +237,7 @@ namespace ReadBook
                     if (JsonConvert.DeserializeObject<JObject>(js)["data"][0]["result"].ToString() == "True")
                     {
                         LogUtils.Log(js);
-                        Transform trans_Shop = CanvasManager.Instance.FindChild("Canvas_Shop");
+                        Transform trans_Shop = CanvasManager.Instance.FindChild(UIShopWindow.PrefabName);
                         if (trans_Shop != null)
                         {
                             var uiShopWindow = trans_Shop.GetComponent<UIShopWindow>();

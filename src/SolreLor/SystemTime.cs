@@ -268,7 +268,7 @@ namespace SolreLor
             long interval = this.ServerTime - utc;
             // Truncates toward zero, so a gap under 24 hours is 0 days and future stamps give
             // negative or zero values.
-            return (int)(interval / 1000 / 3600 / 24);
+            return (int)(interval / MILLISECONDS_PER_SECOND / SECONDS_PER_DAY);
         }
 
         /// <summary>
