@@ -288,46 +288,6 @@ namespace ReadBook
 
         }
 
-        /// <summary>
-        /// 时间戳(秒)转换为与现在的差距
-        /// </summary>
-        /// <param name="dt"></param>
-        public string DateStringFromNow(string dt, DateTime times)
-        {
-            var dtStart = dt;
-
-
-            // Both the stored stamp and this conversion use the same local-time epoch, so the
-            // offset cancels and the difference is real elapsed time.
-            DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            // Appending seven zeros turns seconds into 100-nanosecond ticks, e.g. "120" becomes
-            // 1,200,000,000 ticks, which is 120 seconds.
-            long lTime = long.Parse(dtStart + "0000000");
-            TimeSpan toNow = new TimeSpan(lTime); //你 已知的 某个时间         
-            DateTime t = startTime.Add(toNow);  //拿已知要计算的时间.Add(你已知的某个时间) = 最后的时间     
-
-            TimeSpan timeSpan = times - t; //设置你认为是最新的时间 - 以前你已知的某个时间 = 距离时间       
-            if (timeSpan.TotalHours > 1)
-            {
-                return string.Format("{0}", ((int)Math.Floor(timeSpan.TotalHours)).ToString());
-
-            }
-            if (timeSpan.TotalMinutes > 1)
-            {
-                return string.Format("{0}", ((int)Math.Floor(timeSpan.TotalMinutes)).ToString());
-
-            }
-            if (timeSpan.TotalSeconds >= 1)
-            {
-                return string.Format("{0}", ((int)Math.Floor(timeSpan.TotalSeconds)).ToString());
-            }
-            else
-            {
-                return "1";
-
-            }
-        }
-
         private void OnQQClicked()
         {
             ShareType = 1;
