@@ -35,8 +35,8 @@ namespace ReadBook
         /// </summary>
         string[] mFileNames;
         /// <summary>
-        /// Slot the current photo pick targets. It is -1 when no pick is in progress, and it is
-        /// read later inside async upload callbacks.
+        /// Slot the current photo pick targets. It is -1 when no pick is in progress; an upload
+        /// keeps the slot it started for.
         /// </summary>
         int PictureIndex;
 
@@ -173,8 +173,8 @@ namespace ReadBook
                 return;
             }
 
-            // Must be set before SeletePhoto. The upload callbacks read PictureIndex later, so
-            // tapping another slot before an upload finishes sends the result into the newer slot.
+            // Must be set before SeletePhoto; DownLoaderFile takes the slot from it when the pick
+            // returns.
             PictureIndex = index;
             SolreLor.TSingleton<SolreLor.Native>.Singleton.SeletePhoto((strArr) =>
             {
@@ -200,6 +200,7 @@ namespace ReadBook
 
         public void DownLoaderFile(string localPath)
         {
+            int slot = PictureIndex;
             SolreLor.NetLoader.ShowNow();
             SolreLor.DownLoaderTools.Create<SolreLor.FileDownLoader>()
                 .DownLoad(localPath,
@@ -234,7 +235,7 @@ namespace ReadBook
                         {
                             // Only the first returned file name is stored for the slot. If the
                             // response has no files, the slot keeps its previous value.
-                            mFileNames[PictureIndex] = jaa[0].ToString();
+                            mFileNames[slot] = jaa[0].ToString();
                         }
                         SolreLor.NetLoader.HideNow();
                         if (jaa == null || jaa.Count == 0)
@@ -246,7 +247,7 @@ namespace ReadBook
                         // is shown matches what was stored.
                         SolreLor.TSingleton<SolreLor.RTexture>.Singleton.LoadImgDownLoadOrLocal(jaa[0].ToString(), (url, texture) =>
                         {
-                            SetIMG(texture);
+                            SetIMG(texture, slot);
                             SolreLor.NetLoader.HideNow();
                         }, null, (des) =>
                         {
@@ -271,24 +272,22 @@ namespace ReadBook
         /// 设置图片
         /// </summary>
         /// <param name="texture"></param>
-        void SetIMG(Texture texture)
+        void SetIMG(Texture texture, int slot)
         {
-            // GetChild throws on an out-of-range index rather than returning null, so this check
-            // does not guard against PictureIndex -1.
-            if (mImagePanel.GetChild(PictureIndex) != null)
+            if (mImagePanel.GetChild(slot) != null)
             {
-                mImagePanel.GetChild(PictureIndex).GetComponent<RawImage>().texture = texture;
+                mImagePanel.GetChild(slot).GetComponent<RawImage>().texture = texture;
             }
             // Hides the placeholder image for the filled slot.
-            if (PictureIndex == 0)
+            if (slot == 0)
             {
                 PicPictureOne.enabled = false;
             }
-            if (PictureIndex == 1)
+            if (slot == 1)
             {
                 PicPictureTwo.enabled = false;
             }
-            if (PictureIndex == 2)
+            if (slot == 2)
             {
                 PicPictureThere.enabled = false;
             }
@@ -347,7 +346,8 @@ namespace ReadBook
 
         void OnCloseClick()
         {
-            // Clears the pending slot on close. This does not cancel an upload already in flight.
+            // Clears the pending slot on close. An upload already in flight still finishes into
+            // its own slot, which the next opening clears.
             PictureIndex = -1;
             ToBack();
         }

@@ -137,9 +137,10 @@ public class MineServicesJobTests
         // No send button until something is typed.
         Assert.DoesNotContain("SendSucess", screen);
 
+        // The second pick starts while the first is still uploading: each lands in its own slot.
         session.Send("tap ImagePanel/pic1");
-        session.WaitFor("ImagePanel/pic1 [Button] [RawImage 1x1]");
         session.Send("tap ImagePanel/pic3");
+        session.WaitFor("ImagePanel/pic1 [Button] [RawImage 1x1]");
         session.WaitFor("ImagePanel/pic3 [Button] [RawImage 1x1]");
         session.Send("type InputField_Suggestions 书很好看");
         session.WaitFor("Textremain [Text] \"可输196\"");
@@ -152,6 +153,12 @@ public class MineServicesJobTests
         Assert.NotEmpty(session.Http.GetByteArrayAsync(feedback["Imgs"][1].ToString()).Result);
 
         session.Send("tap mConfirm");
+        // Closed while a picture is still uploading: the upload ends without harm, and the next opening starts empty.
+        session.Send("tap btnFeedback");
+        session.Send("tap ImagePanel/pic2");
+        session.Send("tap top/btn_Back");
+        session.Send("wait 1");
+        Assert.DoesNotContain("IndexOutOfRange", session.Log);
         session.Send("tap btnFeedback");
         session.Send("type InputField_Suggestions 第二条");
         session.Send("tap Send/SendSucess");
