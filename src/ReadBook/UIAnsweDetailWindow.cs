@@ -144,18 +144,17 @@ namespace ReadBook
         /// </summary>
         void UpdateUI()
         {
-            // The countdown is always registered first; review mode then unregisters it below, so
-            // this order leaves no timer running while reviewing.
-            GettimerLine(mTime);
             IsSeeAnswer = mAnwerParam.IsReset;
             mNextButton.enabled = true;
             mUpButton.enabled = true;
-            // The countdown is already running when this returns.
             if (mQuestionLists == null)
             {
                 Toast.Show("题目列表为空，请稍候重试");
                 return;
             }
+            // The countdown is registered only once there are questions; review mode then
+            // unregisters it below, so this order leaves no timer running while reviewing.
+            GettimerLine(mTime);
             //再测
             if (mAnwerParam.IsReset)
             {
