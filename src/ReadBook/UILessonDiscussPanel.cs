@@ -513,14 +513,14 @@ namespace ReadBook
                 togglegroup_MyPanel.gameObject.SetActive(false);
                 togglegroup_AllPanel.gameObject.SetActive(true);
 
-                // ClassificationModule skips work when the kind is unchanged. Reopening the All
-                // panel on the same category therefore does not re-filter, even after
-                // ReqAllCourseMsg has refreshed the data.
+                // ClassificationModule skips work when the kind is unchanged. The reset to -1 lets
+                // its guard pass, so the list is re-filtered from the data ReqAllCourseMsg has
+                // just refreshed.
+                mCurrentBookkind = -1;
                 this.ClassificationModule(0);
-                // mCurrentBookkind is -1 until the first category is applied, and the clamp keeps
-                // the index inside 0..3. For example, -1 becomes 0 and 5 becomes 3. Turning the
-                // toggle on fires its handler, which calls ClassificationModule again; the
-                // same-kind guard there makes that call a no-op.
+                // The clamp keeps the index inside 0..3. For example, -1 becomes 0 and 5 becomes 3.
+                // Turning the toggle on fires its handler, which calls ClassificationModule again;
+                // the same-kind guard there makes that call a no-op.
                 mToggles[Mathf.Clamp(mCurrentBookkind, 0, mToggles.Count - 1)].isOn = true;
             });
         }
@@ -538,6 +538,7 @@ namespace ReadBook
                 togglegroup_MyPanel.gameObject.SetActive(false);
                 togglegroup_AllPanel.gameObject.SetActive(true);
 
+                mCurrentBookkind = -1;
                 this.ClassificationModule(kind);
                 mToggles[Mathf.Clamp(kind, 0, mToggles.Count - 1)].isOn = true;
             });
