@@ -309,8 +309,8 @@ namespace ReadBook
             {
                 GameObject Ga = TSingleton<RPrefab>.Singleton.Instantiate(this.mObjAddName, this.mContent, "");
                 Ga.SetActive(true);
-                // The new item gets no Address data here.
                 ItemChoiseAddress gID = SolreLor.WObject.Create<ItemChoiseAddress>(Ga);
+                gID.InitItem(this, addlist[i]);
             }
         }
         //省市区选择确认按钮
