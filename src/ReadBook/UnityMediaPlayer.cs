@@ -267,12 +267,12 @@ namespace ReadBook
             }
 
             // A RawImage is added only when the display has none; if disPlayGUI is null this
-            // throws.
+            // throws. Either way it shows the render target.
             if (mDisPlayGUI == null)
             {
                 mDisPlayGUI = disPlayGUI.AddComponent<RawImage>();
-                mDisPlayGUI.texture = mMediaPlayer.targetTexture;
             }
+            mDisPlayGUI.texture = mMediaPlayer.targetTexture;
 
             // Reading material gives the RawImage's material, which the border values are written
             // into.
