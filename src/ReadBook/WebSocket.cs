@@ -137,11 +137,12 @@ namespace ReadBook
 
         /// <summary>
         /// Callbacks are detached before closing so the close does not fire OnClosed or OnError
-        /// into this manager.
+        /// into this manager, and a pending retry is dropped.
         /// </summary>
         public void Close()
         {
             HideLoader();
+            ClearReconnectDelay();
             if (mWebSocket != null)
             {
                 ClearCallback();
@@ -433,8 +434,11 @@ namespace ReadBook
                 if (data != null && data.Keys.Contains("code"))
                 {
                     int responseCode = (int)data["code"];
+                    ex = ex + "|code:" + responseCode;
                 }
             }
+            // The retry runs after a second; OnOpen and a later error clear it.
+            mReconnectDelay = LeanTween.delayedCall(1f, () => ReConnect(ws, ex));
         }
 
         void OnErrorDesc(WebSocket ws, string error)
