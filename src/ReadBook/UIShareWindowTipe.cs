@@ -357,7 +357,12 @@ namespace ReadBook
         {
             LogUtils.LogError(" UIShareWindowTipe   CaptureCoroutine type = " + type);
             // The QR code must be drawn onto the poster and the PNG written before sharing reads
-            // imgpath.
+            // imgpath. The shared poster is page 1, so it is built first if it has never been
+            // shown.
+            if (mReceive == null)
+            {
+                mLoopList.MovePanelToItemIndex(1, 0);
+            }
             yield return MethodManager.Singleton.DoCoroutine(CaptureCoroutineQRCODE());
             MethodManager.Singleton.DoCoroutine(ShareImageToWeChatComent(type));
         }
