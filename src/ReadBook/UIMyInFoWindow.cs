@@ -1049,11 +1049,13 @@ namespace ReadBook
                                 UpLoadResult result = JsonMapper.ToObject<UpLoadResult>(res);
                                 if (result == null)
                                 {
+                                    NetLoader.HideNow();
                                     return;
                                 }
 
                                 if (string.IsNullOrEmpty(result.files))
                                 {
+                                    NetLoader.HideNow();
                                     return;
                                 }
 
