@@ -347,7 +347,7 @@ namespace ReadBook
         void OnCloseClick()
         {
             // Clears the pending slot on close. An upload already in flight still finishes into
-            // its own slot, which the next opening clears.
+            // its own slot; the next opening clears only what finished before it.
             PictureIndex = -1;
             ToBack();
         }
